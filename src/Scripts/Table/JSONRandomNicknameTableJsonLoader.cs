@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using MiniJSON;
+using UnityEngine;
+
+public class JSONRandomNicknameTableJsonLoader
+{
+    public System.Collections.Generic.List<object> JsonData_;
+
+    public JSONRandomNicknameTableJsonLoader()
+    {
+    }
+
+    string LoadJsonText()
+    {
+        TextAsset json = Resources.Load("JsonRes/JSONRandomNicknameTable") as TextAsset;
+        return json.text;
+    }
+
+    public virtual void LoadAndCache()
+    {
+        JsonData_ = MiniJSON.Json.Deserialize(LoadJsonText()) as System.Collections.Generic.List<object>;
+    }
+
+    public virtual int GetRandomNicknameStringID(int _Index)
+    {
+        object item = null;
+        item = (JsonData_[ _Index ] as Dictionary<string, object>)["RandomNicknameStringID"];
+        if (item == null)
+        {
+            return -1;
+        }
+        return (int)System.Convert.ChangeType(item, typeof(int));
+    }
+
+    public virtual string GetCountryCode(int _Index)
+    {
+        object item = null;
+        item = (JsonData_[ _Index ] as Dictionary<string, object>)["CountryCode"];
+        if (item == null)
+        {
+            return string.Empty;
+        }
+        return (string)System.Convert.ChangeType(item, typeof(string));
+    }
+
+    public virtual string GetNickName(int _Index)
+    {
+        object item = null;
+        item = (JsonData_[ _Index ] as Dictionary<string, object>)["NickName"];
+        if (item == null)
+        {
+            return string.Empty;
+        }
+        return (string)System.Convert.ChangeType(item, typeof(string));
+    }
+
+    public void save_to_binary(string _data_string)
+    {
+        string bin_path = string.Empty;
+        bin_path = string.Format("{0}/RandomNicknameTable.bytes", Application.persistentDataPath);
+        BinaryFormatter binary_formatter_ = new BinaryFormatter();
+        FileStream binary_stream = File.Create(bin_path);
+        binary_formatter_.Serialize(binary_stream, _data_string);
+        binary_stream.Close();
+    }
+
+    public void save_to_binary()
+    {
+        string data = LoadJsonText();
+        if (string.IsNullOrEmpty(data))
+        {
+            Debug.LogError("RandomNicknameTable Save To Binary Failed!");
+            return;
+        }
+        save_to_binary(data);
+    }
+}
