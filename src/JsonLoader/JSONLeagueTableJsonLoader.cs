@@ -98,7 +98,8 @@ public class JSONLeagueTableJsonLoader
 	public void save_to_binary(string _data_string)
 	{
 		string path = string.Format("{0}/LeagueTable.bytes", Application.persistentDataPath);
-		File.WriteAllText(path, _data_string);
+		using (FileStream file = File.Create(path))
+			new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(file, _data_string);
 	}
 
 	public void save_to_binary()

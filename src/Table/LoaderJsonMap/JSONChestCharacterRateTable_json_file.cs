@@ -77,7 +77,7 @@ public class JSONChestCharacterRateTableJsonLoader
         string parth = string.Empty;
         parth = string.Format("{0}/ChestCharacterRateTable.bytes", Application.persistentDataPath);
         
-        File.WriteAllText(parth, _data_string);
+        using (BinaryWriter writer = new BinaryWriter(File.Create(parth))) writer.Write(_data_string);
     }
     public void save_to_binary() 
     {

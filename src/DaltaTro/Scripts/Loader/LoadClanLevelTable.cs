@@ -21,9 +21,7 @@ public class ClanLevelTableLoader : JSONClanLevelTableJsonLoader {
             byte[] bytes = new byte[(int)fs.Length] ;
             fs.Read (bytes, 0, (int)fs.Length) ;
             MemoryStream ms = new MemoryStream (bytes) ;
-            BinaryFormatter formatter = new BinaryFormatter () ;
-            formatter.Binder = new TableStringOnlyBinder () ;
-            obj = formatter.Deserialize (ms) ;
+            obj = new BinaryReader (ms).ReadString () ;
             fs.Close () ;
         }
         return obj ;

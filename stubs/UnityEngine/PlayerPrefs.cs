@@ -1,0 +1,61 @@
+// Stand-in for UnityEngine.PlayerPrefs: kept in PlayerPrefs.json in Application.persistentDataPath;
+// Save writes the file.
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, JsonElement> prefs_;
+        static string loaded_path_;
+
+        static Dictionary<string, JsonElement> prefs
+        {
+            get
+            {
+                string path = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+                if (prefs_ == null || path != loaded_path_)
+                {
+                    loaded_path_ = path;
+                    prefs_ = File.Exists(path)
+                        ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(path))
+                        : new Dictionary<string, JsonElement>();
+                }
+                return prefs_;
+            }
+        }
+
+        public static void SetInt(string key, int value) { prefs[key] = JsonSerializer.SerializeToElement(value); }
+        public static void SetFloat(string key, float value) { prefs[key] = JsonSerializer.SerializeToElement(value); }
+        public static void SetString(string key, string value) { prefs[key] = JsonSerializer.SerializeToElement(value); }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            JsonElement e;
+            return prefs.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number ? (int)e.GetDouble() : defaultValue;
+        }
+
+        public static float GetFloat(string key, float defaultValue = 0f)
+        {
+            JsonElement e;
+            return prefs.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
+        }
+
+        public static string GetString(string key, string defaultValue = "")
+        {
+            JsonElement e;
+            return prefs.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
+        }
+
+        public static bool HasKey(string key) { return prefs.ContainsKey(key); }
+        public static void DeleteKey(string key) { prefs.Remove(key); }
+        public static void DeleteAll() { prefs.Clear(); }
+
+        public static void Save()
+        {
+            File.WriteAllText(loaded_path_ ?? Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(prefs));
+        }
+    }
+}
