@@ -1,26 +1,89 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
 
 // the engine and the game keep static singletons: one test at a time
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test starts with its own empty persistent data folder.</summary>
+/// <summary>
+/// Each test starts from Engine.Reset, the game's singletons dropped and the Player's registry,
+/// with its own empty persistent data folder; StartServer runs the stand-in server on a free port.
+/// </summary>
 public abstract class TestEnv : IDisposable
 {
     protected readonly string data_path_;
+    Process server_;
 
     protected TestEnv()
     {
         data_path_ = Path.Combine(Path.GetTempPath(), "pha-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(data_path_);
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data_path_);
-        JsonTableMgr.release_instance();
+        ResetGame();
+    }
+
+    /// <summary>A new start of the program: the engine and the game's singletons from nothing.</summary>
+    protected static void ResetGame()
+    {
+        Engine.Reset();
+        foreach (Type type in typeof(JsonTableMgr).Assembly.GetTypes())
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (f.FieldType == type && !f.IsInitOnly && !f.IsLiteral)
+                    f.SetValue(null, null);
+        GameRegistry.RegisterAll();
+    }
+
+    public static string RepoRoot
+    {
+        get
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "PocketHeroesArena.sln")))
+                dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+    }
+
+    /// <summary>Starts the stand-in server (with these config values, if given) and points the game at it.</summary>
+    protected void StartServer(string _config_json = null)
+    {
+        if (server_ != null && !server_.HasExited)
+            server_.Kill();
+        ProcessStartInfo info = new ProcessStartInfo("node", Path.Combine(RepoRoot, "stubs", "server", "server.js"))
+        {
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+        };
+        info.Environment["PORT"] = "0";
+        if (_config_json != null)
+        {
+            string config = Path.Combine(data_path_, "server-config.json");
+            File.WriteAllText(config, _config_json);
+            info.Environment["CONFIG_FILE"] = config;
+        }
+        server_ = Process.Start(info);
+        string line = server_.StandardOutput.ReadLine();
+        string url = line.Substring(line.IndexOf("http://"));
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+        Process server = server_;
+        System.Threading.Tasks.Task.Run(() => server.StandardOutput.ReadToEnd());
+    }
+
+    /// <summary>The stand-in server's config.json with these values replaced.</summary>
+    protected static string ServerConfig(Func<string, string> _change)
+    {
+        return _change(File.ReadAllText(Path.Combine(RepoRoot, "stubs", "server", "config.json")));
     }
 
     public virtual void Dispose()
     {
-        JsonTableMgr.release_instance();
+        if (server_ != null && !server_.HasExited)
+            server_.Kill();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+        Engine.Reset();
         try { Directory.Delete(data_path_, true); } catch (IOException) { }
     }
 }

@@ -1,12 +1,14 @@
-// Stand-in for UnityEngine.Application: a desktop player. persistentDataPath comes from
-// PERSISTENT_DATA_PATH (default ~/.local/share/PocketHeroesArena); systemLanguage from the
-// process's UI culture.
+// Stand-in for UnityEngine.Application: a desktop player (isMobilePlatform false).
+// persistentDataPath comes from PERSISTENT_DATA_PATH (default ~/.local/share/PocketHeroesArena);
+// systemLanguage from the process's UI culture; OpenURL and Quit are logged.
 using System;
 using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
 {
+    public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, IPhonePlayer, Android, WindowsEditor, OSXEditor, LinuxEditor }
+
     public static class Application
     {
         public static string persistentDataPath
@@ -39,5 +41,37 @@ namespace UnityEngine
                 }
             }
         }
+
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static bool isMobilePlatform { get { return false; } }
+        public static bool isEditor { get { return false; } }
+        /// <summary>The player's version (the Player may set it).</summary>
+        public static string version { get; set; } = "1.0.0";
+        public static string productName { get { return "Pocket Heroes Arena"; } }
+        public static int targetFrameRate { get; set; } = 60;
+        public static bool runInBackground { get; set; }
+
+        /// <summary>The last URL that OpenURL was asked to open.</summary>
+        public static string LastOpenedURL { get; private set; }
+
+        public static void OpenURL(string url)
+        {
+            LastOpenedURL = url;
+            Debug.Log("OpenURL: " + url);
+        }
+
+        public static event Action quitting;
+        public static bool IsQuitRequested { get; private set; }
+
+        public static void Quit()
+        {
+            IsQuitRequested = true;
+            PlayerPrefs.Save();
+            Debug.Log("Application.Quit");
+            if (quitting != null)
+                quitting();
+        }
+
+        internal static void ResetQuit() { IsQuitRequested = false; LastOpenedURL = null; }
     }
 }

@@ -53,6 +53,9 @@ namespace UnityEngine
         public static void DeleteKey(string key) { prefs.Remove(key); }
         public static void DeleteAll() { prefs.Clear(); }
 
+        /// <summary>Host: read the file again (the next access).</summary>
+        internal static void Reload() { prefs_ = null; }
+
         public static void Save()
         {
             File.WriteAllText(loaded_path_ ?? Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(prefs));

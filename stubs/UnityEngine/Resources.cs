@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Resources: text assets from the Resources folder beside the program
-// (.json, .txt, .bytes).
+// (.json, .txt, .bytes), prefabs from the registry (Engine.RegisterPrefab), and a blank placeholder
+// named after its path for art that is missing (Sprite, AudioClip, Texture2D, Material).
 using System;
 using System.IO;
 
@@ -17,12 +18,30 @@ namespace UnityEngine
                 if (File.Exists(file))
                     return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
             }
-            return null;
+            return Engine.Prefab(path);
         }
 
         public static T Load<T>(string path) where T : Object
         {
-            return Load(path) as T;
+            return (T)Load(path, typeof(T));
         }
+
+        public static Object Load(string path, Type type)
+        {
+            Object found = Load(path);
+            if (type.IsInstanceOfType(found))
+                return found;
+            if (found is GameObject && typeof(Component).IsAssignableFrom(type))
+                return ((GameObject)found).GetComponent(type);
+            if (typeof(Sprite) == type || typeof(AudioClip) == type || typeof(Texture2D) == type || typeof(Material) == type)
+            {
+                Object placeholder = (Object)Activator.CreateInstance(type);
+                placeholder.name = path;
+                return placeholder;
+            }
+            return null;
+        }
+
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
     }
 }

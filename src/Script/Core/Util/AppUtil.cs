@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// 앱 공용 유틸
@@ -46,6 +47,36 @@ public static class AppUtil
         if (string.IsNullOrEmpty(_str))
             return _str;
         return _str.Replace(_remove.ToString(), string.Empty);
+    }
+
+    /// <summary>
+    /// 14자리 시간 문자열(Const.TIME_14_FORMAT)까지 남은 시간 (_is_utc : UTC 기준 시간)
+    /// </summary>
+    public static TimeSpan GetRemainTimeSpan(string _time, bool _is_utc = false)
+    {
+        DateTime target;
+        if (!DateTime.TryParseExact(_time, Const.TIME_14_FORMAT, KR_Format, DateTimeStyles.None, out target))
+            return TimeSpan.Zero;
+        return target - (_is_utc ? DateTime.UtcNow : DateTime.Now);
+    }
+
+    /// <summary>
+    /// 분석 이벤트 기록
+    /// </summary>
+    public static void AppLog(string _event, string _param, string _value)
+    {
+        if (string.IsNullOrEmpty(_param))
+            TORREREN_AppHelper.Instance.FA_LogEvent(_event);
+        else
+            TORREREN_AppHelper.Instance.FA_LogEvent(_event, _param, _value);
+    }
+
+    /// <summary>
+    /// 앱 재시작 : 인트로 씬부터 다시 시작
+    /// </summary>
+    public static void RestartApplication()
+    {
+        SceneManager.LoadScene("IntroScene");
     }
 
     static string binary_path(string _file_name)

@@ -1,0 +1,9 @@
+/// <summary>
+/// 배틀 모드 (BattleModeTable 의 ModeID)
+/// </summary>
+public enum eBATTLE_MODE
+{
+    kJewel = 1,
+    kBattleRoyal = 2,
+    kDefence = 3,
+}

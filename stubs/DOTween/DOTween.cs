@@ -1,0 +1,122 @@
+// Stand-in for the DOTween plugin (DG.Tweening): each tween runs on the engine's frame loop, moves
+// its value from where it starts to the end over its duration (after its delay, with its ease),
+// then calls OnComplete.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DG.Tweening
+{
+    public enum Ease { Unset, Linear, InQuart, OutQuart }
+
+    public class Tween
+    {
+        internal float duration_;
+        internal float delay_;
+        internal float elapsed_;
+        internal bool killed_;
+        internal bool complete_;
+        internal Ease ease_ = Ease.Unset;
+        internal object target_;
+        internal Action<float> apply_;
+        internal Action begin_;
+        internal Action on_complete_;
+
+        internal bool tick()
+        {
+            if (killed_)
+                return false;
+            if (target_ is UnityEngine.Object && (UnityEngine.Object)target_ == null)
+                return false;
+            elapsed_ += Time.deltaTime;
+            float t = elapsed_ - delay_;
+            if (t < 0f)
+                return true;
+            if (begin_ != null)
+            {
+                begin_();
+                begin_ = null;
+            }
+            float p = duration_ <= 0f ? 1f : Mathf.Clamp01(t / duration_);
+            apply_(eased(p));
+            if (p < 1f)
+                return true;
+            complete_ = true;
+            if (on_complete_ != null)
+                on_complete_();
+            return false;
+        }
+
+        float eased(float p)
+        {
+            switch (ease_)
+            {
+                case Ease.Linear: return p;
+                case Ease.InQuart: return p * p * p * p;
+                case Ease.OutQuart: return 1f - (1f - p) * (1f - p) * (1f - p) * (1f - p);
+                default: return 1f - (1f - p) * (1f - p);  // DOTween's default: OutQuad
+            }
+        }
+
+        public void Kill(bool complete = false)
+        {
+            if (complete && !complete_ && !killed_)
+            {
+                apply_(1f);
+                if (on_complete_ != null)
+                    on_complete_();
+            }
+            killed_ = true;
+            DOTween.remove(this);
+        }
+    }
+
+    public class Tweener : Tween { }
+
+    public static class DOTween
+    {
+        static readonly System.Collections.Generic.List<Tween> tweens_ = new System.Collections.Generic.List<Tween>();
+
+        /// <summary>A tween of a float from what getter gives when it starts to endValue.</summary>
+        internal static Tweener To(object target, Func<float> getter, Action<float> setter, float endValue, float duration)
+        {
+            Tweener tw = new Tweener { target_ = target, duration_ = duration };
+            float from = 0f;
+            tw.begin_ = () => from = getter();
+            tw.apply_ = p => setter(from + (endValue - from) * p);
+            tweens_.Add(tw);
+            Engine.AddTicker(() => { bool more = tw.tick(); if (!more) tweens_.Remove(tw); return more; });
+            return tw;
+        }
+
+        internal static void remove(Tween tw) { tweens_.Remove(tw); }
+
+        public static int Kill(object targetOrId, bool complete = false)
+        {
+            int count = 0;
+            foreach (Tween tw in tweens_.FindAll(t => Equals(t.target_, targetOrId)))
+            {
+                tw.Kill(complete);
+                ++count;
+            }
+            return count;
+        }
+    }
+
+    public static class TweenSettingsExtensions
+    {
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease_ = ease; return t; }
+        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay_ = delay; return t; }
+        public static T OnComplete<T>(this T t, Action action) where T : Tween { t.on_complete_ = action; return t; }
+    }
+
+    public static class ShortcutExtensions
+    {
+        public static Tweener DOFade(this Graphic target, float endValue, float duration)
+        {
+            return DOTween.To(target, () => target.color.a, a => { Color c = target.color; c.a = a; target.color = c; }, endValue, duration);
+        }
+
+        public static int DOKill(this Component target, bool complete = false) { return DOTween.Kill(target, complete); }
+    }
+}

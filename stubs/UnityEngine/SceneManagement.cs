@@ -1,0 +1,23 @@
+// Stand-in for UnityEngine.SceneManagement: LoadScene swaps to a scene registered with
+// Engine.RegisterScene at the end of the frame.
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+    }
+
+    public enum LoadSceneMode { Single, Additive }
+
+    public static class SceneManager
+    {
+        public static void LoadScene(string sceneName) { Engine.LoadScene(sceneName); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.LoadScene(sceneName); }
+        public static AsyncOperation LoadSceneAsync(string sceneName)
+        {
+            Engine.LoadScene(sceneName);
+            return new AsyncOperation { isDone = true };
+        }
+        public static Scene GetActiveScene() { return new Scene { name = Engine.ActiveScene }; }
+    }
+}
