@@ -26,6 +26,34 @@ public class TORREREN_AppHelper
     public void Add_AdsTestDeviceIDs(string _device_id) { }
     public void Init_AdMobRewardAds(string _unit_a, string _unit_b) { }
 
+    public void GPGS_AGC_UnlockAchievement(string _achievement_id, float _progress) { Debug.Log(string.Format("AppHelper: achievement {0} {1}%", _achievement_id, _progress)); }
+    public void GPGS_AGC_SendLeaderboardScore(long _score, string _leaderboard_id) { Debug.Log(string.Format("AppHelper: leaderboard {0} {1}", _leaderboard_id, _score)); }
+    public void IAP_FinishPurchase(string _product_id) { Debug.Log("AppHelper: purchase finished " + _product_id); }
+    public void TORREREN_MailCS(string _product_name, string _gsn, string _version) { Debug.Log(string.Format("AppHelper: mail to support ({0}, {1}, {2})", _product_name, _gsn, _version)); }
+
+    /// <summary>Ads: a rewarded video can always be shown.</summary>
+    public bool isVideoAdsAble { get { return true; } }
+
+    /// <summary>Shows a blank rewarded ad and reports it watched on the next frame.</summary>
+    public void ShowRewardedAds(Action<bool> _on_complete)
+    {
+        Debug.Log("AppHelper: rewarded ad shown (blank)");
+        Engine.Post(() => _on_complete(true));
+    }
+
+    /// <summary>The home button: the desktop player's window closes.</summary>
+    public void HomeButtonClick(bool _exit)
+    {
+        Debug.Log("AppHelper: home button");
+        Application.Quit();
+    }
+
+    /// <summary>The native restart: the player starts again from IntroScene.</summary>
+    public void AppRestart()
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene("IntroScene");
+    }
+
     /// <summary>Game-center sign-in: no account here, so it answers false.</summary>
     public void Init_GPGS_AGC(Action<bool> _on_result)
     {

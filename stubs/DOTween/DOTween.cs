@@ -73,6 +73,9 @@ namespace DG.Tweening
 
     public class Tweener : Tween { }
 
+    /// <summary>The DOTween animation component set up in the editor; the game only finds and removes it.</summary>
+    public class DOTweenAnimation : MonoBehaviour { }
+
     public static class DOTween
     {
         static readonly System.Collections.Generic.List<Tween> tweens_ = new System.Collections.Generic.List<Tween>();
@@ -117,6 +120,71 @@ namespace DG.Tweening
             return DOTween.To(target, () => target.color.a, a => { Color c = target.color; c.a = a; target.color = c; }, endValue, duration);
         }
 
+        public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
+        {
+            return DOTween.To(target, () => target.color.a, a => { Color c = target.color; c.a = a; target.color = c; }, endValue, duration);
+        }
+
+        public static Tweener DOFillAmount(this Image target, float endValue, float duration)
+        {
+            return DOTween.To(target, () => target.fillAmount, v => target.fillAmount = v, endValue, duration);
+        }
+
+        public static Tweener DOScale(this Transform target, float endValue, float duration)
+        {
+            return DOTween.To(target, () => target.localScale.x, v => target.localScale = new Vector3(v, v, v), endValue, duration);
+        }
+
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration)
+        {
+            return DOTween.To(target, () => target.position.x, v => { Vector3 p = target.position; p.x = v; target.position = p; }, endValue, duration);
+        }
+
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
+        {
+            Vector3 from = Vector3.zero;
+            return DOTween.To(target, () => { from = target.position; return 0f; }, t => target.position = Vector3.Lerp(from, endValue, t), 1f, duration);
+        }
+
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
+        {
+            return DOTween.To(target, () => target.localPosition.y, v => { Vector3 p = target.localPosition; p.y = v; target.localPosition = p; }, endValue, duration);
+        }
+
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
+        {
+            Quaternion from = Quaternion.identity;
+            Quaternion to = Quaternion.Euler(endValue);
+            return DOTween.To(target, () => { from = target.rotation; return 0f; }, t => target.rotation = t >= 1f ? to : slerp(from, to, t), 1f, duration);
+        }
+
+        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
+        {
+            return DOTween.To(target, () => target.anchoredPosition.x, v => target.anchoredPosition = new Vector2(v, target.anchoredPosition.y), endValue, duration);
+        }
+
+        public static Tweener DOOrthoSize(this Camera target, float endValue, float duration)
+        {
+            return DOTween.To(target, () => target.orthographicSize, v => target.orthographicSize = v, endValue, duration);
+        }
+
         public static int DOKill(this Component target, bool complete = false) { return DOTween.Kill(target, complete); }
+
+        static Quaternion slerp(Quaternion a, Quaternion b, float t)
+        {
+            float dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+            if (dot < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); dot = -dot; }
+            float wa = 1f - t, wb = t;
+            if (dot < 0.9995f)
+            {
+                float theta = (float)Math.Acos(dot), sin = (float)Math.Sin(theta);
+                wa = (float)Math.Sin((1f - t) * theta) / sin;
+                wb = (float)Math.Sin(t * theta) / sin;
+            }
+            return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
+        }
     }
 }
+
+// `using DG.Tweening.Plugins;` names this namespace; nothing in it is used.
+namespace DG.Tweening.Plugins { internal static class NamespaceMarker { } }

@@ -20,6 +20,7 @@ public class JSONObject
     public int i { get { return (int)n; } }
     public long l { get { return (long)n; } }
     public bool IsNull { get { return type == Type.NULL; } }
+    public bool IsArray { get { return type == Type.ARRAY; } }
     public int Count { get { return list == null ? 0 : list.Count; } }
 
     public JSONObject() { }
@@ -116,6 +117,8 @@ public class JSONObject
     public void AddField(string name, long val) { AddField(name, number(val)); }
     public void AddField(string name, float val) { AddField(name, number(val)); }
     public void AddField(string name, double val) { AddField(name, number(val)); }
+
+    public void Add(string val) { Add(CreateStringObject(val)); }
 
     public void Add(JSONObject obj)
     {

@@ -1,5 +1,8 @@
 // The Player's registry: a builder for each scene that the game loads and for each prefab path
 // that it loads with Resources.Load (the stand-in for the project's scene and prefab files).
+using System;
+using System.Collections;
+using System.Reflection;
 using UnityEngine;
 
 public static class GameRegistry
@@ -9,6 +12,142 @@ public static class GameRegistry
         Engine.RegisterScene("IntroScene", BuildIntroScene);
         Engine.RegisterPrefab("prefab/out_ui/system_msg", () => Build<SystemMsg>("system_msg").gameObject);
         Engine.RegisterPrefab("TableDataMgr", () => Build<TableDataMgr>("TableDataMgr").gameObject);
+
+        Engine.RegisterScene("QuitScene", () => Build<QuitMgr>("QuitMgr"));
+        Engine.RegisterScene("OutGameTemp", BuildOutGameScene);
+        Panel<UIProfile>("prefab/out_ui/ui_profile", ui => Tabs(ui, "tab_profile_", "tab_post_"));
+        Panel<UILeague>("prefab/out_ui/ui_league", ui => Tabs(ui, "tab_my_league_", "tab_total_league_"));
+        Panel<UISetting>("prefab/out_ui/ui_setting", ui => Fill(Find<PopupLanguage>(ui), "lang_items_", 6, ui.transform));
+        Panel<UICharacter>("prefab/out_ui/ui_character");
+        Panel<UIShop>("prefab/out_ui/ui_shop", ui =>
+        {
+            Fill(Find<ShopTodayGroup>(ui), "shop_datas_", 4, ui.transform);
+            Fill(Find<ShopGoldGroup>(ui), "item_list_", 3, ui.transform);
+            Fill(Find<ShopJewelGroup>(ui), "item_list_", 3, ui.transform);
+            Fill(Find<ShopChestGroup>(ui), "chest_list_", 3, ui.transform);
+        });
+        Panel<UISocial>("prefab/out_ui/ui_social", ui =>
+        {
+            ClanDetail info = Find<ClanDetail>(ui);
+            Fill(info, "auth_group_list_", 2, info.transform);
+            Fill(info, "auth_tgl_list_", 2, info.transform);
+        });
+        Panel<UIRanking>("prefab/out_ui/ui_ranking", ui => Tabs(ui, "tab_week_", "tab_total_"));
+        Panel<UIBattleModes>("prefab/out_ui/ui_battle_modes", ui =>
+        {
+            Fill(ui, "battle_mode_info_", 3, ui.transform);
+            BattleModeChestGroup chests = Find<BattleModeChestGroup>(ui);
+            Fill(chests, "chest_uis_", 4, chests.transform);
+        });
+        Panel<PopupChestCostOpen>("prefab/out_ui/popup/pop_chest_cost_open", ui => Fill(ui, "cards_items_", 4, ui.transform));
+        Panel<PopupChestOpenResult>("prefab/out_ui/popup/pop_chest_open_result", ui => Fill(ui, "reward_list_", 4, ui.transform));
+        Panel<PopupChestOpenSequence>("prefab/out_ui/popup/pop_chest_open_sequence");
+        Panel<PopupReview>("prefab/out_ui/popup/popup_review");
+        Panel<PopupNewsMoreGame>("prefab/out_ui/popup/pop_news_more", ui => Tabs(ui, "tab_news_", "tab_more_game_"));
+        Panel<PopupQuestAchieve>("prefab/out_ui/popup/pop_quest_achieve", ui => Tabs(ui, "tab_quest_", "tab_achieve_"));
+        Panel<PopupModeBattleRoyale>("prefab/out_ui/popup/pop_mode_battle_royale");
+        Panel<PopupModeSmashGrap>("prefab/out_ui/popup/pop_mode_smash_grap");
+        Panel<PopupModeDefence>("prefab/out_ui/popup/pop_mode_team_defense");
+        Panel<PopupBattleModeHeroSelect>("prefab/out_ui/popup/pop_battle_hero_select");
+        Panel<PopupHeroDetail>("prefab/out_ui/popup/pop_hero_detail");
+        Panel<PopupHeroUpgrade>("prefab/out_ui/popup/pop_hero_upgrade", ui => Fill(ui, "level_contetns_", 3, ui.transform));
+        Panel<ChestUITutorial>("prefab/out_ui/chest_tutorial");
+        foreach (string package in new[] { "package_starter", "package_hero" })
+            Engine.RegisterPrefab("prefab/out_ui/package/" + package, () =>
+            {
+                // a package offer: its buy button calls UIShop.on_package_buy_click
+                GameObject offer = new GameObject(package);
+                new GameObject("btn_buy", typeof(UnityEngine.UI.Button)).transform.SetParent(offer.transform, false);
+                return offer;
+            });
+    }
+
+    /// <summary>A UI prefab whose root, with the component, starts hidden until the game opens it.</summary>
+    static void Panel<T>(string path, Action<T> setup = null) where T : Component
+    {
+        Engine.RegisterPrefab(path, () =>
+        {
+            T ui = Build<T>(System.IO.Path.GetFileName(path));
+            if (setup != null)
+                setup(ui);
+            ui.gameObject.SetActive(false);
+            return ui.gameObject;
+        });
+    }
+
+    /// <summary>The component of that type under the object (the one wiring made for a field).</summary>
+    static T Find<T>(Component root) where T : Component
+    {
+        return root.GetComponentInChildren<T>(true);
+    }
+
+    /// <summary>
+    /// Fills a serialized list or array field with count entries, as a scene's inspector would: a child
+    /// object each (named field[i]) for components and GameObjects, a blank asset for art, a new
+    /// instance with its objects wired for a [Serializable] class.
+    /// </summary>
+    public static void Fill(object owner, string field, int count, Transform parent)
+    {
+        FieldInfo f = null;
+        for (Type t = owner.GetType(); t != null && f == null; t = t.BaseType)
+            f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+        Type item = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+        IList list = f.FieldType.IsArray ? (IList)Array.CreateInstance(item, count) : (IList)Activator.CreateInstance(f.FieldType);
+        for (int i = 0; i < count; ++i)
+        {
+            object value = entry(item, string.Format("{0}[{1}]", field, i), parent);
+            if (f.FieldType.IsArray) list[i] = value; else list.Add(value);
+        }
+        f.SetValue(owner, list);
+    }
+
+    static object entry(Type item, string name, Transform parent)
+    {
+        if (item == typeof(GameObject) || typeof(Component).IsAssignableFrom(item))
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            if (item == typeof(GameObject))
+                return go;
+            Component c = go.AddComponent(item);
+            Engine.Wire(c);
+            return c;
+        }
+        if (typeof(UnityEngine.Object).IsAssignableFrom(item))
+        {
+            UnityEngine.Object asset = (UnityEngine.Object)Activator.CreateInstance(item);
+            asset.name = name;
+            return asset;
+        }
+        object obj = Activator.CreateInstance(item, true);
+        GameObject holder = new GameObject(name);
+        holder.transform.SetParent(parent, false);
+        foreach (FieldInfo f in item.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        {
+            bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+            if (serialized && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && f.GetValue(obj) == null)
+                f.SetValue(obj, entry(f.FieldType, f.Name, holder.transform));
+        }
+        return obj;
+    }
+
+    /// <summary>Tab buttons: each tab a pair of objects, [0] shown when on, [1] when off.</summary>
+    static void Tabs(Component ui, params string[] fields)
+    {
+        foreach (string field in fields)
+            Fill(ui, field, 2, ui.transform);
+    }
+
+    static void BuildOutGameScene()
+    {
+        GameObject canvas = Canvas();
+        Build<UnityEngine.EventSystems.EventSystem>("EventSystem");
+        Build<UISoundList>("UISoundList");
+        Build<IconSprList>("IconSprList");
+        OutGameMgr_Temp mgr = Build<OutGameMgr_Temp>("OutGameMgr_Temp", canvas.transform);
+        mgr.Ctr_BattleMatch.gameObject.SetActive(false);
+        foreach (string field in new[] { "List_modeSprite", "List_flagSprite", "List_iconSprite" })
+            Fill(mgr.Ctr_BattleMatch, field, 3, mgr.Ctr_BattleMatch.transform);
     }
 
     /// <summary>An object with the component, its serialized fields wired.</summary>

@@ -7,6 +7,11 @@ namespace UnityEngine
     public class Texture2D : Texture { }
     public class Sprite : Object
     {
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, rect = rect, name = texture == null ? "sprite" : texture.name };
+        }
+
         public Texture2D texture { get; set; }
         public Rect rect { get; set; }
     }

@@ -92,7 +92,7 @@ namespace UnityEngine
                 foreach (Component c in go.components_)
                     c.destroyed_ = true;
             }
-            objects_.Clear(); tickers_.Clear(); start_pending_.Clear(); coroutines_.Clear(); invokes_.Clear(); destroy_queue_.Clear();
+            objects_.Clear(); tickers_.Clear(); touching_.Clear(); start_pending_.Clear(); coroutines_.Clear(); invokes_.Clear(); destroy_queue_.Clear();
             prefabs_.Clear();
             Action ignored;
             while (posted_.TryDequeue(out ignored)) { }
@@ -155,6 +155,7 @@ namespace UnityEngine
                     guard(action);
 
                 run_starts();
+                run_triggers();
                 foreach (Behaviour b in live_behaviours())
                     if (b.on_enabled_ && b.started_ && !b.destroyed_)
                         call(b, "Update");
@@ -282,6 +283,41 @@ namespace UnityEngine
                         found.Add(c);
             }
             return found;
+        }
+
+        internal static List<Collider2D> ActiveColliders()
+        {
+            List<Collider2D> list = new List<Collider2D>();
+            foreach (GameObject go in objects_)
+                if (go.activeInHierarchy)
+                    foreach (Component c in go.components_)
+                        if (c is Collider2D && ((Collider2D)c).enabled_ && !c.destroyed_)
+                            list.Add((Collider2D)c);
+            return list;
+        }
+
+        static readonly HashSet<KeyValuePair<Collider2D, Collider2D>> touching_ = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+
+        /// <summary>OnTriggerEnter2D for each pair that began to overlap this frame (one of them a trigger).</summary>
+        static void run_triggers()
+        {
+            List<Collider2D> all = ActiveColliders();
+            HashSet<KeyValuePair<Collider2D, Collider2D>> now = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+            for (int i = 0; i < all.Count; ++i)
+                for (int j = i + 1; j < all.Count; ++j)
+                {
+                    Collider2D a = all[i], b = all[j];
+                    if ((!a.isTrigger && !b.isTrigger) || a.gameObject == b.gameObject || !a.overlaps(b))
+                        continue;
+                    KeyValuePair<Collider2D, Collider2D> pair = new KeyValuePair<Collider2D, Collider2D>(a, b);
+                    now.Add(pair);
+                    if (touching_.Contains(pair))
+                        continue;
+                    SendMessage(a.gameObject, "OnTriggerEnter2D", b);
+                    SendMessage(b.gameObject, "OnTriggerEnter2D", a);
+                }
+            touching_.Clear();
+            touching_.UnionWith(now);
         }
 
         internal static bool is_live(GameObject go) { return !go.destroyed_ && !go.transform.root.gameObject.template_; }
@@ -708,6 +744,7 @@ namespace UnityEngine
                     }
                     Component added = child(c, f.Name).gameObject.AddComponent(type);
                     f.SetValue(c, added);
+                    placeholder_art(added, f.Name);
                     Wire(added);
                 }
                 else if (!type.IsAbstract && type != typeof(Object))
@@ -717,6 +754,17 @@ namespace UnityEngine
                     f.SetValue(c, asset);
                 }
             }
+        }
+
+        /// <summary>An image's art that the scene would hold is missing: a blank placeholder sprite.</summary>
+        static void placeholder_art(Component c, string name)
+        {
+            UI.Image image = c as UI.Image;
+            if (image != null && image.sprite == null)
+                image.sprite = new Sprite { name = name };
+            SpriteRenderer renderer = c as SpriteRenderer;
+            if (renderer != null && renderer.sprite == null)
+                renderer.sprite = new Sprite { name = name };
         }
 
         static Transform child(Component c, string name)

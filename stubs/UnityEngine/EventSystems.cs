@@ -8,6 +8,7 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
         public GameObject currentSelectedGameObject { get; private set; }
+        public int pixelDragThreshold { get; set; } = 10;
         protected virtual void OnEnable() { current = this; }
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
         public bool IsPointerOverGameObject() { return false; }

@@ -21,3 +21,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() { return new Scene { name = Engine.ActiveScene }; }
     }
 }
+
+// `using UnityEngine.Networking;` names this namespace; nothing in it is used.
+namespace UnityEngine.Networking { internal static class NamespaceMarker { } }

@@ -40,9 +40,43 @@ function new_user(member_id, country) {
   for (const id of [common.TutoReward_Char_1, common.TutoReward_Char_2])
     user.heroes[id] = { char_id: id, stone: 0, health_lv: 1, primary_lv: 1, super_lv: 1 };
   user.rep_hero = common.TutoReward_Char_1;
+  user.league = table('LeagueTable')[0].LeagueID;
+  user.post_cnt = 0; user.trophy_max = 0; user.win_sum = 0; user.league_flag = 0;
+  user.chests = { 1: free_chest(), 2: { chest_id: 1, complete_type: 2, complete_value: 0 } };
+  for (let slot = 3; slot <= 6; ++slot) user.chests[slot] = { chest_id: 0, complete_type: 0, complete_value: '' };
+  user.booster_max = 1000; user.booster_left = 1000; user.bought_packages = [];
+  user.modes = {};
+  for (const mode of table('BattleModeTable')) user.modes[mode.ModeID] = { bonus_gold: 0 };
   users[gsn] = user;
   members[member_id] = gsn;
   return user;
+}
+
+// times the client reads as UTC, in its 14-digit form (yyyyMMddHHmmss)
+function time14(date) { return date.toISOString().replace(/[-:T]/g, '').slice(0, 14); }
+
+// the free chest opens after the chest table's OpenTime (minutes)
+function free_chest() {
+  const chest = table('ChestTable')[0];
+  return { chest_id: chest.ChestID, complete_type: 1, complete_value: time14(new Date(Date.now() + chest.OpenTime * 60000)) };
+}
+
+// the next reset of a battle mode's bonus gold: the mode's CriteriaTime (UTC, HHmmss) every BonusGoldResetTerm hours
+function mode_refresh_time(mode) {
+  const c = mode.CriteriaTime;
+  const now = new Date();
+  const next = new Date(Date.UTC(now.getUTCFullYear(), now.getUTCMonth(), now.getUTCDate(), +c.slice(0, 2), +c.slice(2, 4), +c.slice(4, 6)));
+  while (next <= now) next.setUTCHours(next.getUTCHours() + mode.BonusGoldResetTerm);
+  return time14(next);
+}
+
+function user_info(user) {
+  const total_exp = user.exp;
+  return {
+    nickname: user.nick, rep_hero: user.rep_hero, grade: user.league, level: user.level, gold: user.gold, jewel: user.jewel,
+    exp: total_exp, post_cnt: user.post_cnt, trophy_max: user.trophy_max, trophy_sum: user.trophy, win_sum: user.win_sum,
+    achievement_cnt: 0, quest_cnt: 0, league_flag: user.league_flag,
+  };
 }
 
 function country_of(offset_minutes) {
@@ -55,6 +89,47 @@ const pages = {
     let user = users[req.gsn] || (members[req.memberId] && users[members[req.memberId]]);
     if (!user) user = new_user(req.memberId || '', country_of(req.timezone_offset));
     return ok({ gsn: user.gsn, country: user.country });
+  },
+  check_lobby(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    return ok({
+      user_info: user_info(user),
+      chest_info: Object.keys(user.chests).map((slot) => ({ slot_id: +slot, ...user.chests[slot] })),
+      battle_mode: table('BattleModeTable').map((mode) => ({
+        modeId: mode.ModeID, bonusGold: user.modes[mode.ModeID].bonus_gold, init_time: mode_refresh_time(mode),
+      })),
+    });
+  },
+  shop_getshopinfo(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    return ok({ purchase: user.bought_packages.map(String), booster_gold_max: String(user.booster_max), booster_gold: String(user.booster_left) });
+  },
+  ranking_weekly(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    // ranked by trophies; the week ends next Monday 00:00 UTC
+    const ranked = Object.values(users).sort((a, b) => b.trophy - a.trophy || a.gsn.localeCompare(b.gsn));
+    const now = new Date();
+    const next = new Date(Date.UTC(now.getUTCFullYear(), now.getUTCMonth(), now.getUTCDate() + ((8 - now.getUTCDay()) % 7 || 7)));
+    return ok({
+      next_ranking: time14(next), my_icon: String(user.rep_hero), my_nickname: user.nick,
+      my_rank: String(ranked.indexOf(user) + 1), my_score: String(user.trophy),
+      rank: ranked.slice(0, 100).map((u, i) => ({ rank: String(i + 1), gsn: u.gsn, icon: String(u.rep_hero), nickname: u.nick, score: String(u.trophy) })),
+    });
+  },
+  character_getlist(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    const ids = req.char_id && req.char_id !== '0' ? [+req.char_id] : Object.keys(user.heroes).map(Number);
+    return ok({
+      characterList: ids.filter((id) => user.heroes[id]).map((id) => {
+        const h = user.heroes[id];
+        return JSON.stringify({ char_id: h.char_id, char_lv: 1, skin_id: 0, trophy: 0, stone: h.stone,
+          health_lv: h.health_lv, primary_lv: h.primary_lv, super_lv: h.super_lv });
+      }),
+    });
   },
 };
 

@@ -5,9 +5,9 @@ public class Ctr_Chest : MonoBehaviour
 {
     private enum BoundsSide : int { LeftBottom, Left, LeftTop, Bottom, Top, RightBottom, Right, RightTop }
 
-    public enum ChestState : int { locked, open, hide }; // 상자 상태 값
+    public enum ChestState : int { locked, open, hide, normal = locked }; // 상자 상태 값
     public ChestState NowState = ChestState.locked; // 현재 상자 상태
-    public enum ChestType : int { neutral, alliance, enemy, posion_only, jam_only }; // 상자 종류
+    public enum ChestType : int { neutral, alliance, enemy, posion_only, jam_only, none = neutral, normal = neutral }; // 상자 종류
 
     public ChestType NowChestType = ChestType.neutral;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using SocketIO;
 
 /// <summary>
 /// 서버 통신 관리 (웹 API, 테이블/설정 다운로드). 씬 전환에도 유지된다.
@@ -17,7 +18,12 @@ public class ServerConnectMgr : MonoBehaviour
     /// 개발 서버 로그인 여부
     /// </summary>
     public bool LoginDEV = false;
+
+    /// <summary>
+    /// 개발용 슈퍼 계정 (인게임에서는 SINgoon 으로 읽는다)
+    /// </summary>
     public bool RenreNo = false;
+    public bool SINgoon { get { return RenreNo; } }
 
     /// <summary>
     /// 웹 API 주소 (config 의 api)
@@ -39,6 +45,42 @@ public class ServerConnectMgr : MonoBehaviour
     /// 통신 실패시 재시도 여부
     /// </summary>
     bool net_retry_ = true;
+
+    #region 소켓 (실시간 대전)
+    /// <summary>
+    /// 대전방 유저 정보
+    /// </summary>
+    public class RoomUserInfo
+    {
+        public string gsn;
+        public string nick;
+        public string country;
+        public string chr;
+        public int lv_hp;
+        public int lv_pr;
+        public int lv_sp;
+    }
+
+    /// <summary>
+    /// 대전에서의 내 gsn (싱글 게임이면 비어있다)
+    /// </summary>
+    public string UserGsn = string.Empty;
+    public string NowRoomID = string.Empty;
+    public int NowMapIdx = 0;
+    public bool isTeamA = false;
+    public bool LastGameWin = false;
+    public List<string> List_RoomUserGsn = new List<string>();
+    public List<string> List_AllinceUserGsn = new List<string>();
+    public Dictionary<string, RoomUserInfo> Dic_RoomUserInfo = new Dictionary<string, RoomUserInfo>();
+
+    /// <summary>
+    /// 소켓 연결 시작 / 연결 완료
+    /// </summary>
+    public bool isConnectSIO { get; private set; }
+    public bool isLoginSIO { get; private set; }
+
+    SocketIOComponent socket_ = null;
+    #endregion
 
     public static ServerConnectMgr Instance
     {
@@ -108,6 +150,78 @@ public class ServerConnectMgr : MonoBehaviour
         www.Dispose();
         _callback(true, resp);
     }
+
+    #region 소켓
+    public void SIO_Connect()
+    {
+        if (null == socket_)
+            create_socket();
+        socket_.url = string.Format("http://{0}:{1}", SocketServerIP, SocketServerPort);
+        isConnectSIO = true;
+        socket_.Connect();
+    }
+
+    public void SIO_Close()
+    {
+        if (null != socket_)
+            socket_.Close();
+        isConnectSIO = false;
+        isLoginSIO = false;
+        NowRoomID = string.Empty;
+    }
+
+    public void SIO_AddListener(string _ev, Action<SocketIOEvent> _callback)
+    {
+        if (null == socket_)
+            create_socket();
+        socket_.On(_ev, _callback);
+    }
+
+    public void SIO_RemoveListener(string _ev, Action<SocketIOEvent> _callback)
+    {
+        if (null != socket_)
+            socket_.Off(_ev, _callback);
+    }
+
+    public void SIO_SendEvent(string _ev, JSONObject _data)
+    {
+        if (false == isLoginSIO)
+        {
+            Debug.LogWarningFormat("SIO not connected - {0}", _ev);
+            return;
+        }
+        socket_.Emit(_ev, _data);
+    }
+
+    /// <summary>
+    /// 대전방 안에서만 보내는 이벤트 (HIPASS, HISYNC)
+    /// </summary>
+    public void SIO_SendInGameEvent(string _ev, JSONObject _data)
+    {
+        if (string.IsNullOrEmpty(NowRoomID))
+            return;
+        SIO_SendEvent(_ev, _data);
+    }
+
+    void create_socket()
+    {
+        socket_ = gameObject.AddComponent<SocketIOComponent>();
+        socket_.On("open", on_sio_open);
+        socket_.On("disconnect", on_sio_close);
+        socket_.On("error", on_sio_close);
+    }
+
+    void on_sio_open(SocketIOEvent _ev)
+    {
+        isLoginSIO = true;
+    }
+
+    void on_sio_close(SocketIOEvent _ev)
+    {
+        isConnectSIO = false;
+        isLoginSIO = false;
+    }
+    #endregion
 
     static WWW send(string _url, Dictionary<string, object> _params)
     {

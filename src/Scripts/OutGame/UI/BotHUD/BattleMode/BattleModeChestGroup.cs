@@ -141,7 +141,7 @@ public class BattleModeChestGroup : MonoBehaviour
         else
         {
             // spot up 팝업 오픈
-            OutGameMgr_Temp.inst_.popup_chest_cost.open_ui();
+            OutGameMgr_Temp.inst_.popup_chest_cost.open_ui(true);
             OutGameMgr_Temp.inst_.popup_chest_cost.set_open_data(chest_info);
         }
     }
@@ -267,7 +267,7 @@ public class BattleModeChestGroup : MonoBehaviour
         OutGameMgr_Temp.inst_.ui_battle.chest_group.update_chest_info();
 
         //결과 표시
-        OutGameMgr_Temp.inst_.popup_chest_seq.open_ui();
+        OutGameMgr_Temp.inst_.popup_chest_seq.open_ui(true);
         OutGameMgr_Temp.inst_.popup_chest_seq.set_2x_enable_chest_mode(org_chest_id, data);
     }
 }
