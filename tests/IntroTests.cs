@@ -49,5 +49,12 @@ public class IntroTests : TestEnv
         System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9");
         Assert.False(run_intro("InGameScene_TUTO"));
         Assert.Contains("NETWORK ERROR!", Engine.DumpScreen());
+
+        // OK restarts the game: the quit scene clears the managers and the intro starts again
+        SystemMsg.inst_.on_btn_yes_or_ok_click();
+        Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "QuitScene", 5f));
+        Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "IntroScene", 5f));
+        Assert.Null(JsonTableMgr.inst_);
+        Assert.Equal(0, PlayerPrefs.GetInt("RESTARTGAME", 0));
     }
 }

@@ -121,6 +121,7 @@ public class NetDataMgr
 
     public static void release_instance()
     {
+        if (null == inst_) return;
         inst_.Dic_ChestInfo_ = null;
         inst_.Dic_BattleModeInfo_ = null;
         inst_.Dic_HeroInfo_ = null;
