@@ -83,10 +83,14 @@ namespace DG.Tweening
         /// <summary>A tween of a float from what getter gives when it starts to endValue.</summary>
         internal static Tweener To(object target, Func<float> getter, Action<float> setter, float endValue, float duration)
         {
-            Tweener tw = new Tweener { target_ = target, duration_ = duration };
             float from = 0f;
-            tw.begin_ = () => from = getter();
-            tw.apply_ = p => setter(from + (endValue - from) * p);
+            return Run(target, () => from = getter(), p => setter(from + (endValue - from) * p), duration);
+        }
+
+        /// <summary>A tween that, when its delay is over, calls begin once and then apply with its eased progress (0 to 1).</summary>
+        internal static Tweener Run(object target, Action begin, Action<float> apply, float duration)
+        {
+            Tweener tw = new Tweener { target_ = target, duration_ = duration, begin_ = begin, apply_ = apply };
             tweens_.Add(tw);
             Engine.AddTicker(() => { bool more = tw.tick(); if (!more) tweens_.Remove(tw); return more; });
             return tw;
@@ -143,7 +147,7 @@ namespace DG.Tweening
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
             Vector3 from = Vector3.zero;
-            return DOTween.To(target, () => { from = target.position; return 0f; }, t => target.position = Vector3.Lerp(from, endValue, t), 1f, duration);
+            return DOTween.Run(target, () => from = target.position, t => target.position = Vector3.Lerp(from, endValue, t), duration);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
@@ -155,7 +159,7 @@ namespace DG.Tweening
         {
             Quaternion from = Quaternion.identity;
             Quaternion to = Quaternion.Euler(endValue);
-            return DOTween.To(target, () => { from = target.rotation; return 0f; }, t => target.rotation = t >= 1f ? to : slerp(from, to, t), 1f, duration);
+            return DOTween.Run(target, () => from = target.rotation, t => target.rotation = t >= 1f ? to : slerp(from, to, t), duration);
         }
 
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)

@@ -35,8 +35,5 @@ namespace Firebase.Messaging
     {
         public static event EventHandler<TokenReceivedEventArgs> TokenReceived;
         public static event EventHandler<MessageReceivedEventArgs> MessageReceived;
-
-        /// <summary>Host: whether the game registered its handlers.</summary>
-        public static bool HasHandlers { get { return TokenReceived != null && MessageReceived != null; } }
     }
 }

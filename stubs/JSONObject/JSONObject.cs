@@ -17,16 +17,11 @@ public class JSONObject
     public bool b;
 
     public float f { get { return (float)n; } }
-    public int i { get { return (int)n; } }
-    public long l { get { return (long)n; } }
-    public bool IsNull { get { return type == Type.NULL; } }
     public bool IsArray { get { return type == Type.ARRAY; } }
     public int Count { get { return list == null ? 0 : list.Count; } }
 
     public JSONObject() { }
-    public JSONObject(string json) { copy_from(Create(json)); }
 
-    public static JSONObject Create() { return new JSONObject(); }
     public static JSONObject Create(string val)
     {
         if (string.IsNullOrEmpty(val))
@@ -80,11 +75,6 @@ public class JSONObject
                 break;
         }
         return obj;
-    }
-
-    void copy_from(JSONObject o)
-    {
-        type = o.type; list = o.list; keys = o.keys; str = o.str; n = o.n; b = o.b;
     }
 
     public JSONObject this[string key] { get { return GetField(key); } }

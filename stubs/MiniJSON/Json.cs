@@ -23,11 +23,6 @@ namespace MiniJSON
             }
         }
 
-        public static string Serialize(object obj)
-        {
-            return JsonSerializer.Serialize(obj);
-        }
-
         static object convert(JsonElement e)
         {
             switch (e.ValueKind)

@@ -44,12 +44,10 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static bool isMobilePlatform { get { return false; } }
-        public static bool isEditor { get { return false; } }
         /// <summary>The player's version (the Player may set it).</summary>
         public static string version { get; set; } = "1.0.0";
         public static string productName { get { return "Pocket Heroes Arena"; } }
         public static int targetFrameRate { get; set; } = 60;
-        public static bool runInBackground { get; set; }
 
         /// <summary>The last URL that OpenURL was asked to open.</summary>
         public static string LastOpenedURL { get; private set; }

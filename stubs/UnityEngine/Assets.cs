@@ -45,11 +45,9 @@ namespace UnityEngine
         public void Play(string stateName) { state_ = stateName; Engine.OnAnimatorPlay(this, stateName); }
         public void Play(string stateName, int layer) { Play(stateName); }
         public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
-        public void SetTrigger(string name) { Play(name); }
         public void SetBool(string name, bool value) { }
         public void SetInteger(string name, int value) { }
         public void SetFloat(string name, float value) { }
-        public void Rebind() { }
     }
 
     public sealed class Camera : Behaviour

@@ -215,12 +215,11 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rnd_ = new System.Random();
+        static readonly System.Random rnd_ = new System.Random();
         /// <summary>Ints: min inclusive, max exclusive.</summary>
         public static int Range(int min, int max) { return max <= min ? min : rnd_.Next(min, max); }
         /// <summary>Floats: both inclusive.</summary>
         public static float Range(float min, float max) { return min + (float)rnd_.NextDouble() * (max - min); }
         public static float value { get { return (float)rnd_.NextDouble(); } }
-        public static void InitState(int seed) { rnd_ = new System.Random(seed); }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.PlayerPrefs: kept in PlayerPrefs.json in Application.persistentDataPath;
-// Save writes the file.
+// Stand-in for UnityEngine.PlayerPrefs: kept in PlayerPrefs.json in Application.persistentDataPath,
+// read at the first access (again after Engine.Reset); Save writes the file.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -15,12 +15,11 @@ namespace UnityEngine
         {
             get
             {
-                string path = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
-                if (prefs_ == null || path != loaded_path_)
+                if (prefs_ == null)
                 {
-                    loaded_path_ = path;
-                    prefs_ = File.Exists(path)
-                        ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(path))
+                    loaded_path_ = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+                    prefs_ = File.Exists(loaded_path_)
+                        ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(loaded_path_))
                         : new Dictionary<string, JsonElement>();
                 }
                 return prefs_;
@@ -58,7 +57,8 @@ namespace UnityEngine
 
         public static void Save()
         {
-            File.WriteAllText(loaded_path_ ?? Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(prefs));
+            string json = JsonSerializer.Serialize(prefs);
+            File.WriteAllText(loaded_path_, json);
         }
     }
 }

@@ -13,11 +13,6 @@ namespace UnityEngine.SceneManagement
     {
         public static void LoadScene(string sceneName) { Engine.LoadScene(sceneName); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.LoadScene(sceneName); }
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            Engine.LoadScene(sceneName);
-            return new AsyncOperation { isDone = true };
-        }
         public static Scene GetActiveScene() { return new Scene { name = Engine.ActiveScene }; }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
         public static float time { get { return Engine.time_; } }
         public static float deltaTime { get { return Engine.delta_time_; } }
         public static float unscaledDeltaTime { get { return Engine.unscaled_delta_time_; } }
-        public static float unscaledTime { get { return (float)Engine.realtime; } }
         public static float realtimeSinceStartup { get { return (float)Engine.realtime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get { return Engine.frame_count_; } }
