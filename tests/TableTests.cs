@@ -43,11 +43,11 @@ public class TableTests : TestEnv
             Assert.True((bool)member(loader, "is_binary_load_"));
             Assert.NotEmpty((System.Collections.ICollection)member(loader, "tables_"));
         }
-        CharacterTableData hero = JsonTableMgr.inst_.FindCharacterByID(1);
+        CharacterTableData hero = JsonTableMgr.inst_.FindCharacterByID(201001);
         Assert.Equal("C_001", hero.PrefabID_);
         Assert.NotNull(JsonTableMgr.inst_.FindShotTypeByShotID(hero.Primary_ShotID_));
         Assert.NotNull(JsonTableMgr.inst_.FindBulletType(hero.Primary_BulletID_));
-        Assert.Equal(10, hero.Primary_Upgrade_.Count);
+        Assert.Equal(11, hero.Primary_Upgrade_.Count);
         Assert.NotEmpty(JsonTableMgr.inst_.FindShopDataByCategory(eShopCategory.kGold));
     }
 

@@ -9,6 +9,10 @@ public static class GameRegistry
 {
     public static void RegisterAll()
     {
+        // set by the game's code before use, or optional (tested for null): the scenes leave them unassigned
+        Engine.LeaveUnassigned("Ctr_Chr.OwnerChr", "InGameMgr.Chr_Player", "InGameMgr.Chr_MVP",
+            "Ctr_Bullet.Obj_Bullet_E", "Ctr_Bullet.Obj_EffHit_E", "Ctr_Bullet.Obj_TriggerBullet_E", "Ctr_Bullet.Render_Bullet_E",
+            "Ctr_Bullet.snd_shot", "Ctr_Bullet.snd_area_boom", "Ctr_Bullet.snd_fly");
         Engine.RegisterScene("IntroScene", BuildIntroScene);
         Engine.RegisterPrefab("prefab/out_ui/system_msg", () => Build<SystemMsg>("system_msg").gameObject);
         Engine.RegisterPrefab("TableDataMgr", () => Build<TableDataMgr>("TableDataMgr").gameObject);
@@ -16,7 +20,11 @@ public static class GameRegistry
         Engine.RegisterScene("QuitScene", () => Build<QuitMgr>("QuitMgr"));
         Engine.RegisterScene("OutGameTemp", BuildOutGameScene);
         Panel<UIProfile>("prefab/out_ui/ui_profile", ui => Tabs(ui, "tab_profile_", "tab_post_"));
-        Panel<UILeague>("prefab/out_ui/ui_league", ui => Tabs(ui, "tab_my_league_", "tab_total_league_"));
+        Panel<UILeague>("prefab/out_ui/ui_league", ui =>
+        {
+            Tabs(ui, "tab_my_league_", "tab_total_league_");
+            Give<DefaultLeagueGradeCard, UnityEngine.UI.Image>(ui, "conqured_");
+        });
         Panel<UISetting>("prefab/out_ui/ui_setting", ui => Fill(Find<PopupLanguage>(ui), "lang_items_", 6, ui.transform));
         Panel<UICharacter>("prefab/out_ui/ui_character");
         Panel<UIShop>("prefab/out_ui/ui_shop", ui =>
@@ -39,9 +47,13 @@ public static class GameRegistry
             BattleModeChestGroup chests = Find<BattleModeChestGroup>(ui);
             Fill(chests, "chest_uis_", 4, chests.transform);
         });
-        Panel<PopupChestCostOpen>("prefab/out_ui/popup/pop_chest_cost_open", ui => Fill(ui, "cards_items_", 4, ui.transform));
-        Panel<PopupChestOpenResult>("prefab/out_ui/popup/pop_chest_open_result", ui => Fill(ui, "reward_list_", 4, ui.transform));
-        Panel<PopupChestOpenSequence>("prefab/out_ui/popup/pop_chest_open_sequence");
+        Panel<PopupChestCostOpen>("prefab/out_ui/popup/pop_chest_cost_open", ui => Fill(ui, "cards_items_", 4, ui.transform), true);
+        Panel<PopupChestOpenResult>("prefab/out_ui/popup/pop_chest_open_result", ui =>
+        {
+            Fill(ui, "reward_list_", 4, ui.transform);
+            Give<PopupChestOpenResult, UnityEngine.UI.Button>(ui, "btn_ad_view_");
+        }, true);
+        Panel<PopupChestOpenSequence>("prefab/out_ui/popup/pop_chest_open_sequence", null, true);
         Panel<PopupReview>("prefab/out_ui/popup/popup_review");
         Panel<PopupNewsMoreGame>("prefab/out_ui/popup/pop_news_more", ui => Tabs(ui, "tab_news_", "tab_more_game_"));
         Panel<PopupQuestAchieve>("prefab/out_ui/popup/pop_quest_achieve", ui => Tabs(ui, "tab_quest_", "tab_achieve_"));
@@ -62,15 +74,18 @@ public static class GameRegistry
             });
     }
 
-    /// <summary>A UI prefab whose root, with the component, starts hidden until the game opens it.</summary>
-    static void Panel<T>(string path, Action<T> setup = null) where T : Component
+    /// <summary>
+    /// A UI prefab whose root, with the component, starts hidden until the game opens it; one whose
+    /// Awake hides it is saved active (Awake runs at Instantiate and hides it).
+    /// </summary>
+    static void Panel<T>(string path, Action<T> setup = null, bool saved_active = false) where T : Component
     {
         Engine.RegisterPrefab(path, () =>
         {
             T ui = Build<T>(System.IO.Path.GetFileName(path));
             if (setup != null)
                 setup(ui);
-            ui.gameObject.SetActive(false);
+            ui.gameObject.SetActive(saved_active);
             return ui.gameObject;
         });
     }
@@ -131,6 +146,18 @@ public static class GameRegistry
         return obj;
     }
 
+    /// <summary>The component that the code takes from the object in each T's field (a wired child is a plain object).</summary>
+    static void Give<T, C>(Component root, string field) where T : Component where C : Component
+    {
+        FieldInfo f = typeof(T).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        foreach (T owner in root.GetComponentsInChildren<T>(true))
+        {
+            GameObject go = (GameObject)f.GetValue(owner);
+            if (go.GetComponent<C>() == null)
+                go.AddComponent<C>();
+        }
+    }
+
     /// <summary>Tab buttons: each tab a pair of objects, [0] shown when on, [1] when off.</summary>
     static void Tabs(Component ui, params string[] fields)
     {
@@ -148,6 +175,7 @@ public static class GameRegistry
         mgr.Ctr_BattleMatch.gameObject.SetActive(false);
         foreach (string field in new[] { "List_modeSprite", "List_flagSprite", "List_iconSprite" })
             Fill(mgr.Ctr_BattleMatch, field, 3, mgr.Ctr_BattleMatch.transform);
+        Give<DefaultLeagueGradeCard, UnityEngine.UI.Image>(mgr, "conqured_");
     }
 
     /// <summary>An object with the component, its serialized fields wired.</summary>

@@ -718,14 +718,14 @@ namespace UnityEngine
         /// <summary>
         /// Stands in for a scene's serialized references: each null field marked [SerializeField], or
         /// public (not [HideInInspector] or [NonSerialized]), whose type derives from UnityEngine.Object,
-        /// gets a child object named after the field, wired the same way. A project component of that
-        /// type already built in the same scene (or prefab) is reused.
+        /// gets its own child object named after the field, wired the same way. An object already built is
+        /// reused only to end a cycle: the owner, or one of its ancestors, has a component of the field's type.
         /// </summary>
         public static void Wire(Component c)
         {
             foreach (FieldInfo f in serialized_fields(c.GetType()))
             {
-                if (!typeof(Object).IsAssignableFrom(f.FieldType) || !ReferenceEquals(f.GetValue(c), null))
+                if (!typeof(Object).IsAssignableFrom(f.FieldType) || !ReferenceEquals(f.GetValue(c), null) || unassigned_.Contains(f.DeclaringType.Name + "." + f.Name))
                     continue;
                 Type type = f.FieldType;
                 if (type == typeof(GameObject))
@@ -756,6 +756,14 @@ namespace UnityEngine
             }
         }
 
+        static readonly HashSet<string> unassigned_ = new HashSet<string>();
+
+        /// <summary>
+        /// Host: fields ("Type.field") that the scenes leave unassigned: the game's own code assigns
+        /// them before reading them, or tests them for null as optional. Wiring leaves them null.
+        /// </summary>
+        public static void LeaveUnassigned(params string[] fields) { unassigned_.UnionWith(fields); }
+
         /// <summary>An image's art that the scene would hold is missing: a blank placeholder sprite.</summary>
         static void placeholder_art(Component c, string name)
         {
@@ -774,34 +782,14 @@ namespace UnityEngine
             return go.transform;
         }
 
+        /// <summary>The owner or an ancestor of it with a component of that type: the end of a cycle.</summary>
         static Component find_built(Component c, Type type)
         {
-            GameObject root = c.transform.root.gameObject;
-            Component found = root.GetComponentInChildrenOfType(type);
-            if (found != null)
-                return found;
-            if (root.template_)
-                return null;
-            foreach (GameObject go in objects_)
-                if (go.scene_ == root.scene_ && go.transform.parent == null)
-                {
-                    found = go.GetComponentInChildrenOfType(type);
-                    if (found != null)
-                        return found;
-                }
-            return null;
-        }
-
-        internal static Component GetComponentInChildrenOfType(this GameObject go, Type type)
-        {
-            Component c = go.GetComponent(type);
-            if (c != null)
-                return c;
-            foreach (Transform child in go.transform.children_)
+            for (Transform t = c.transform; t != null; t = t.parent)
             {
-                c = child.gameObject.GetComponentInChildrenOfType(type);
-                if (c != null)
-                    return c;
+                Component found = t.gameObject.GetComponent(type);
+                if (found != null)
+                    return found;
             }
             return null;
         }

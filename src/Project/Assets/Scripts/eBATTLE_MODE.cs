@@ -4,6 +4,6 @@
 public enum eBATTLE_MODE
 {
     kJewel = 1,
-    kBattleRoyal = 2,
-    kDefence = 3,
+    kDefence = 2,
+    kBattleRoyal = 3,
 }
