@@ -3,17 +3,6 @@ using Xunit;
 
 public class LobbyTests : TestEnv
 {
-    /// <summary>From IntroScene with the tutorial done, until the lobby shows the battle modes.</summary>
-    static OutGameMgr_Temp run_to_lobby()
-    {
-        PlayerPrefs.SetInt("TUTO", 1);
-        PlayerPrefs.SetInt("PlayTotorial", 1);
-        Engine.LoadScene("IntroScene");
-        Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "OutGameTemp" && OutGameMgr_Temp.inst_ != null
-            && OutGameMgr_Temp.inst_.ui_battle.gameObject.activeSelf && !SystemMsg.inst_.gameObject.activeSelf, 20f));
-        return OutGameMgr_Temp.inst_;
-    }
-
     [Fact]
     public void lobby_opens_with_the_servers_user_data()
     {

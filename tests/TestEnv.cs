@@ -36,6 +36,21 @@ public abstract class TestEnv : IDisposable
         GameRegistry.RegisterAll();
     }
 
+    /// <summary>From IntroScene with the tutorials done (or, _new_user, the lobby's chest and play tutorials to come), until the lobby shows the battle modes.</summary>
+    protected static OutGameMgr_Temp run_to_lobby(bool _new_user = false)
+    {
+        PlayerPrefs.SetInt("TUTO", 1);
+        if (!_new_user)
+        {
+            PlayerPrefs.SetInt("PlayTotorial", 1);
+            PlayerPrefs.SetInt("Chest1Tutorial", 1);
+        }
+        Engine.LoadScene("IntroScene");
+        Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "OutGameTemp" && OutGameMgr_Temp.inst_ != null
+            && OutGameMgr_Temp.inst_.ui_battle.gameObject.activeSelf && !SystemMsg.inst_.gameObject.activeSelf, 20f));
+        return OutGameMgr_Temp.inst_;
+    }
+
     public static string RepoRoot
     {
         get

@@ -53,7 +53,16 @@ public static class GameRegistry
             Fill(ui, "reward_list_", 4, ui.transform);
             Give<PopupChestOpenResult, UnityEngine.UI.Button>(ui, "btn_ad_view_");
         }, true);
-        Panel<PopupChestOpenSequence>("prefab/out_ui/popup/pop_chest_open_sequence", null, true);
+        Panel<PopupChestOpenSequence>("prefab/out_ui/popup/pop_chest_open_sequence", ui =>
+        {
+            // the chest's and the card's animators carry ChestAniEvent, which passes their clips' events on
+            foreach (Animator animator in ui.GetComponentsInChildren<Animator>(true))
+                Engine.Wire(animator.gameObject.AddComponent<ChestAniEvent>());
+        }, true);
+        Engine.RegisterClip("start", 0.5f, "on_chest_start_complete");
+        Engine.RegisterClip("chest_touch", 0.5f, "on_chest_open_touch_complete");
+        Engine.RegisterClip("open_touch", 0.3f, "on_chest_open_touch_complete");
+        Engine.RegisterClip("run", 0.3f, "on_card_ani_complete");
         Panel<PopupReview>("prefab/out_ui/popup/popup_review");
         Panel<PopupNewsMoreGame>("prefab/out_ui/popup/pop_news_more", ui => Tabs(ui, "tab_news_", "tab_more_game_"));
         Panel<PopupQuestAchieve>("prefab/out_ui/popup/pop_quest_achieve", ui => Tabs(ui, "tab_quest_", "tab_achieve_"));
@@ -63,7 +72,7 @@ public static class GameRegistry
         Panel<PopupBattleModeHeroSelect>("prefab/out_ui/popup/pop_battle_hero_select");
         Panel<PopupHeroDetail>("prefab/out_ui/popup/pop_hero_detail");
         Panel<PopupHeroUpgrade>("prefab/out_ui/popup/pop_hero_upgrade", ui => Fill(ui, "level_contetns_", 3, ui.transform));
-        Panel<ChestUITutorial>("prefab/out_ui/chest_tutorial");
+        Panel<ChestUITutorial>("prefab/out_ui/chest_tutorial", ui => Fill(ui, "pop_cards_items_", 4, ui.transform));
         foreach (string package in new[] { "package_starter", "package_hero" })
             Engine.RegisterPrefab("prefab/out_ui/package/" + package, () =>
             {

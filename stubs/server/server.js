@@ -42,8 +42,10 @@ function new_user(member_id, country) {
   user.rep_hero = common.TutoReward_Char_1;
   user.league = table('LeagueTable')[0].LeagueID;
   user.post_cnt = 0; user.trophy_max = 0; user.win_sum = 0; user.league_flag = 0;
-  user.chests = { 1: free_chest(), 2: { chest_id: 1, complete_type: 2, complete_value: 0 } };
+  user.chests = { 1: free_chest(), 2: play_chest() };
   for (let slot = 3; slot <= 6; ++slot) user.chests[slot] = { chest_id: 0, complete_type: 0, complete_value: '' };
+  user.chests[3].chest_id = table('ChestTable')[0].ChestID;   // the first chest, locked: the chest tutorial unlocks it
+  user.free_ad_opens = 0;
   user.booster_max = 1000; user.booster_left = 1000; user.bought_packages = [];
   user.modes = {};
   for (const mode of table('BattleModeTable')) user.modes[mode.ModeID] = { bonus_gold: 0 };
@@ -59,6 +61,56 @@ function time14(date) { return date.toISOString().replace(/[-:T]/g, '').slice(0,
 function free_chest() {
   const chest = table('ChestTable')[0];
   return { chest_id: chest.ChestID, complete_type: 1, complete_value: time14(new Date(Date.now() + chest.OpenTime * 60000)) };
+}
+
+// the play chest (ChestType 2) opens after OpenTime games
+function play_chest() {
+  return { chest_id: table('ChestTable').find((c) => c.ChestType === 2).ChestID, complete_type: 2, complete_value: 0 };
+}
+
+function parse14(s) {
+  return new Date(Date.UTC(+s.slice(0, 4), +s.slice(4, 6) - 1, +s.slice(6, 8), +s.slice(8, 10), +s.slice(10, 12), +s.slice(12, 14)));
+}
+
+function rand_int(min, max) { return min + Math.floor(Math.random() * (max - min + 1)); }
+
+// rates are out of 10000
+function chance(rate) { return Math.random() * 10000 < rate; }
+
+function pick_weighted(rows, weight) {
+  let total = rows.reduce((sum, r) => sum + weight(r), 0);
+  let roll = Math.random() * total;
+  for (const r of rows) if ((roll -= weight(r)) < 0) return r;
+  return rows[rows.length - 1];
+}
+
+function add_hero_stone(user, id, count) {
+  if (!user.heroes[id]) user.heroes[id] = { char_id: id, stone: 0, health_lv: 1, primary_lv: 1, super_lv: 1 };
+  user.heroes[id].stone += count;
+}
+
+// a chest's reward rolled from ChestTable and ChestCharacterRateTable, given to the user; the fields the chest sequence reads
+function open_chest_reward(user, chest_id) {
+  const chest = table('ChestTable').find((c) => c.ChestID === chest_id);
+  const gold = chance(chest.GetGoldRate) ? rand_int(chest.Gold_Min, chest.Gold_Max) : 0;
+  const jewel = chance(chest.GetJewelRate) ? rand_int(chest.Jewel_Min, chest.Jewel_Max) : 0;
+  user.gold += gold; user.jewel += jewel;
+  const heroes = table('CharacterTable');
+  const rates = table('ChestCharacterRateTable').filter((r) => r.ChestID === chest_id);
+  const cards = {};
+  ['CommonCard', 'RareCard', 'EpicCard', 'LegendCard'].forEach((grade, tier) => {
+    const count = chance(chest[grade + '_Rate']) ? rand_int(chest[grade + '_Min'], chest[grade + '_Max']) : 0;
+    const pool = rates.filter((r) => (heroes.find((h) => h.CharacterID === r.CharacterID) || {}).Tier === tier + 1);
+    if (count <= 0 || pool.length === 0) return;
+    const id = pick_weighted(pool, (r) => r.DropRate).CharacterID;
+    cards[id] = (cards[id] || 0) + count;
+  });
+  let seq = Date.now();
+  const card = Object.keys(cards).map((id) => {
+    add_hero_stone(user, +id, cards[id]);
+    return { id: String(id), count: String(cards[id]), curCount: String(user.heroes[id].stone), cSeq: String(++seq) };
+  });
+  return { gold: String(gold), curGold: String(user.gold), gSeq: String(++seq), jewel: String(jewel), curJewel: String(user.jewel), jSeq: String(++seq), card };
 }
 
 // the next reset of a battle mode's bonus gold: the mode's CriteriaTime (UTC, HHmmss) every BonusGoldResetTerm hours
@@ -132,6 +184,66 @@ const pages = {
     });
   },
 };
+
+Object.assign(pages, {
+  chest_unlock(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    const slot = user.chests[req.slot_id];
+    if (!slot || +req.slot_id < 3 || slot.chest_id <= 0 || slot.complete_type !== 0) return fail(ERR_STATE);
+    if (Object.keys(user.chests).some((id) => +id >= 3 && user.chests[id].complete_type === 1 && parse14(user.chests[id].complete_value) > new Date())) return fail(ERR_STATE);
+    const chest = table('ChestTable').find((c) => c.ChestID === slot.chest_id);
+    slot.complete_type = 1;
+    slot.complete_value = time14(new Date(Date.now() + chest.OpenTime * 60000));
+    return ok({ slot_id: req.slot_id, chest_id: String(slot.chest_id), completeValue: slot.complete_value });
+  },
+  chest_adtime(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    const slot = user.chests[req.slot_id];
+    if (!slot || slot.complete_type !== 1 || slot.ad_cut) return fail(ERR_STATE);
+    slot.ad_cut = true;
+    const cut = table('CommonTable')[0].AdChestTimeCut * 60000;
+    slot.complete_value = time14(new Date(Math.max(Date.now(), parse14(slot.complete_value).getTime() - cut)));
+    return ok({ slot_id: req.slot_id, completeValue: slot.complete_value });
+  },
+  chest_open(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    const id = +req.slot_id;
+    const slot = user.chests[id];
+    if (!slot || slot.chest_id <= 0) return fail(ERR_STATE);
+    const chest = table('ChestTable').find((c) => c.ChestID === slot.chest_id);
+    const now = new Date();
+    const time_over = slot.complete_type === 1 && parse14(slot.complete_value) <= now;
+    if (req.nowYN === 'Y' && id >= 3) {
+      // opened now for jewels: a locked chest by its open time, a running one by the minutes left
+      const cost = slot.complete_type === 0 ? Math.max(1, Math.floor(chest.OpenTime / 10))
+        : Math.floor(Math.max(0, parse14(slot.complete_value) - now) / 600000) + 1;
+      if (user.jewel < cost) return fail(ERR_MONEY);
+      user.jewel -= cost;
+    } else if (!(time_over || (id === 1 && slot.complete_type === 3) || (id === 2 && slot.complete_value >= chest.OpenTime))) {
+      return fail(ERR_STATE);
+    }
+    const reward = open_chest_reward(user, slot.chest_id);
+    let ad = 0;
+    if (id === 1) {
+      // the free chest comes back after its time, or, by CommonTable's rate and count, at once for an ad
+      const common = table('CommonTable')[0];
+      if (slot.complete_type === 3) ++user.free_ad_opens;
+      ad = user.free_ad_opens < common.FreeChestAdOpenCount && Math.random() * 100 < common.FreeChestAdOpenRate ? 1 : 0;
+      user.chests[1] = ad ? { chest_id: slot.chest_id, complete_type: 3, complete_value: '' } : free_chest();
+    } else if (id === 2) {
+      user.chests[2] = play_chest();
+    } else {
+      user.chests[id] = { chest_id: 0, complete_type: 0, complete_value: '' };
+    }
+    return ok({ slot_id: String(id), chest_id: String(user.chests[id].chest_id), ad: String(ad), ...reward });
+  },
+});
+
+const ERR_STATE = 310;   // the item is not in a state to do that
+const ERR_MONEY = 311;   // not enough gold or jewels
 
 function ok(data) { return { result: 'success', data }; }
 function fail(code) { return { result: 'fail', data: { code: String(code) } }; }
