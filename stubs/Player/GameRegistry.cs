@@ -30,7 +30,7 @@ public static class GameRegistry
         Panel<UIShop>("prefab/out_ui/ui_shop", ui =>
         {
             Fill(Find<ShopTodayGroup>(ui), "shop_datas_", 4, ui.transform);
-            Fill(Find<ShopGoldGroup>(ui), "item_list_", 3, ui.transform);
+            Fill(Find<ShopGoldGroup>(ui), "item_list_", 4, ui.transform);
             Fill(Find<ShopJewelGroup>(ui), "item_list_", 3, ui.transform);
             Fill(Find<ShopChestGroup>(ui), "chest_list_", 3, ui.transform);
         });
@@ -76,10 +76,10 @@ public static class GameRegistry
         foreach (string package in new[] { "package_starter", "package_hero" })
             Engine.RegisterPrefab("prefab/out_ui/package/" + package, () =>
             {
-                // a package offer: its buy button calls UIShop.on_package_buy_click
-                GameObject offer = new GameObject(package);
+                // a package offer: its buy button calls ShopPackageGroup.on_btn_package_click, which passes it to UIShop
+                ShopPackageGroup offer = Build<ShopPackageGroup>(package);
                 new GameObject("btn_buy", typeof(UnityEngine.UI.Button)).transform.SetParent(offer.transform, false);
-                return offer;
+                return offer.gameObject;
             });
     }
 

@@ -242,6 +242,29 @@ Object.assign(pages, {
   },
 });
 
+// ShopTable's MoneyType: 5 gold, 6 jewels (1 is the store's real money: not sold here)
+const MONEY_FIELD = { 5: 'gold', 6: 'jewel' };
+
+Object.assign(pages, {
+  shop_buyitem(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    const product = table('ShopTable').find((p) => p.ProductID === +req.product_id);
+    const money = product && MONEY_FIELD[product.MoneyType];
+    if (!money || !product.IsActive) return fail(ERR_STATE);
+    if (user[money] < product.Price) return fail(ERR_MONEY);
+    user[money] -= product.Price;
+    const answer = { remain_value: String(user[money]), item_id: String(product.ItemID), item_count: String(product.ItemCount) };
+    if (product.ProductID === GOLD_DOUBLER_ID) user.booster_max += product.ItemCount;
+    else if (product.ItemType === 1) add_hero_stone(user, product.ItemID, product.ItemCount);
+    else if (product.ItemType === 5) user.gold += product.ItemCount;
+    else if (product.ItemType === 6) user.jewel += product.ItemCount;
+    else if (product.ItemType === 2) return ok({ ...answer, ...open_chest_reward(user, product.ItemID) });
+    return ok(answer);
+  },
+});
+
+const GOLD_DOUBLER_ID = 500001;
 const ERR_STATE = 310;   // the item is not in a state to do that
 const ERR_MONEY = 311;   // not enough gold or jewels
 

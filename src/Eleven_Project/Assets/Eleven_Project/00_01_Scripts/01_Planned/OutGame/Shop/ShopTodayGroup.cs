@@ -155,6 +155,9 @@ public class ShopTodayGroup : MonoBehaviour
         string refresh_str = PlayerPrefs.GetString("TodayRefresh", string.Empty);
         next_refresh_time_ = System.DateTime.ParseExact(refresh_str, Const.TIME_14_FORMAT, AppUtil.KR_Format);
 
+        List<ShopTableData> refresh_li = JsonTableMgr.inst_.FindShopDataByCategory(eShopCategory.kShopRefresh);
+        tbl_shop_refresh_ = refresh_li[0];
+
         // 슬롯의 갯수 만큼 돌자.
         int today_id = 0;
         int today_bought = 0;
@@ -172,8 +175,6 @@ public class ShopTodayGroup : MonoBehaviour
             shop_datas_[i].set_data(i, tbl_shop, today_bought > 0 ? true : false);
         }
 
-        List<ShopTableData> refresh_li = JsonTableMgr.inst_.FindShopDataByCategory(eShopCategory.kShopRefresh);
-        tbl_shop_refresh_ = refresh_li[0];
     }
 
     #region Button Event.
