@@ -71,7 +71,16 @@ public static class GameRegistry
         Panel<PopupModeDefence>("prefab/out_ui/popup/pop_mode_team_defense");
         Panel<PopupBattleModeHeroSelect>("prefab/out_ui/popup/pop_battle_hero_select");
         Panel<PopupHeroDetail>("prefab/out_ui/popup/pop_hero_detail");
-        Panel<PopupHeroUpgrade>("prefab/out_ui/popup/pop_hero_upgrade", ui => Fill(ui, "level_contetns_", 3, ui.transform));
+        Panel<PopupHeroUpgrade>("prefab/out_ui/popup/pop_hero_upgrade", ui =>
+        {
+            Fill(ui, "level_contetns_", 3, ui.transform);
+            // each stat's level marks: one a level of CharacterUpgradeTable (levels 1 to 10)
+            foreach (PopupHeroUpgrade.UpgradeContents contents in ui.GetType().GetField("level_contetns_", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui) as System.Collections.IList)
+            {
+                Fill(contents, "level_list_", 10, ui.transform);
+                Fill(contents, "level_effect_list_", 10, ui.transform);
+            }
+        });
         Panel<ChestUITutorial>("prefab/out_ui/chest_tutorial", ui => Fill(ui, "pop_cards_items_", 4, ui.transform));
         foreach (string package in new[] { "package_starter", "package_hero" })
             Engine.RegisterPrefab("prefab/out_ui/package/" + package, () =>

@@ -178,7 +178,7 @@ const pages = {
     return ok({
       characterList: ids.filter((id) => user.heroes[id]).map((id) => {
         const h = user.heroes[id];
-        return JSON.stringify({ char_id: h.char_id, char_lv: 1, skin_id: 0, trophy: 0, stone: h.stone,
+        return JSON.stringify({ char_id: h.char_id, char_lv: hero_level(h), skin_id: 0, trophy: 0, stone: h.stone,
           health_lv: h.health_lv, primary_lv: h.primary_lv, super_lv: h.super_lv });
       }),
     });
@@ -261,6 +261,31 @@ Object.assign(pages, {
     else if (product.ItemType === 6) user.jewel += product.ItemCount;
     else if (product.ItemType === 2) return ok({ ...answer, ...open_chest_reward(user, product.ItemID) });
     return ok(answer);
+  },
+});
+
+// a hero's level: its lowest stat level (NetDataMgr.GetLowestHeroLevel)
+function hero_level(h) { return Math.min(h.health_lv, h.primary_lv, h.super_lv); }
+
+const SKILL_FIELDS = ['health_lv', 'primary_lv', 'super_lv'];   // skill_type 0 health, 1 primary, 2 super
+
+Object.assign(pages, {
+  character_upgradeskill(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    const hero = user.heroes[req.char_id];
+    const field = SKILL_FIELDS[+req.skill_type];
+    if (!hero || !field) return fail(ERR_STATE);
+    const tier = table('CharacterTable').find((c) => c.CharacterID === hero.char_id).Tier;
+    // the cost of reaching a level stands in that level's row
+    const next = table('CharacterUpgradeTable').find((u) => u.Tier === tier && u.Level === hero[field] + 1);
+    if (!next) return fail(ERR_STATE);
+    if (user.gold < next.Upgrade_Gold || hero.stone < next.Upgrade_HeroStone) return fail(ERR_MONEY);
+    user.gold -= next.Upgrade_Gold;
+    hero.stone -= next.Upgrade_HeroStone;
+    hero[field] += 1;
+    return ok({ char_id: String(hero.char_id), remain_value: String(user.gold), remain_stone: String(hero.stone),
+      char_lv: String(hero_level(hero)), skill_type: String(req.skill_type), skill_value: String(hero[field]) });
   },
 });
 

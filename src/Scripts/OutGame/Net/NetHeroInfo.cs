@@ -7,13 +7,13 @@ using System.Collections.Generic;
 public class NetHeroInfo
 {
     public int char_id_;
-    public int char_lv_;
+    public int char_lv_ = 1;      // 새 영웅은 레벨 1 (서버와 같음)
     public int skin_id_;
     public int trophy_;     // 캐릭터 트로피
     public int stone_;
-    public int health_lv_;
-    public int primary_lv_;
-    public int super_lv_;
+    public int health_lv_ = 1;
+    public int primary_lv_ = 1;
+    public int super_lv_ = 1;
 
     public NetHeroInfo() { }
 
