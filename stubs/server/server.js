@@ -289,6 +289,22 @@ Object.assign(pages, {
   },
 });
 
+Object.assign(pages, {
+  // a battle mode's entry fee (BattleModeTable EntryFeeType 5 gold, 6 jewels), taken before the game
+  game_entryfee(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    const mode = table('BattleModeTable').find((m) => m.ModeID === +req.mode);
+    if (!mode) return fail(ERR_STATE);
+    const money = MONEY_FIELD[mode.EntryFeeType];
+    if (money) {
+      if (user[money] < mode.EntryFee) return fail(ERR_MONEY);
+      user[money] -= mode.EntryFee;
+    }
+    return ok({ mode: String(mode.ModeID), curMoneyType: String(mode.EntryFeeType), curMoney: String(money ? user[money] : 0) });
+  },
+});
+
 const GOLD_DOUBLER_ID = 500001;
 const ERR_STATE = 310;   // the item is not in a state to do that
 const ERR_MONEY = 311;   // not enough gold or jewels
@@ -297,12 +313,12 @@ function ok(data) { return { result: 'success', data }; }
 function fail(code) { return { result: 'fail', data: { code: String(code) } }; }
 
 // ------------------------------------------------------------------ http
-function config(base) {
+function config(base, port) {
   const values = JSON.parse(fs.readFileSync(CONFIG_FILE, 'utf8'));
   const tabledata = {};
   TABLE_NAMES.forEach((n) => { tabledata[n] = values.tabledata && values.tabledata[n] !== undefined ? values.tabledata[n] : 1; });
   return {
-    api: base + '/api', host: '127.0.0.1', port: String(PORT),
+    api: base + '/api', host: '127.0.0.1', port: String(port),
     maintenance: JSON.stringify(values.maintenance), version: values.version,
     moregame_turn: String(values.moregame_turn), interad_turn: String(values.interad_turn), review_turn: String(values.review_turn),
     coupon: String(values.coupon), tabledata: JSON.stringify(tabledata),
@@ -318,7 +334,7 @@ const server = http.createServer((req, res) => {
   const url = new URL(req.url, 'http://127.0.0.1');
   const base = 'http://127.0.0.1:' + server.address().port;
   let m;
-  if ((m = /^\/PocketHeroesArena\/(DEV|LIVE)\/mph_config\.json$/.exec(url.pathname))) return send(res, 200, config(base));
+  if ((m = /^\/PocketHeroesArena\/(DEV|LIVE)\/mph_config\.json$/.exec(url.pathname))) return send(res, 200, config(base, server.address().port));
   if ((m = /^\/PocketHeroesArena\/(DEV|LIVE)\/JSON(\w+)\.json$/.exec(url.pathname))) {
     if (!TABLE_NAMES.includes(m[2])) return send(res, 404, { error: 'no table ' + m[2] });
     return send(res, 200, fs.readFileSync(path.join(TABLE_DIR, 'JSON' + m[2] + '.json'), 'utf8'));
@@ -337,6 +353,55 @@ const server = http.createServer((req, res) => {
     return;
   }
   send(res, 404, { error: 'not found' });
+});
+
+// ------------------------------------------------------------------ realtime (socket.io)
+const { Server } = require('socket.io');
+const io = new Server(server);
+const MATCH_GATHER_MS = 500;     // how long a match waits for more players once two are queued
+const MATCH_TIMEOUT_MS = 5000;   // a player still alone then gets MATCH_TIMEOUT (and plays with bots)
+const queues = {};               // channelno (the battle mode) -> [{ socket, gsn, char_id }]
+let next_room = 1;
+
+function room_user(entry) {
+  const user = users[entry.gsn] || {};
+  const hero = (user.heroes && user.heroes[entry.char_id]) || { health_lv: 1, primary_lv: 1, super_lv: 1 };
+  return { gsn: entry.gsn, nickname: user.nick || entry.gsn, country: user.country || 'US', char_id: entry.char_id,
+    health_lv: hero.health_lv, primary_lv: hero.primary_lv, super_lv: hero.super_lv };
+}
+
+function leave_queue(socket) {
+  for (const channel of Object.keys(queues)) queues[channel] = queues[channel].filter((e) => e.socket !== socket);
+}
+
+function try_match(channel) {
+  const queue = queues[channel] || [];
+  if (queue.length < 2) return;
+  const mode = table('BattleModeTable').find((m) => m.ModeID === channel) || { EntryMemberCount: 2 };
+  const players = queue.splice(0, mode.EntryMemberCount);
+  const info = { roomid: 'room' + next_room++, map_idx: Math.floor(Math.random() * 3), userlist: players.map(room_user) };
+  for (const p of players) { clearTimeout(p.timer); p.socket.emit('MATCH_INFO', info); }
+  console.log('match', channel, info.roomid, players.map((p) => p.gsn).join(','));
+}
+
+io.on('connection', (socket) => {
+  socket.on('MATCH_REQUEST', (req) => {
+    leave_queue(socket);
+    const channel = Number(req.channelno);
+    const entry = { socket, gsn: String(req.gsn), char_id: Number(req.char_selection) };
+    (queues[channel] = queues[channel] || []).push(entry);
+    entry.timer = setTimeout(() => {
+      if (!(queues[channel] || []).includes(entry)) return;
+      leave_queue(socket);
+      socket.emit('MATCH_TIMEOUT', { gsn: entry.gsn });
+    }, MATCH_TIMEOUT_MS);
+    if (queues[channel].length === 2) setTimeout(() => try_match(channel), MATCH_GATHER_MS);
+  });
+  socket.on('MATCH_CANCEL', (req) => {
+    leave_queue(socket);
+    socket.emit('MATCH_CANCEL', req || {});
+  });
+  socket.on('disconnect', () => leave_queue(socket));
 });
 
 server.listen(PORT, '127.0.0.1', () => console.log('stand-in server on http://127.0.0.1:' + server.address().port));
