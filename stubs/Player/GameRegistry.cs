@@ -19,7 +19,11 @@ public static class GameRegistry
 
         Engine.RegisterScene("QuitScene", () => Build<QuitMgr>("QuitMgr"));
         Engine.RegisterScene("OutGameTemp", BuildOutGameScene);
-        Panel<UIProfile>("prefab/out_ui/ui_profile", ui => Tabs(ui, "tab_profile_", "tab_post_"));
+        Panel<UIProfile>("prefab/out_ui/ui_profile", ui =>
+        {
+            Tabs(ui, "tab_profile_", "tab_post_");
+            Fill(Find<PostDetail>(ui), "post_items_", 4, ui.transform);
+        });
         Panel<UILeague>("prefab/out_ui/ui_league", ui =>
         {
             Tabs(ui, "tab_my_league_", "tab_total_league_");

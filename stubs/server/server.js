@@ -46,6 +46,7 @@ function new_user(member_id, country) {
   for (let slot = 3; slot <= 6; ++slot) user.chests[slot] = { chest_id: 0, complete_type: 0, complete_value: '' };
   user.chests[3].chest_id = table('ChestTable')[0].ChestID;   // the first chest, locked: the chest tutorial unlocks it
   user.free_ad_opens = 0;
+  user.posts = [];
   user.booster_max = 1000; user.booster_left = 1000; user.bought_packages = [];
   user.modes = {};
   for (const mode of table('BattleModeTable')) user.modes[mode.ModeID] = { bonus_gold: 0 };
@@ -126,7 +127,7 @@ function user_info(user) {
   const total_exp = user.exp;
   return {
     nickname: user.nick, rep_hero: user.rep_hero, grade: user.league, level: user.level, gold: user.gold, jewel: user.jewel,
-    exp: total_exp, post_cnt: user.post_cnt, trophy_max: user.trophy_max, trophy_sum: user.trophy, win_sum: user.win_sum,
+    exp: total_exp, post_cnt: user.posts.length, trophy_max: user.trophy_max, trophy_sum: user.trophy, win_sum: user.win_sum,
     achievement_cnt: 0, quest_cnt: 0, league_flag: user.league_flag,
   };
 }
@@ -305,6 +306,115 @@ Object.assign(pages, {
   },
 });
 
+// ------------------------------------------------------------------ profile, mailbox, coupons
+let next_post = 1;
+
+// a mail to the user: PostMessageTable's message (locale_id) with its attachments [{item_type, item_id, item_cnt}]
+function send_post(user, locale_id, items) {
+  const now = new Date();
+  user.posts.push({ post_seq: next_post++, locale_id, send_date: time14(now), expire_date: time14(new Date(now.getTime() + 7 * 86400000)),
+    state: 0, items: items.map((i) => ({ item_type: i.item_type, item_id: i.item_id || 0, item_cnt: i.item_cnt })) });
+}
+
+// gives an item; the fields of receiveList
+function give_item(user, item) {
+  const got = { item_type: String(item.item_type), item_id: String(item.item_id) };
+  if (item.item_type === 5) { user.gold += item.item_cnt; got.item_curCnt = String(user.gold); }
+  else if (item.item_type === 6) { user.jewel += item.item_cnt; got.item_curCnt = String(user.jewel); }
+  else if (item.item_type === 1) { add_hero_stone(user, item.item_id, item.item_cnt); got.item_curCnt = String(user.heroes[item.item_id].stone); }
+  else if (item.item_type === 2) { got.item_chest = open_chest_reward(user, item.item_id); got.item_curCnt = '0'; }
+  return got;
+}
+
+function nick_error(user, nick) {
+  // the client's own checks (1 to 12 characters, no SQL), and no two users with one name
+  if (!nick || nick.length > 12 || /['";\\]|--|\/\*|\*\//.test(nick)) return ERR_NICK_RULE;
+  if (Object.values(users).some((u) => u !== user && u.nick === nick)) return ERR_NICK_USED;
+  return 0;
+}
+
+const POST_COUPON_ID = 3;
+const POST_LEAGUE_ID = 4;
+
+Object.assign(pages, {
+  profile_imageupdate(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    if (!user.heroes[req.rep_hero]) return fail(ERR_STATE);
+    user.rep_hero = +req.rep_hero;
+    return ok({ rep_hero: String(user.rep_hero) });
+  },
+  // the tutorial's free nickname
+  user_nickupdate(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    const error = nick_error(user, req.nickname);
+    if (error) return fail(error);
+    user.nick = req.nickname;
+    return ok({ nick: user.nick });
+  },
+  // a nickname change, priced by ShopTable's nickname product (category 6)
+  shop_nickupdate(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    const product = table('ShopTable').find((p) => p.Category === 6);
+    const money = MONEY_FIELD[product.MoneyType];
+    if (user[money] < product.Price) return fail(ERR_MONEY);
+    const error = nick_error(user, req.nickname);
+    if (error) return fail(error);
+    user[money] -= product.Price;
+    user.nick = req.nickname;
+    return ok({ curMoneyType: String(product.MoneyType), curMoney: String(user[money]), nick: user.nick });
+  },
+  post_getpostlist(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    const count = +req.list_item_cnt || 100, page = Math.max(1, +req.cur_page || 1);
+    return ok({ total_cnt: String(user.posts.length), post: user.posts.slice((page - 1) * count, page * count).map((p) => ({
+      post_seq: String(p.post_seq), locale_id: String(p.locale_id), title: '', contents: '', send_date: p.send_date, expire_date: p.expire_date,
+      state: String(p.state), attachlist: p.items.map((i) => ({ item_id: String(i.item_id), item_type: String(i.item_type), item_cnt: String(i.item_cnt) })),
+    })) });
+  },
+  post_read(req) {
+    const user = users[req.gsn];
+    const post = user && user.posts.find((p) => p.post_seq === +req.post_seq);
+    if (!post) return fail(ERR_STATE);
+    post.state = 1;
+    return ok({ post_seq: String(post.post_seq), state: '1' });
+  },
+  post_receive(req) {
+    const user = users[req.gsn];
+    const post = user && user.posts.find((p) => p.post_seq === +req.post_seq);
+    if (!post || post.items.length === 0) return fail(ERR_STATE);
+    user.posts = user.posts.filter((p) => p !== post);
+    return ok({ receiveList: post.items.map((i) => give_item(user, i)) });
+  },
+  post_postdelete(req) {
+    const user = users[req.gsn];
+    const post = user && user.posts.find((p) => p.post_seq === +req.post_seq);
+    if (!post || post.items.length > 0) return fail(ERR_STATE);
+    user.posts = user.posts.filter((p) => p !== post);
+    return ok({ post_seq: String(post.post_seq) });
+  },
+  // the config's coupon codes, each once per user: its items (or only a message) go to the mailbox
+  coupon_get(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    const coupons = JSON.parse(fs.readFileSync(CONFIG_FILE, 'utf8')).coupons || {};
+    const code = String(req.coupon || '').trim().toUpperCase();
+    if (!Object.prototype.hasOwnProperty.call(coupons, code)) return fail(ERR_COUPON_UNKNOWN);
+    user.coupons = user.coupons || [];
+    if (user.coupons.includes(code)) return fail(ERR_COUPON_USED);
+    user.coupons.push(code);
+    send_post(user, POST_COUPON_ID, coupons[code]);
+    return ok({ coupon: code, post_cnt: String(user.posts.length) });
+  },
+});
+
+const ERR_NICK_USED = 500;        // NetErrorCode: the nickname is in use
+const ERR_NICK_RULE = 2;          // NetErrorCode's default message: the name breaks the server's rules
+const ERR_COUPON_UNKNOWN = 501;
+const ERR_COUPON_USED = 502;
 const GOLD_DOUBLER_ID = 500001;
 const ERR_STATE = 310;   // the item is not in a state to do that
 const ERR_MONEY = 311;   // not enough gold or jewels
