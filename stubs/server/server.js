@@ -146,6 +146,7 @@ const pages = {
   check_lobby(req) {
     const user = users[req.gsn];
     if (!user) return fail(4);
+    settle_league();
     return ok({
       user_info: user_info(user),
       chest_info: Object.keys(user.chests).map((slot) => ({ slot_id: +slot, ...user.chests[slot] })),
@@ -408,6 +409,77 @@ Object.assign(pages, {
     user.coupons.push(code);
     send_post(user, POST_COUPON_ID, coupons[code]);
     return ok({ coupon: code, post_cnt: String(user.posts.length) });
+  },
+});
+
+// ------------------------------------------------------------------ league
+// The week ends at the config's league_week_end ("YYYY-MM-DD HH:mm", UTC) and every 7 days after it,
+// else each Monday 00:00 UTC. At its end each league is settled: the top PromoteRank go up, those
+// below DemoteRank go down, LeagueRewardTable's chest is mailed, and check_lobby's league_flag is set.
+const WEEK_MS = 7 * 86400000;
+let settled_week_end = 0;
+
+function league_week_end() {
+  const set = JSON.parse(fs.readFileSync(CONFIG_FILE, 'utf8')).league_week_end;
+  const now = Date.now();
+  let end;
+  if (set) end = Date.parse(set.replace(' ', 'T') + ':00Z');
+  else { const d = new Date(); end = Date.UTC(d.getUTCFullYear(), d.getUTCMonth(), d.getUTCDate() + ((8 - d.getUTCDay()) % 7 || 7)); }
+  return { set: !!set, last: end <= now ? end + Math.floor((now - end) / WEEK_MS) * WEEK_MS : end - WEEK_MS,
+    next: end > now ? end : end + (Math.floor((now - end) / WEEK_MS) + 1) * WEEK_MS };
+}
+
+// the users of a league by trophies, ranked from 1
+function league_ranking(league_id) {
+  return Object.values(users).filter((u) => u.league === league_id).sort((a, b) => b.trophy - a.trophy || a.gsn.localeCompare(b.gsn))
+    .map((u, i) => ({ rank: String(i + 1), gsn: u.gsn, icon: String(u.rep_hero), nickname: u.nick, score: String(u.trophy) }));
+}
+
+function settle_league() {
+  // a week set by the config settles once its end is past; the default Monday weeks only those that end while the server runs
+  const week = league_week_end(), end = week.last;
+  if (end <= settled_week_end || end > Date.now() || (!week.set && end <= server_start)) return;
+  settled_week_end = end;
+  const rankings = table('LeagueTable').map((league) => [league, league_ranking(league.LeagueID)]);
+  for (const [league, ranking] of rankings) {
+    for (const row of ranking) {
+      const user = users[row.gsn], rank = +row.rank;
+      user.last_league = { league_id: String(league.LeagueID), pRank: String(league.PromoteRank), dRank: String(league.DemoteRank), rank: ranking };
+      const reward = table('LeagueRewardTable').find((r) => r.LeagueID === league.LeagueID && r.MinRank <= rank && (r.MaxRank === 0 || rank <= r.MaxRank));
+      if (reward) send_post(user, POST_LEAGUE_ID, [{ item_type: 2, item_id: reward.RewardChestID, item_cnt: 1 }]);
+      if (league.PromoteLeagueID > 0 && rank <= league.PromoteRank) user.league = league.PromoteLeagueID;
+      else if (league.DemoteLeagueID > 0 && league.DemoteRank > 0 && rank > league.DemoteRank) user.league = league.DemoteLeagueID;
+      user.league_flag = 1;
+    }
+  }
+  console.log('league settled', new Date(end).toISOString());
+}
+
+const server_start = Date.now();
+
+Object.assign(pages, {
+  league_list(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    settle_league();
+    const league = table('LeagueTable').find((l) => l.LeagueID === user.league);
+    return ok({ next_league: time14(new Date(league_week_end().next)), league_id: String(league.LeagueID),
+      pRank: String(league.PromoteRank), dRank: String(league.DemoteRank), rank: league_ranking(league.LeagueID) });
+  },
+  // last week's league, once settled (the reward popup)
+  league_weekly(req) {
+    const user = users[req.gsn];
+    if (!user || !user.last_league) return fail(ERR_STATE);
+    user.league_flag = 0;
+    return ok(user.last_league);
+  },
+  // the total ranking: all users by their best trophies
+  ranking_list(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    const ranked = Object.values(users).sort((a, b) => b.trophy_max - a.trophy_max || a.gsn.localeCompare(b.gsn));
+    return ok({ my_icon: String(user.rep_hero), my_nickname: user.nick, my_rank: String(ranked.indexOf(user) + 1), my_score: String(user.trophy_max),
+      rank: ranked.slice(0, 100).map((u, i) => ({ rank: String(i + 1), gsn: u.gsn, icon: String(u.rep_hero), nickname: u.nick, score: String(u.trophy_max) })) });
   },
 });
 
