@@ -29,7 +29,15 @@ public static class GameRegistry
             Tabs(ui, "tab_my_league_", "tab_total_league_");
             Give<DefaultLeagueGradeCard, UnityEngine.UI.Image>(ui, "conqured_");
         });
-        Panel<UISetting>("prefab/out_ui/ui_setting", ui => Fill(Find<PopupLanguage>(ui), "lang_items_", 6, ui.transform));
+        Panel<UISetting>("prefab/out_ui/ui_setting", ui =>
+        {
+            PopupLanguage language = Find<PopupLanguage>(ui);
+            Fill(language, "lang_items_", 6, ui.transform);
+            Fill(language, "select_bar_spr_", 2, ui.transform);
+            // the check mark's colours, unselected and selected
+            typeof(PopupLanguage).GetField("check_bg_color_", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(language, new System.Collections.Generic.List<Color> { Color.white, Color.green });
+        });
         Panel<UICharacter>("prefab/out_ui/ui_character");
         Panel<UIShop>("prefab/out_ui/ui_shop", ui =>
         {
