@@ -54,8 +54,16 @@ namespace UnityEngine
     {
         public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
         public float orthographicSize { get; set; } = 5f;
-        public Vector3 WorldToScreenPoint(Vector3 p) { return p - transform.position + new Vector3(Screen.width / 2f, Screen.height / 2f, 0); }
-        public Vector3 ScreenToWorldPoint(Vector3 p) { return p + transform.position - new Vector3(Screen.width / 2f, Screen.height / 2f, 0); }
+        public bool orthographic { get; set; } = true;
+        // orthographic: the screen's height spans 2 * orthographicSize world units, centred on the camera
+        float units_per_pixel { get { return 2f * orthographicSize / Screen.height; } }
+        public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 d = (p - transform.position) / units_per_pixel; return new Vector3(d.x + Screen.width / 2f, d.y + Screen.height / 2f, 0); }
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            Vector3 w = transform.position + new Vector3(p.x - Screen.width / 2f, p.y - Screen.height / 2f, 0) * units_per_pixel;
+            w.z = transform.position.z + p.z;
+            return w;
+        }
     }
 
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }

@@ -1,5 +1,6 @@
 // Stand-ins for UnityEngine.Input and Screen: the device has no key and no touch unless the host
-// presses one for a frame (Engine's host API: Input.PressKey, Input.Touch).
+// presses one for a frame (Engine's host API: Input.PressKey, Input.Touch), holds an axis
+// (Input.HoldAxis: movement) or clicks the mouse at a screen point (Input.Click: down, then up the next frame).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,19 +26,28 @@ namespace UnityEngine
         /// <summary>Host: the touch is on the screen during the next frame.</summary>
         public static void Touch(Touch touch) { touches_.Add(touch); }
 
-        internal static void EndFrame() { down_.Clear(); touches_.Clear(); }
-        internal static void Reset() { EndFrame(); }
+        static readonly Dictionary<string, float> axes_ = new Dictionary<string, float>();
+        static Vector3 mouse_;
+        static int mouse_down_frames_ = -1;   // frames until the button goes down (0: this frame); then up on the next
+
+        /// <summary>Host: holds an axis ("Horizontal", "Vertical") at this value until set back to 0.</summary>
+        public static void HoldAxis(string axis, float value) { axes_[axis] = value; }
+        /// <summary>Host: the mouse button goes down at the screen point during the next frame and up on the one after.</summary>
+        public static void Click(Vector2 screenPoint) { mouse_ = screenPoint; mouse_down_frames_ = 0; }
+
+        internal static void EndFrame() { down_.Clear(); touches_.Clear(); if (mouse_down_frames_ >= 0 && ++mouse_down_frames_ > 1) mouse_down_frames_ = -1; }
+        internal static void Reset() { EndFrame(); axes_.Clear(); mouse_down_frames_ = -1; }
 
         public static bool GetKeyDown(KeyCode key) { return down_.Contains(key); }
         public static bool GetKey(KeyCode key) { return down_.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return false; }
         public static int touchCount { get { return touches_.Count; } }
         public static Touch GetTouch(int index) { return touches_[index]; }
-        public static Vector3 mousePosition { get { return touches_.Count > 0 ? (Vector3)touches_[0].position : Vector3.zero; } }
-        public static bool GetMouseButton(int button) { return button == 0 && touches_.Count > 0; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && touches_.Exists(t => t.phase == TouchPhase.Began); }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && touches_.Exists(t => t.phase == TouchPhase.Ended); }
-        public static float GetAxis(string axisName) { return 0f; }
+        public static Vector3 mousePosition { get { return mouse_down_frames_ >= 0 ? mouse_ : touches_.Count > 0 ? (Vector3)touches_[0].position : Vector3.zero; } }
+        public static bool GetMouseButton(int button) { return button == 0 && (mouse_down_frames_ == 0 || touches_.Count > 0); }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && (mouse_down_frames_ == 0 || touches_.Exists(t => t.phase == TouchPhase.Began)); }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && (mouse_down_frames_ == 1 || touches_.Exists(t => t.phase == TouchPhase.Ended)); }
+        public static float GetAxis(string axisName) { float v; return axes_.TryGetValue(axisName, out v) ? v : 0f; }
     }
 
     public static class SleepTimeout

@@ -6,7 +6,15 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
-        static readonly JsonSerializerOptions options_ = new JsonSerializerOptions { IncludeFields = true };
+        // as Unity's: public fields only, no properties (Vector3.normalized would recurse)
+        static readonly JsonSerializerOptions options_ = new JsonSerializerOptions
+        {
+            IncludeFields = true,
+            TypeInfoResolver = new System.Text.Json.Serialization.Metadata.DefaultJsonTypeInfoResolver
+            {
+                Modifiers = { ti => { for (int i = ti.Properties.Count - 1; i >= 0; --i) if (!(ti.Properties[i].AttributeProvider is System.Reflection.FieldInfo)) ti.Properties.RemoveAt(i); } }
+            },
+        };
         public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), options_); }
         public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options_); }
     }

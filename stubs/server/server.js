@@ -257,7 +257,7 @@ Object.assign(pages, {
     if (user[money] < product.Price) return fail(ERR_MONEY);
     user[money] -= product.Price;
     const answer = { remain_value: String(user[money]), item_id: String(product.ItemID), item_count: String(product.ItemCount) };
-    if (product.ProductID === GOLD_DOUBLER_ID) user.booster_max += product.ItemCount;
+    if (product.ProductID === GOLD_DOUBLER_ID) { user.booster_max += product.ItemCount; user.booster_left += product.ItemCount; }
     else if (product.ItemType === 1) add_hero_stone(user, product.ItemID, product.ItemCount);
     else if (product.ItemType === 5) user.gold += product.ItemCount;
     else if (product.ItemType === 6) user.jewel += product.ItemCount;
@@ -480,6 +480,58 @@ Object.assign(pages, {
     const ranked = Object.values(users).sort((a, b) => b.trophy_max - a.trophy_max || a.gsn.localeCompare(b.gsn));
     return ok({ my_icon: String(user.rep_hero), my_nickname: user.nick, my_rank: String(ranked.indexOf(user) + 1), my_score: String(user.trophy_max),
       rank: ranked.slice(0, 100).map((u, i) => ({ rank: String(i + 1), gsn: u.gsn, icon: String(u.rep_hero), nickname: u.nick, score: String(u.trophy_max) })) });
+  },
+});
+
+// ------------------------------------------------------------------ game results
+// the level that a total exp reaches: UserLevelTable's row L-1 holds the exp at the start of level L
+function level_of(exp) {
+  const rows = table('UserLevelTable');
+  let level = 1;
+  while (level < rows.length - 1 && exp >= rows[level].AccumulateExp) ++level;
+  return level;
+}
+
+Object.assign(pages, {
+  // a game's result (win 1, lose 2, draw 3): IngameRewardTable's exp, trophies, bonus gold (within what
+  // the mode has left), MVP gold, the doubler's gold, a chest into a free slot, the entry fee's win bonus
+  game_singleresult(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    const mode_id = +req.mode, win = +req.win || 2;
+    const mode = table('BattleModeTable').find((m) => m.ModeID === mode_id);
+    const row = table('IngameRewardTable').find((r) => r.IngameModeID === mode_id && r.IngameResult === win);
+    if (!mode || !row) return fail(ERR_STATE);
+    user.exp += row.GetExp;
+    user.level = level_of(user.exp);
+    user.trophy = Math.max(0, user.trophy + row.GetTrophy);
+    user.trophy_max = Math.max(user.trophy_max, user.trophy);
+    if (win === 1) ++user.win_sum;
+    const bonus = user.modes[mode_id];
+    const win_gold = Math.max(0, Math.min(row.GetBonusGold, mode.BonusGold - bonus.bonus_gold));
+    bonus.bonus_gold += win_gold;
+    const mvp_gold = req.mvp === user.gsn ? row.GetMvpGold : 0;
+    const booster_gold = Math.min(win_gold, user.booster_left);
+    user.booster_left -= booster_gold;
+    const fee = MONEY_FIELD[mode.EntryFeeType];
+    const fee_bonus = fee ? row.GetEntryFee : 0;
+    user.gold += win_gold + mvp_gold + booster_gold;
+    if (fee) user[fee] += fee_bonus;
+    // a chest by its rate, into the first empty slot (-1: the slots are full)
+    let chest_receive = 0, chest_grade = 0;
+    for (const k of [3, 2, 1]) {
+      if (chest_grade || !chance(row['GetChestRate_' + k] * 100)) continue;
+      const chest = table('ChestTable').find((c) => c.ChestID === row['GetChestID_' + k]);
+      chest_grade = chest.ChestGrade;
+      const slot = [3, 4, 5, 6].find((id) => user.chests[id].chest_id <= 0);
+      chest_receive = slot ? slot : -1;
+      if (slot) user.chests[slot] = { chest_id: chest.ChestID, complete_type: 0, complete_value: '' };
+    }
+    const play = user.chests[2];
+    play.complete_value = Math.min(play.complete_value + 1, table('ChestTable').find((c) => c.ChestID === play.chest_id).OpenTime);
+    return ok({ result: '1', accExp: String(user.exp), trophy: String(row.GetTrophy), winGold: String(win_gold), mvpGold: String(mvp_gold),
+      boosterGold: String(booster_gold), chestReceive: String(chest_receive), chestGrade: String(chest_grade),
+      entryFeeType: String(mode.EntryFeeType), entryFee: String(fee_bonus), level: String(user.level) });
   },
 });
 

@@ -99,9 +99,9 @@ public class Ctr_Chr : MonoBehaviour
     bool is_multi { get { return !string.IsNullOrEmpty(UserGsn); } }
 
     /// <summary>
-    /// 이 클라이언트가 조종하는 캐릭터 (플레이어 또는 내가 마스터인 봇)
+    /// 이 클라이언트가 조종하는 캐릭터 (싱글 게임의 모두, 플레이어, 내가 소환한 포탑, 내가 마스터인 봇)
     /// </summary>
-    bool is_mine { get { return isPlayer || (OwnerChr != null && OwnerChr.isPlayer); } }
+    bool is_mine { get { return !is_multi || isPlayer || (OwnerChr != null && OwnerChr.isPlayer) || AiMasterGSN == ServerConnectMgr.Instance.UserGsn; } }
 
     #region 초기화
     public void Init_Chr(Vector3 _pos, int _lvHp, int _lvShot, int _lvSkill)
@@ -143,6 +143,12 @@ public class Ctr_Chr : MonoBehaviour
     {
         custom_hp_ = _value;
         custom_hp_is_rate_ = _isRate;
+        // 이미 초기화된 캐릭터는 바로 적용
+        if (null != DataChrInfo)
+        {
+            MaxHp = custom_hp_is_rate_ ? JsonTableMgr.GetMaxHp(DataChrInfo.chrInfo, DataChrInfo.lv_hp) * custom_hp_ : custom_hp_;
+            leftHp = MaxHp;
+        }
     }
 
     public void SetCustomAtkRate(float _rate)
@@ -200,6 +206,8 @@ public class Ctr_Chr : MonoBehaviour
             return;
 
         MoveDirection_Rotate = Mathf.Round(_rot.eulerAngles.z);
+        if (Collider_Body != null)
+            Collider_Body.transform.rotation = _rot;    // 몸은 이동 방향을 본다 (범위 공격 이펙트가 따라 돈다)
         Vector3 step = _rot * Vector3.up * (DataChrInfo.chrInfo.Speed_ * speed_rate_ * _dt);
         Vector3 dest = transform.position + step;
         if (InGameMgr.Instance.OverlapPointInWall(dest))
@@ -519,6 +527,9 @@ public class Ctr_Chr : MonoBehaviour
     public void UpdateHasJam(int _cnt)
     {
         Cnt_HasJam = _cnt;
+        InGameMgr_TJB tjb = InGameMgr.Instance as InGameMgr_TJB;
+        if (null != tjb)
+            tjb.JamCountUpdate();
     }
 
     void change_hp(float _change)
