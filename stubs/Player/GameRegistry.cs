@@ -12,7 +12,9 @@ public static partial class GameRegistry
         // set by the game's code before use, or optional (tested for null): the scenes leave them unassigned
         Engine.LeaveUnassigned("Ctr_Chr.OwnerChr", "InGameMgr.Chr_Player", "InGameMgr.Chr_MVP",
             "Ctr_Bullet.Obj_Bullet_E", "Ctr_Bullet.Obj_EffHit_E", "Ctr_Bullet.Obj_TriggerBullet_E", "Ctr_Bullet.Render_Bullet_E",
-            "Ctr_Bullet.snd_shot", "Ctr_Bullet.snd_area_boom", "Ctr_Bullet.snd_fly", "Ctr_Bullet.Owner_Chr", "Ctr_Bullet.Trans_BulletPool");
+            "Ctr_Bullet.snd_shot", "Ctr_Bullet.snd_area_boom", "Ctr_Bullet.snd_fly", "Ctr_Bullet.Owner_Chr", "Ctr_Bullet.Trans_BulletPool",
+            // set by the scene's builder: the towers stand in the world
+            "InGameMgr_TDB.TowerAlliance", "InGameMgr_TDB.TowerEnemy");
         RegisterInGame();
         Engine.RegisterScene("IntroScene", BuildIntroScene);
         Engine.RegisterPrefab("prefab/out_ui/system_msg", () => Build<SystemMsg>("system_msg").gameObject);

@@ -19,12 +19,83 @@ public static partial class GameRegistry
             for (int i = 0; i < 30; ++i)
                 Chest("jam", Ctr_Chest.ChestType.jam_only, pool, Vector2.zero);
         }));
+        Engine.RegisterScene("InGameScene_TDB", () => BuildInGame<InGameMgr_TDB>(6, TeamDefence));
+        Engine.RegisterScene("InGameScene_BR", () => BuildInGame<InGameMgr_BR>(10, PoisonWaves, false));
         foreach (CharacterTableData hero in JsonHeroes())
         {
             string id = hero.PrefabID_;
             Engine.RegisterPrefab("prefab/chr/" + id, () => Character(hero).gameObject);
             Engine.RegisterPrefab("prefab/chr/result_ui/UI_" + id, () => new GameObject("UI_" + id));
         }
+    }
+
+    /// <summary>
+    /// Team defence: a tower a side (Ctr_Chest in the world, alliance at the bottom) and two turrets a
+    /// side (T_001, in the team lists), with their spawn points on each map.
+    /// </summary>
+    static void TeamDefence(InGameMgr_TDB mgr)
+    {
+        Transform world = mgr.Trans_NodeWorld;
+        List<Transform> towers = new List<Transform>(), tower_spawns = new List<Transform>();
+        List<Transform> turrets = new List<Transform>(), turret_spawns = new List<Transform>();
+        mgr.TowerAlliance = Chest("TowerAlliance", Ctr_Chest.ChestType.alliance, world, new Vector2(0f, -9f));
+        mgr.TowerEnemy = Chest("TowerEnemy", Ctr_Chest.ChestType.enemy, world, new Vector2(0f, 9f));
+        towers.Add(mgr.TowerAlliance.transform);
+        towers.Add(mgr.TowerEnemy.transform);
+        for (int i = 0; i < 4; ++i)
+        {
+            Ctr_Chr turret = Build<Ctr_Chr>("Turret_" + i, mgr.Trans_NodeChr);
+            turret.ChrID = "T_001";
+            turret.NowChrType = Ctr_Chr.ChrType.Turret;
+            turret.Idx_Turret = i;
+            turret.Collider_Body = Body(turret);
+            foreach (string field in new[] { "Prf_Bullet", "Prf_SkillBullet" })
+                Bullet((Ctr_Bullet)get(turret, field));
+            (i % 2 == 0 ? mgr.List_Alliance : mgr.List_Enemy).Add(turret);
+            turrets.Add(turret.transform);
+        }
+        for (int m = 0; m < 3; ++m)
+        {
+            Transform tower_root = new GameObject("TowerSpawn_" + m).transform, turret_root = new GameObject("TurretSpawn_" + m).transform;
+            tower_root.SetParent(mgr.transform, false);
+            turret_root.SetParent(mgr.transform, false);
+            foreach (float y in new[] { -9f, 9f })
+                new GameObject("tower").transform.SetParent(tower_root, false);
+            tower_root.GetChild(0).position = new Vector3(0f, -9f, 0f);
+            tower_root.GetChild(1).position = new Vector3(0f, 9f, 0f);
+            for (int i = 0; i < 4; ++i)
+            {
+                Transform point = new GameObject("turret_" + i).transform;
+                point.SetParent(turret_root, false);
+                point.position = new Vector3((i / 2 == 0 ? -4f : 4f) + m, i % 2 == 0 ? -5f : 5f, 0f);
+            }
+            tower_spawns.Add(tower_root);
+            turret_spawns.Add(turret_root);
+        }
+        set(mgr, "List_TowerTrans", towers);
+        set(mgr, "List_TowerSpawnPoint", tower_spawns);
+        set(mgr, "List_TurretTrans", turrets);
+        set(mgr, "List_TurretSpawnPoint", turret_spawns);
+    }
+
+    /// <summary>Battle royale's poison: strips along the edges, each deeper than the last, that the game turns on one by one.</summary>
+    static void PoisonWaves(InGameMgr_BR mgr)
+    {
+        List<GameObject> waves = new List<GameObject>();
+        for (int k = 0; k < 8; ++k)
+        {
+            float depth = 3f * (1 + k / 4);
+            GameObject wave = new GameObject("Poison_" + k);
+            wave.transform.SetParent(mgr.Trans_NodeWorld, false);
+            bool vertical = k % 2 == 0;
+            float side = (k % 4) < 2 ? -1f : 1f;
+            wave.transform.position = vertical ? new Vector3(side * (WORLD - depth / 2f), 0f, 0f) : new Vector3(0f, side * (WORLD - depth / 2f), 0f);
+            wave.AddComponent<BoxCollider2D>().size = vertical ? new Vector2(depth, 2f * WORLD) : new Vector2(2f * WORLD, depth);
+            wave.AddComponent<Ctr_WaveBR>();
+            wave.SetActive(false);
+            waves.Add(wave);
+        }
+        set(mgr, "List_Poison", waves);
     }
 
     /// <summary>The heroes of CharacterTable, read from the table file as the project's prefab list is made from it.</summary>
@@ -81,7 +152,7 @@ public static partial class GameRegistry
                 // team A (even) at the bottom, team B (odd) at the top
                 Transform point = new GameObject("spawn_" + i).transform;
                 point.SetParent(spawn, false);
-                point.position = new Vector3(((i / 2) - 1) * 3f, i % 2 == 0 ? -7f : 7f, 0f);
+                point.position = new Vector3(((i / 2) - 1) * 3f, i % 2 == 0 ? -7f : 7f, 0f) + new Vector3(0f, (i / 6) * 4f * (i % 2 == 0 ? 1f : -1f), 0f);
             }
             spawns.Add(spawn);
         }
@@ -168,18 +239,21 @@ public static partial class GameRegistry
     {
         Ctr_Chr chr = Build<Ctr_Chr>(hero.PrefabID_);
         chr.ChrID = hero.PrefabID_;
+        chr.Collider_Body = Body(chr);
+        foreach (string field in new[] { "Prf_Bullet", "Prf_SkillBullet" })
+            Bullet((Ctr_Bullet)get(chr, field));
+        return chr;
+    }
+
+    /// <summary>The body: a direct child with its collider, on layer Player.</summary>
+    static Collider2D Body(Ctr_Chr chr)
+    {
         GameObject body = new GameObject("Body");
         body.transform.SetParent(chr.transform, false);
         body.layer = LayerMask.NameToLayer("Player");
-        body.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f);
-        chr.Collider_Body = body.GetComponent<BoxCollider2D>();
-        foreach (string field in new[] { "Prf_Bullet", "Prf_SkillBullet" })
-        {
-            Ctr_Bullet bullet = (Ctr_Bullet)get(chr, field);
-            Bullet(bullet);
-            bullet.gameObject.SetActive(false);
-        }
-        return chr;
+        BoxCollider2D collider = body.AddComponent<BoxCollider2D>();
+        collider.size = new Vector2(0.8f, 0.8f);
+        return collider;
     }
 
     /// <summary>A bullet template's parts: the flying part with its collider, the hit effect with its area.</summary>
@@ -195,5 +269,6 @@ public static partial class GameRegistry
         area.radius = 1.5f;
         set(bullet, "Collider_AreaBoom", area);
         ((GameObject)get(bullet, "Obj_TriggerBullet")).SetActive(false);
+        bullet.gameObject.SetActive(false);     // a template: fire() instantiates it
     }
 }

@@ -125,6 +125,21 @@ public class Ctr_Chr : MonoBehaviour
         SetChrState(ChrState.idle);
     }
 
+    /// <summary>
+    /// 맵에 놓인 포탑 (팀 수호 모드) : 스스로 초기화한다. 팀은 들어 있는 목록, 멀티에서는 번호로 gsn 을 만든다.
+    /// </summary>
+    void Start()
+    {
+        if (ChrType.Turret != NowChrType || null != DataChrInfo || null != OwnerChr)
+            return;
+        if (!string.IsNullOrEmpty(ServerConnectMgr.Instance.UserGsn))
+            UserGsn = string.Format("Turret_{0}", Idx_Turret);
+        nickName = ChrID;
+        AutoTargeting = true;
+        Init_Chr(transform.position, 1, 1, 1);
+        SetTeam(InGameMgr.Instance.List_Alliance.Contains(this));
+    }
+
     public void SetNickName(string _nick, string _country)
     {
         nickName = _nick;
