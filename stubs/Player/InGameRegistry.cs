@@ -15,12 +15,21 @@ public static partial class GameRegistry
     {
         Engine.RegisterScene("InGameScene_TJB", () => BuildInGame<InGameMgr_TJB>(6, mgr =>
         {
+            mgr.NowGameMode = InGameMgr.GameMode.TJB;
             Transform pool = (Transform)get(mgr, "Pool_Jam");
             for (int i = 0; i < 30; ++i)
                 Chest("jam", Ctr_Chest.ChestType.jam_only, pool, Vector2.zero);
         }));
         Engine.RegisterScene("InGameScene_TDB", () => BuildInGame<InGameMgr_TDB>(6, TeamDefence));
         Engine.RegisterScene("InGameScene_BR", () => BuildInGame<InGameMgr_BR>(10, PoisonWaves, false));
+        // the map tool: the map being edited stands in the scene itself (one map, not instantiated)
+        Engine.RegisterScene("InGameScene_MapTool", () => BuildInGame<InGameMgr_MapTool>(6, mgr =>
+        {
+            mgr.gameObject.AddComponent<MapToolMgr>();
+            List<GameObject> maps = (List<GameObject>)get(mgr, "List_MapRootObj");
+            maps[0].transform.SetParent(mgr.Trans_NodeWorld, false);
+            maps.RemoveRange(1, maps.Count - 1);
+        }));
         foreach (CharacterTableData hero in JsonHeroes())
         {
             string id = hero.PrefabID_;
@@ -35,6 +44,7 @@ public static partial class GameRegistry
     /// </summary>
     static void TeamDefence(InGameMgr_TDB mgr)
     {
+        mgr.NowGameMode = InGameMgr.GameMode.TDB;
         Transform world = mgr.Trans_NodeWorld;
         List<Transform> towers = new List<Transform>(), tower_spawns = new List<Transform>();
         List<Transform> turrets = new List<Transform>(), turret_spawns = new List<Transform>();
@@ -81,6 +91,7 @@ public static partial class GameRegistry
     /// <summary>Battle royale's poison: strips along the edges, each deeper than the last, that the game turns on one by one.</summary>
     static void PoisonWaves(InGameMgr_BR mgr)
     {
+        mgr.NowGameMode = InGameMgr.GameMode.BR;
         List<GameObject> waves = new List<GameObject>();
         for (int k = 0; k < 8; ++k)
         {

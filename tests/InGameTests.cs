@@ -1,0 +1,126 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class InGameTests : TestEnv
+{
+    static readonly string[] SCENES = { "InGameScene_TJB", "InGameScene_TDB", "InGameScene_BR" };
+
+    static object field(object _owner, string _name)
+    {
+        for (System.Type t = _owner.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(_name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (f != null) return f.GetValue(_owner);
+        }
+        return null;
+    }
+
+    /// <summary>From the lobby: a mode's popup, join, the first tutorial hero; the game loads (with a short game time) and starts.</summary>
+    static InGameMgr play_single(int _mode_num, float _game_time)
+    {
+        OutGameMgr_Temp mgr = run_to_lobby();
+        mgr.ui_battle.on_btn_mode_click(_mode_num);
+        CtrUiPan popup = _mode_num == 0 ? (CtrUiPan)Object.FindObjectOfType<PopupModeSmashGrap>() : _mode_num == 1 ? (CtrUiPan)Object.FindObjectOfType<PopupModeDefence>() : Object.FindObjectOfType<PopupModeBattleRoyale>();
+        popup.GetType().GetMethod("on_btn_join_game_click").Invoke(popup, null);
+        Object.FindObjectOfType<PopupBattleModeHeroSelect>().on_hero_selected(JsonTableMgr.inst_.common_.Get(0).TutoReward_Char_1_);
+        Assert.True(Engine.RunUntil(() => Engine.ActiveScene == SCENES[_mode_num] && InGameMgr.Instance != null, 15f));
+        typeof(InGameMgr).GetField("SetGameTime", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(InGameMgr.Instance, _game_time);
+        Assert.True(Engine.RunUntil(() => InGameMgr.Instance.LeftgameTime > 0f, 15f));
+        return InGameMgr.Instance;
+    }
+
+    /// <summary>Plays on to the result, taps the reward and home, back to the lobby.</summary>
+    static void to_result_and_home(InGameMgr _game)
+    {
+        Assert.True(Engine.RunUntil(() => _game.GameResultJson != null, 60f));
+        _game.BtnClickReward();
+        GameObject home = (GameObject)field(field(_game, "CtrReward"), "Obj_BtnHome");
+        Assert.True(Engine.RunUntil(() => home.activeInHierarchy, 20f));
+        _game.BtnClickHome();
+        Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "OutGameTemp" && OutGameMgr_Temp.inst_ != null && OutGameMgr_Temp.inst_.ui_battle.gameObject.activeSelf && !SystemMsg.inst_.gameObject.activeSelf, 20f));
+    }
+
+    [Fact]
+    public void the_gem_battle_plays_with_the_player_and_bots_to_its_rewards_in_the_lobby()
+    {
+        StartServer();
+        InGameMgr game = play_single(0, 12f);
+        Ctr_Chr player = game.Chr_Player;
+        player.SetCustomHp(1e6f, false);
+        Vector3 start = player.transform.position;
+
+        // the desktop player moves with the axes and shoots with the mouse
+        Input.HoldAxis("Vertical", 1f);
+        Engine.Run(0.5f);
+        Input.HoldAxis("Vertical", 0f);
+        Assert.True(player.transform.position.y > start.y + 0.5f);
+        Camera cam = Camera.main;
+        Input.Click(cam.WorldToScreenPoint(player.transform.position + new Vector3(0f, 3f, 0f)));
+        Engine.Run(0.2f);
+        Assert.Equal(1, player.Cnt_Total_FireShot);
+        // the bots move and shoot
+        Engine.Run(3f);
+        Assert.Contains(game.List_Enemy, bot => bot.Cnt_Total_FireShot > 0);
+
+        long gold = NetDataMgr.Instance.MyUserInfo_.gold_;
+        to_result_and_home(game);
+        JSONObject result = game.GameResultJson;
+        Assert.Equal(int.Parse(result.GetField("accExp").str), NetDataMgr.Instance.MyUserInfo_.total_exp_);
+        Assert.Equal(gold + int.Parse(result.GetField("winGold").str) + int.Parse(result.GetField("mvpGold").str) + int.Parse(result.GetField("boosterGold").str),
+            NetDataMgr.Instance.MyUserInfo_.gold_);
+    }
+
+    [Fact]
+    public void team_defence_plays_with_towers_and_turrets_to_its_result()
+    {
+        StartServer();
+        InGameMgr_TDB game = (InGameMgr_TDB)play_single(1, 12f);
+        Assert.Equal(2, game.List_Alliance.Count(c => c.NowChrType == Ctr_Chr.ChrType.Turret && c.DataChrInfo != null));
+        Assert.Contains(game.List_HitAbleChest, chest => chest == game.TowerEnemy);
+        to_result_and_home(game);
+        Assert.True(NetDataMgr.Instance.MyUserInfo_.total_exp_ > 0);
+    }
+
+    [Fact]
+    public void battle_royale_ranks_the_player_by_those_left_and_the_poison_closes()
+    {
+        StartServer();
+        InGameMgr game = play_single(2, 20f);
+        game.Chr_Player.SetCustomHp(1e6f, false);
+        Engine.Run(1f);
+        int alive = game.List_Enemy.Count(c => c.NowState != Ctr_Chr.ChrState.dead);
+        Assert.NotEqual(Ctr_Chr.ChrState.dead, game.Chr_Player.NowState);
+        game.Chr_Player.HitDamage(1e7f, game.List_Enemy[0], false);
+        Assert.Equal(Ctr_Chr.ChrState.dead, game.Chr_Player.NowState);
+        Assert.Equal("No. " + (alive + 1), ((UnityEngine.UI.Text)field(game, "lbl_resultRank")).text);
+        Assert.True(Engine.RunUntil(() => ((System.Collections.Generic.List<GameObject>)field(game, "List_Poison")).Any(p => p.activeSelf), 15f));
+        to_result_and_home(game);
+    }
+
+    [Fact]
+    public void a_hit_lowers_hp_a_death_counts_the_kill_and_respawns_and_a_gem_counts_for_the_team()
+    {
+        StartServer();
+        InGameMgr_TJB game = (InGameMgr_TJB)play_single(0, 60f);
+        Ctr_Chr player = game.Chr_Player, bot = game.List_Enemy.First(c => c.NowState != Ctr_Chr.ChrState.dead);
+        bot.SetCustomHp(1e6f, false);
+        float hp = bot.leftHp;
+
+        bot.HitDamage(100f, player, true);
+        Assert.Equal(hp - 100f, bot.leftHp);
+        bot.HitDamage(1e7f, player, true);
+        Assert.Equal(Ctr_Chr.ChrState.dead, bot.NowState);
+        Assert.Equal(1, player.Cnt_Total_Kill);
+        Assert.Equal(1, bot.Cnt_Total_Death);
+        Assert.True(Engine.RunUntil(() => bot.NowState != Ctr_Chr.ChrState.dead, 8f));
+        Assert.True(bot.leftHp > bot.MaxHp * 0.99f);
+
+        player.GetJam(-1);
+        Assert.Equal(1, game.Point_Alliance);
+        game.List_Enemy[1].GetJam(-1);
+        game.List_Enemy[1].GetJam(-1);
+        Assert.Equal(2, game.Point_Enemy);
+    }
+}
