@@ -22,6 +22,29 @@ public static partial class GameRegistry
         }));
         Engine.RegisterScene("InGameScene_TDB", () => BuildInGame<InGameMgr_TDB>(6, TeamDefence));
         Engine.RegisterScene("InGameScene_BR", () => BuildInGame<InGameMgr_BR>(10, PoisonWaves, false));
+        // the tutorial: one map in the scene, the marked spot below the grass, the nickname popup hidden
+        Engine.RegisterScene("InGameScene_TUTO", () => BuildInGame<InGameMgr_TUTO>(2, mgr =>
+        {
+            List<GameObject> maps = (List<GameObject>)get(mgr, "List_MapRootObj");
+            maps[0].transform.SetParent(mgr.Trans_NodeWorld, false);
+            maps.RemoveRange(1, maps.Count - 1);
+            foreach (Transform spawn in (List<Transform>)get(mgr, "List_SpawnPoint"))
+            {
+                spawn.GetChild(0).position = new Vector3(0f, -5f, 0f);
+                spawn.GetChild(1).position = new Vector3(0f, 5f, 0f);
+            }
+            BoxCollider2D spot = (BoxCollider2D)get(mgr, "collider_moveDest");
+            spot.transform.position = new Vector3(0f, -2f, 0f);
+            spot.size = new Vector2(1.5f, 1.5f);
+            mgr.Trans_MovePoint.position = spot.transform.position;
+            foreach (Ctr_Grass grass in maps[0].GetComponentsInChildren<Ctr_Grass>(true))
+                grass.transform.position = new Vector3(0f, 1.6f, 0f);
+            GameObject nick = (GameObject)get(mgr, "Pan_NickChange");
+            PopupNickNameChange popup = nick.AddComponent<PopupNickNameChange>();
+            Engine.Wire(popup);
+            set(popup, "LockBackClose", true);
+            nick.SetActive(false);
+        }, false));
         // the map tool: the map being edited stands in the scene itself (one map, not instantiated)
         Engine.RegisterScene("InGameScene_MapTool", () => BuildInGame<InGameMgr_MapTool>(6, mgr =>
         {
