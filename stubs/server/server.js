@@ -128,7 +128,8 @@ function user_info(user) {
   return {
     nickname: user.nick, rep_hero: user.rep_hero, grade: user.league, level: user.level, gold: user.gold, jewel: user.jewel,
     exp: total_exp, post_cnt: user.posts.length, trophy_max: user.trophy_max, trophy_sum: user.trophy, win_sum: user.win_sum,
-    achievement_cnt: 0, quest_cnt: 0, league_flag: user.league_flag,
+    achievement_cnt: achievements(user).filter((a) => a.status === '1').length,
+    quest_cnt: daily_quests(user).filter((q) => q.status === '1').length, league_flag: user.league_flag,
   };
 }
 
@@ -228,6 +229,7 @@ Object.assign(pages, {
       return fail(ERR_STATE);
     }
     const reward = open_chest_reward(user, slot.chest_id);
+    count(user, 4, 1);
     let ad = 0;
     if (id === 1) {
       // the free chest comes back after its time, or, by CommonTable's rate and count, at once for an ad
@@ -507,6 +509,8 @@ Object.assign(pages, {
     user.trophy = Math.max(0, user.trophy + row.GetTrophy);
     user.trophy_max = Math.max(user.trophy_max, user.trophy);
     if (win === 1) ++user.win_sum;
+    count(user, 1, 1);
+    if (win === 1) count(user, 2, 1);
     const bonus = user.modes[mode_id];
     const win_gold = Math.max(0, Math.min(row.GetBonusGold, mode.BonusGold - bonus.bonus_gold));
     bonus.bonus_gold += win_gold;
@@ -532,6 +536,97 @@ Object.assign(pages, {
     return ok({ result: '1', accExp: String(user.exp), trophy: String(row.GetTrophy), winGold: String(win_gold), mvpGold: String(mvp_gold),
       boosterGold: String(booster_gold), chestReceive: String(chest_receive), chestGrade: String(chest_grade),
       entryFeeType: String(mode.EntryFeeType), entryFee: String(fee_bonus), level: String(user.level) });
+  },
+});
+
+// ------------------------------------------------------------------ quests and achievements
+// QuestTable's QuestType counts: 1 games, 2 wins, 3 heroes owned, 4 chests opened, 5 daily quests completed.
+// Daily quests (Category 1) count from the day's start (ResetTimingTable's daily row, UTC); achievements
+// (Category 2) count from the start, step by step.
+function count(user, type, by) {
+  reset_daily(user);
+  user.counts = user.counts || {};
+  user.counts[type] = (user.counts[type] || 0) + by;
+  user.daily.counts[type] = (user.daily.counts[type] || 0) + by;
+}
+
+function reset_daily(user) {
+  const start = table('ResetTimingTable').find((r) => r.ResetType === 1).StartTime;
+  const now = new Date(Date.now() - (+start.slice(0, 2) * 3600 + +start.slice(2, 4) * 60 + +start.slice(4, 6)) * 1000);
+  const day = now.toISOString().slice(0, 10);
+  if (!user.daily || user.daily.day !== day) user.daily = { day, counts: {}, taken: [] };
+}
+
+function progress(user, quest, daily) {
+  if (quest.QuestType === 3) return Object.keys(user.heroes).length;
+  const counts = daily ? user.daily.counts : (user.counts || {});
+  return counts[quest.QuestType] || 0;
+}
+
+function daily_quests(user) {
+  reset_daily(user);
+  return table('QuestTable').filter((q) => q.Active && q.Category === 1).map((q) => {
+    const cnt = progress(user, q, true);
+    return { id: String(q.QuestID), progressCnt: String(cnt), status: user.daily.taken.includes(q.QuestID) ? '2' : cnt >= q.QuestCount ? '1' : '0' };
+  });
+}
+
+function achievements(user) {
+  user.achieve = user.achieve || {};
+  const ids = [...new Set(table('QuestTable').filter((q) => q.Active && q.Category === 2).map((q) => q.QuestID))];
+  return ids.map((id) => {
+    const state = user.achieve[id] || { step: 1, done: false };
+    const row = table('QuestTable').find((q) => q.QuestID === id && q.QuestStep === state.step);
+    const cnt = progress(user, row, false);
+    return { id: String(id), step: String(state.step), progressCnt: String(cnt), status: state.done ? '2' : cnt >= row.QuestCount ? '1' : '0' };
+  });
+}
+
+// a quest's reward: gold and jewels to the user, a chest into a free slot; the first row's currency is answered
+function give_quest_reward(user, reward_id) {
+  const rows = table('QuestRewardTable').filter((r) => r.QuestRewardID === reward_id);
+  for (const r of rows) {
+    if (r.ItemType === 2) {
+      const slot = [3, 4, 5, 6].find((id) => user.chests[id].chest_id <= 0);
+      if (slot) user.chests[slot] = { chest_id: r.ItemID, complete_type: 0, complete_value: '' };
+    } else give_item(user, { item_type: r.ItemType, item_id: r.ItemID, item_cnt: r.ItemCount });
+  }
+  const money = rows.length ? rows[0].ItemType : 5;
+  return { curMoneyType: String(money), curMoney: String(money === 6 ? user.jewel : user.gold) };
+}
+
+Object.assign(pages, {
+  quest_daily(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    return ok(daily_quests(user));
+  },
+  quest_complete(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    const quest = table('QuestTable').find((q) => q.QuestID === +req.id && q.Category === 1);
+    const state = quest && daily_quests(user).find((q) => q.id === String(quest.QuestID));
+    if (!state || state.status !== '1') return fail(ERR_STATE);
+    user.daily.taken.push(quest.QuestID);
+    count(user, 5, 1);
+    return ok({ id: String(quest.QuestID), ...give_quest_reward(user, quest.QuestRewardID) });
+  },
+  achievement_list(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    return ok(achievements(user));
+  },
+  achievement_complete(req) {
+    const user = users[req.gsn];
+    if (!user) return fail(4);
+    const state = achievements(user).find((a) => a.id === String(+req.id));
+    if (!state || state.status !== '1') return fail(ERR_STATE);
+    const row = table('QuestTable').find((q) => q.QuestID === +req.id && q.QuestStep === +state.step);
+    const answer = give_quest_reward(user, row.QuestRewardID);
+    const next = table('QuestTable').find((q) => q.QuestID === row.QuestID && q.QuestStep === row.QuestStep + 1);
+    user.achieve[row.QuestID] = next ? { step: next.QuestStep, done: false } : { step: row.QuestStep, done: true };
+    const after = achievements(user).find((a) => a.id === String(row.QuestID));
+    return ok({ ...answer, status: after.status, curStep: after.step });
   },
 });
 
