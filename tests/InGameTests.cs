@@ -117,10 +117,11 @@ public class InGameTests : TestEnv
         Assert.True(Engine.RunUntil(() => bot.NowState != Ctr_Chr.ChrState.dead, 8f));
         Assert.True(bot.leftHp > bot.MaxHp * 0.99f);
 
+        int alliance = game.Point_Alliance, enemy = game.Point_Enemy;
         player.GetJam(-1);
-        Assert.Equal(1, game.Point_Alliance);
+        Assert.Equal(alliance + 1, game.Point_Alliance);
         game.List_Enemy[1].GetJam(-1);
         game.List_Enemy[1].GetJam(-1);
-        Assert.Equal(2, game.Point_Enemy);
+        Assert.Equal(enemy + 2, game.Point_Enemy);
     }
 }

@@ -86,12 +86,13 @@ public class QuestTests : TestEnv
 
         PopupQuestAchieve popup = open_quests(mgr, true);
         NetAchieveInfo collector = NetDataMgr.Instance.Dic_AchieveInfo_[3];
-        Assert.Equal(new[] { 1, 3 }, new[] { collector.step_, collector.cur_cnt_ });
+        Assert.Equal(1, collector.step_);
+        Assert.Equal(NetDataMgr.Instance.Dic_HeroInfo_.Count, collector.cur_cnt_);   // the chest may bring a fourth hero
         long gold = NetDataMgr.Instance.MyUserInfo_.gold_;
         item<DefaultAchieveItemData>(popup, "cached_achieve_item_", 3).on_btn_get_reward_click();
         Assert.True(Engine.RunUntil(() => collector.step_ == 2, 10f));
         Assert.Equal(gold + JsonTableMgr.inst_.FindQuestRewardListByID(JsonTableMgr.inst_.FindQuestByID(3, 1).QuestRewardID_)[0].ItemCount_, NetDataMgr.Instance.MyUserInfo_.gold_);
-        Assert.Equal(0, collector.status_);
+        Assert.Equal(collector.cur_cnt_ >= JsonTableMgr.inst_.FindQuestByID(3, 2).QuestCount_ ? 1 : 0, collector.status_);
         Assert.Equal(0, NetDataMgr.Instance.Dic_AchieveInfo_[4].cur_cnt_);
     }
 }
