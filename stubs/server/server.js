@@ -690,6 +690,7 @@ const io = new Server(server);
 const MATCH_GATHER_MS = 500;     // how long a match waits for more players once two are queued
 const MATCH_TIMEOUT_MS = 5000;   // a player still alone then gets MATCH_TIMEOUT (and plays with bots)
 const queues = {};               // channelno (the battle mode) -> [{ socket, gsn, char_id }]
+const rooms = {};                // roomid -> { players: [gsn], joined: Set, started, beat }
 let next_room = 1;
 
 function room_user(entry) {
@@ -703,12 +704,27 @@ function leave_queue(socket) {
   for (const channel of Object.keys(queues)) queues[channel] = queues[channel].filter((e) => e.socket !== socket);
 }
 
+// a player leaves its room: the others get USER_OUT (their bot master plays its character), and a new
+// bot master, the next player, when it was the master
+function leave_room(socket) {
+  const id = socket.data.room, gsn = socket.data.gsn, room = rooms[id];
+  if (!room) return;
+  socket.leave(id);
+  socket.data.room = null;
+  const was_master = room.players[0] === gsn;
+  room.players = room.players.filter((g) => g !== gsn);
+  if (room.players.length === 0) { delete rooms[id]; return; }
+  io.to(id).emit('HISYNC', { tag: 'USER_OUT', gsn, sender: gsn });
+  if (was_master) io.to(id).emit('HISYNC', { tag: 'BOT_MATER', gsn: room.players[0], sender: gsn });
+}
+
 function try_match(channel) {
   const queue = queues[channel] || [];
   if (queue.length < 2) return;
   const mode = table('BattleModeTable').find((m) => m.ModeID === channel) || { EntryMemberCount: 2 };
   const players = queue.splice(0, mode.EntryMemberCount);
   const info = { roomid: 'room' + next_room++, map_idx: Math.floor(Math.random() * 3), userlist: players.map(room_user) };
+  rooms[info.roomid] = { players: players.map((p) => p.gsn), joined: new Set(), started: false };
   for (const p of players) { clearTimeout(p.timer); p.socket.emit('MATCH_INFO', info); }
   console.log('match', channel, info.roomid, players.map((p) => p.gsn).join(','));
 }
@@ -730,7 +746,26 @@ io.on('connection', (socket) => {
     leave_queue(socket);
     socket.emit('MATCH_CANCEL', req || {});
   });
-  socket.on('disconnect', () => leave_queue(socket));
+  // the room game: JOIN_ROOM until all have joined, then START (the first gsn is the bot master);
+  // HIPASS goes to the room's others, HISYNC to all of it, each with the sender's gsn
+  socket.on('JOIN_ROOM', (req) => {
+    const room = rooms[req.roomid];
+    if (!room || !room.players.includes(String(req.gsn))) return;
+    socket.data.gsn = String(req.gsn);
+    socket.data.room = req.roomid;
+    socket.join(req.roomid);
+    socket.emit('JOIN_ROOM', { gsn: socket.data.gsn, roomid: req.roomid });
+    room.joined.add(socket.data.gsn);
+    if (!room.started && room.players.every((g) => room.joined.has(g))) {
+      room.started = true;
+      io.to(req.roomid).emit('START', { userlist: room.players });
+    }
+  });
+  socket.on('LEAVE_ROOM', () => leave_room(socket));
+  socket.on('HIPASS', (data) => { if (socket.data.room) socket.to(socket.data.room).emit('HIPASS', { ...data, sender: socket.data.gsn }); });
+  socket.on('HISYNC', (data) => { if (socket.data.room) io.to(socket.data.room).emit('HISYNC', { ...data, sender: socket.data.gsn }); });
+  socket.on('HEARTBEAT', () => { const room = rooms[socket.data.room]; if (room) room.beat = Date.now(); });
+  socket.on('disconnect', () => { leave_queue(socket); leave_room(socket); });
 });
 
 server.listen(PORT, '127.0.0.1', () => console.log('stand-in server on http://127.0.0.1:' + server.address().port));

@@ -369,6 +369,9 @@ public class Ctr_Chr : MonoBehaviour
 
     public void ShootBulletFromServer(Vector3 _cPos, Vector3 _dPos, int _idx, bool _isSkill)
     {
+        // 내가 조종하는 캐릭터의 탄은 이미 쐈다
+        if (is_mine)
+            return;
         if (_isSkill)
             fire(DataChrInfo.skill_shotInfo, DataChrInfo.skill_bulletInfo, Prf_SkillBullet, true, _cPos, _dPos, _idx - 1);
         else
