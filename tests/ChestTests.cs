@@ -6,18 +6,6 @@ public class ChestTests : TestEnv
 {
     static NetChestInfo slot3 { get { return NetDataMgr.Instance.Dic_ChestInfo_[3]; } }
 
-    /// <summary>Taps through the open sequence until the result popup shows.</summary>
-    static void tap_through_sequence(OutGameMgr_Temp _mgr)
-    {
-        Assert.True(Engine.RunUntil(() => _mgr.popup_chest_seq.gameObject.activeSelf, 10f));
-        Assert.True(Engine.RunUntil(() =>
-        {
-            if (_mgr.popup_chest_seq.gameObject.activeSelf)
-                _mgr.popup_chest_seq.on_tab_next_click();
-            return _mgr.popup_chest_result.gameObject.activeSelf;
-        }, 20f));
-    }
-
     [Fact]
     public void a_chest_unlocked_then_opened_with_jewels_gives_its_reward_through_the_sequence()
     {

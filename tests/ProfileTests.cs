@@ -118,12 +118,9 @@ public class ProfileTests : TestEnv
         PostDetail detail = find<PostDetail>(mgr);
         detail.on_btn_get_item_click();
         // the chest among the items opens through its sequence
-        Assert.True(Engine.RunUntil(() =>
-        {
-            if (mgr.popup_chest_seq.gameObject.activeSelf) mgr.popup_chest_seq.on_tab_next_click();
-            if (mgr.popup_chest_result.gameObject.activeSelf) mgr.popup_chest_result.on_btn_reward_confirm();
-            return !NetDataMgr.Instance.Dic_PostInfo_.ContainsKey(gift.post_seq_) && !detail.gameObject.activeSelf;
-        }, 20f));
+        tap_through_sequence(mgr);
+        mgr.popup_chest_result.on_btn_reward_confirm();
+        Assert.True(Engine.RunUntil(() => !NetDataMgr.Instance.Dic_PostInfo_.ContainsKey(gift.post_seq_) && !detail.gameObject.activeSelf, 10f));
         Assert.True(user.gold_ >= gold + 1000);
         Assert.True(user.jewel_ >= jewel + 100);
         Assert.True(NetDataMgr.Instance.Dic_HeroInfo_[201003].stone_ >= 10);

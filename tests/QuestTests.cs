@@ -76,12 +76,9 @@ public class QuestTests : TestEnv
         PostDetail detail = mgr.ui_profile.GetComponentInChildren<PostDetail>(true);
         mgr.ui_profile.GetComponentInChildren<PostWindow>(true).on_post_item_click(NetDataMgr.Instance.Dic_PostInfo_.Keys.First());
         detail.on_btn_get_item_click();
-        Assert.True(Engine.RunUntil(() =>
-        {
-            if (mgr.popup_chest_seq.gameObject.activeSelf) mgr.popup_chest_seq.on_tab_next_click();
-            if (mgr.popup_chest_result.gameObject.activeSelf) mgr.popup_chest_result.on_btn_reward_confirm();
-            return NetDataMgr.Instance.Dic_PostInfo_.Count == 0 && !detail.gameObject.activeSelf;
-        }, 20f));
+        tap_through_sequence(mgr);
+        mgr.popup_chest_result.on_btn_reward_confirm();
+        Assert.True(Engine.RunUntil(() => NetDataMgr.Instance.Dic_PostInfo_.Count == 0 && !detail.gameObject.activeSelf, 10f));
         mgr.ui_profile.on_btn_close();
 
         PopupQuestAchieve popup = open_quests(mgr, true);

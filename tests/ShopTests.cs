@@ -78,13 +78,7 @@ public class ShopTests : TestEnv
 
         group<ShopChestGroup>(mgr).on_btn_chest_buy_click(0);
         mgr.popup_chest_cost.on_btn_shop_buy_click();
-        Assert.True(Engine.RunUntil(() => mgr.popup_chest_seq.gameObject.activeSelf, 10f));
-        Assert.True(Engine.RunUntil(() =>
-        {
-            if (mgr.popup_chest_seq.gameObject.activeSelf)
-                mgr.popup_chest_seq.on_tab_next_click();
-            return mgr.popup_chest_result.gameObject.activeSelf;
-        }, 20f));
+        tap_through_sequence(mgr);
         Assert.True(user.jewel_ >= jewel - (long)JsonTableMgr.inst_.FindShopDataByID(12).Price_);
         Assert.True(user.gold_ > JsonTableMgr.inst_.common_.Get(0).TutoReward_Gold_);
     }

@@ -51,6 +51,17 @@ public abstract class TestEnv : IDisposable
         return OutGameMgr_Temp.inst_;
     }
 
+    /// <summary>Taps through the chest open sequence until the result popup shows.</summary>
+    protected static void tap_through_sequence(OutGameMgr_Temp _mgr)
+    {
+        Assert.True(Engine.RunUntil(() =>
+        {
+            if (_mgr.popup_chest_seq.gameObject.activeSelf)
+                _mgr.popup_chest_seq.on_tab_next_click();
+            return _mgr.popup_chest_result.gameObject.activeSelf;
+        }, 20f));
+    }
+
     public static string RepoRoot
     {
         get
