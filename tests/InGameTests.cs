@@ -20,11 +20,7 @@ public class InGameTests : TestEnv
     /// <summary>From the lobby: a mode's popup, join, the first tutorial hero; the game loads (with a short game time) and starts.</summary>
     static InGameMgr play_single(int _mode_num, float _game_time)
     {
-        OutGameMgr_Temp mgr = run_to_lobby();
-        mgr.ui_battle.on_btn_mode_click(_mode_num);
-        CtrUiPan popup = _mode_num == 0 ? (CtrUiPan)Object.FindObjectOfType<PopupModeSmashGrap>() : _mode_num == 1 ? (CtrUiPan)Object.FindObjectOfType<PopupModeDefence>() : Object.FindObjectOfType<PopupModeBattleRoyale>();
-        popup.GetType().GetMethod("on_btn_join_game_click").Invoke(popup, null);
-        Object.FindObjectOfType<PopupBattleModeHeroSelect>().on_hero_selected(JsonTableMgr.inst_.common_.Get(0).TutoReward_Char_1_);
+        pick_mode_and_hero(run_to_lobby(), _mode_num);
         Assert.True(Engine.RunUntil(() => Engine.ActiveScene == SCENES[_mode_num] && InGameMgr.Instance != null, 15f));
         typeof(InGameMgr).GetField("SetGameTime", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(InGameMgr.Instance, _game_time);
         Assert.True(Engine.RunUntil(() => InGameMgr.Instance.LeftgameTime > 0f, 15f));

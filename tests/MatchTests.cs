@@ -8,15 +8,6 @@ public class MatchTests : TestEnv
 {
     static ServerConnectMgr room { get { return ServerConnectMgr.Instance; } }
 
-    /// <summary>Picks the mode's popup, joins and selects the first tutorial hero.</summary>
-    static void pick_mode_and_hero(OutGameMgr_Temp _mgr, int _mode_num)
-    {
-        _mgr.ui_battle.on_btn_mode_click(_mode_num);
-        CtrUiPan popup = _mode_num == 0 ? (CtrUiPan)Object.FindObjectOfType<PopupModeSmashGrap>() : _mode_num == 1 ? (CtrUiPan)Object.FindObjectOfType<PopupModeDefence>() : Object.FindObjectOfType<PopupModeBattleRoyale>();
-        popup.GetType().GetMethod("on_btn_join_game_click").Invoke(popup, null);
-        Object.FindObjectOfType<PopupBattleModeHeroSelect>().on_hero_selected(JsonTableMgr.inst_.common_.Get(0).TutoReward_Char_1_);
-    }
-
     /// <summary>A second player's socket, queued for a match on the channel.</summary>
     static List<SocketIOEvent> second_player(string _gsn, int _channel, int _char_id)
     {

@@ -80,9 +80,7 @@ public class RoomTests : TestEnv
         StartServer();
         OutGameMgr_Temp mgr = run_to_lobby();
         NetDataMgr.Instance.MyUserInfo_.level_ = JsonTableMgr.inst_.common_.GetMultiMatch_Level(0);
-        mgr.ui_battle.on_btn_mode_click(0);
-        Object.FindObjectOfType<PopupModeSmashGrap>().on_btn_join_game_click();
-        Object.FindObjectOfType<PopupBattleModeHeroSelect>().on_hero_selected(JsonTableMgr.inst_.common_.Get(0).TutoReward_Char_1_);
+        pick_mode_and_hero(mgr, 0);
         Assert.True(Engine.RunUntil(() => ServerConnectMgr.Instance.isLoginSIO, 10f));
         Engine.Run(1.5f);
         Peer other = new Peer("300002", true);

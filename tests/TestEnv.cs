@@ -51,6 +51,15 @@ public abstract class TestEnv : IDisposable
         return OutGameMgr_Temp.inst_;
     }
 
+    /// <summary>From the lobby: the mode's popup, join, and the first tutorial hero.</summary>
+    protected static void pick_mode_and_hero(OutGameMgr_Temp _mgr, int _mode_num)
+    {
+        _mgr.ui_battle.on_btn_mode_click(_mode_num);
+        CtrUiPan popup = _mode_num == 0 ? (CtrUiPan)UnityEngine.Object.FindObjectOfType<PopupModeSmashGrap>() : _mode_num == 1 ? (CtrUiPan)UnityEngine.Object.FindObjectOfType<PopupModeDefence>() : UnityEngine.Object.FindObjectOfType<PopupModeBattleRoyale>();
+        popup.GetType().GetMethod("on_btn_join_game_click").Invoke(popup, null);
+        UnityEngine.Object.FindObjectOfType<PopupBattleModeHeroSelect>().on_hero_selected(JsonTableMgr.inst_.common_.Get(0).TutoReward_Char_1_);
+    }
+
     /// <summary>Taps through the chest open sequence until the result popup shows.</summary>
     protected static void tap_through_sequence(OutGameMgr_Temp _mgr)
     {
