@@ -38,8 +38,7 @@ public static partial class GameRegistry
             Fill(language, "lang_items_", 6, ui.transform);
             Fill(language, "select_bar_spr_", 2, ui.transform);
             // the check mark's colours, unselected and selected
-            typeof(PopupLanguage).GetField("check_bg_color_", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(language, new System.Collections.Generic.List<Color> { Color.white, Color.green });
+            set(language, "check_bg_color_", new System.Collections.Generic.List<Color> { Color.white, Color.green });
         });
         Panel<UICharacter>("prefab/out_ui/ui_character");
         Panel<UIShop>("prefab/out_ui/ui_shop", ui =>
@@ -90,7 +89,7 @@ public static partial class GameRegistry
         {
             Fill(ui, "level_contetns_", 3, ui.transform);
             // each stat's level marks: one a level of CharacterUpgradeTable (levels 1 to 10)
-            foreach (PopupHeroUpgrade.UpgradeContents contents in ui.GetType().GetField("level_contetns_", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui) as System.Collections.IList)
+            foreach (PopupHeroUpgrade.UpgradeContents contents in (IList)get(ui, "level_contetns_"))
             {
                 Fill(contents, "level_list_", 10, ui.transform);
                 Fill(contents, "level_effect_list_", 10, ui.transform);
@@ -136,9 +135,7 @@ public static partial class GameRegistry
     /// </summary>
     public static void Fill(object owner, string field, int count, Transform parent)
     {
-        FieldInfo f = null;
-        for (Type t = owner.GetType(); t != null && f == null; t = t.BaseType)
-            f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+        FieldInfo f = find_field(owner.GetType(), field);
         Type item = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
         IList list = f.FieldType.IsArray ? (IList)Array.CreateInstance(item, count) : (IList)Activator.CreateInstance(f.FieldType);
         for (int i = 0; i < count; ++i)
@@ -182,7 +179,7 @@ public static partial class GameRegistry
     /// <summary>The component that the code takes from the object in each T's field (a wired child is a plain object).</summary>
     static void Give<T, C>(Component root, string field) where T : Component where C : Component
     {
-        FieldInfo f = typeof(T).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        FieldInfo f = find_field(typeof(T), field);
         foreach (T owner in root.GetComponentsInChildren<T>(true))
         {
             GameObject go = (GameObject)f.GetValue(owner);
