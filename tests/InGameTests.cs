@@ -18,11 +18,17 @@ public class InGameTests : TestEnv
     }
 
     /// <summary>From the lobby: a mode's popup, join, the first tutorial hero; the game loads (with a short game time) and starts.</summary>
-    static InGameMgr play_single(int _mode_num, float _game_time)
+    static InGameMgr play_single(int _mode_num, float _game_time, bool _sturdy_player = false)
     {
         pick_mode_and_hero(run_to_lobby(), _mode_num);
         Assert.True(Engine.RunUntil(() => Engine.ActiveScene == SCENES[_mode_num] && InGameMgr.Instance != null, 15f));
         typeof(InGameMgr).GetField("SetGameTime", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(InGameMgr.Instance, _game_time);
+        if (_sturdy_player)
+        {
+            // the bots fight from the moment they stand: the player outlives them while the test looks
+            Assert.True(Engine.RunUntil(() => InGameMgr.Instance.Chr_Player != null && InGameMgr.Instance.Chr_Player.DataChrInfo != null, 15f));
+            InGameMgr.Instance.Chr_Player.SetCustomHp(1e6f, false);
+        }
         Assert.True(Engine.RunUntil(() => InGameMgr.Instance.LeftgameTime > 0f, 15f));
         return InGameMgr.Instance;
     }
@@ -42,9 +48,8 @@ public class InGameTests : TestEnv
     public void the_gem_battle_plays_with_the_player_and_bots_to_its_rewards_in_the_lobby()
     {
         StartServer();
-        InGameMgr game = play_single(0, 12f);
+        InGameMgr game = play_single(0, 12f, true);
         Ctr_Chr player = game.Chr_Player;
-        player.SetCustomHp(1e6f, false);
         Vector3 start = player.transform.position;
 
         // the desktop player moves with the axes and shoots with the mouse
@@ -83,8 +88,7 @@ public class InGameTests : TestEnv
     public void battle_royale_ranks_the_player_by_those_left_and_the_poison_closes()
     {
         StartServer();
-        InGameMgr game = play_single(2, 20f);
-        game.Chr_Player.SetCustomHp(1e6f, false);
+        InGameMgr game = play_single(2, 20f, true);
         Engine.Run(1f);
         int alive = game.List_Enemy.Count(c => c.NowState != Ctr_Chr.ChrState.dead);
         Assert.NotEqual(Ctr_Chr.ChrState.dead, game.Chr_Player.NowState);
