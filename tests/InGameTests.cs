@@ -17,19 +17,16 @@ public class InGameTests : TestEnv
         return null;
     }
 
-    /// <summary>From the lobby: a mode's popup, join, the first tutorial hero; the game loads (with a short game time) and starts.</summary>
-    static InGameMgr play_single(int _mode_num, float _game_time, bool _sturdy_player = false)
+    /// <summary>From the lobby: a mode's popup, join, the first tutorial hero; the game loads (with a short game time) and starts,
+    /// the player, who held still, unhurt by the others during the load.</summary>
+    static InGameMgr play_single(int _mode_num, float _game_time)
     {
         pick_mode_and_hero(run_to_lobby(), _mode_num);
         Assert.True(Engine.RunUntil(() => Engine.ActiveScene == SCENES[_mode_num] && InGameMgr.Instance != null, 15f));
         typeof(InGameMgr).GetField("SetGameTime", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(InGameMgr.Instance, _game_time);
-        if (_sturdy_player)
-        {
-            // the bots fight from the moment they stand: the player outlives them while the test looks
-            Assert.True(Engine.RunUntil(() => InGameMgr.Instance.Chr_Player != null && InGameMgr.Instance.Chr_Player.DataChrInfo != null, 15f));
-            InGameMgr.Instance.Chr_Player.SetCustomHp(1e6f, false);
-        }
         Assert.True(Engine.RunUntil(() => InGameMgr.Instance.LeftgameTime > 0f, 15f));
+        Ctr_Chr player = InGameMgr.Instance.Chr_Player;
+        Assert.Equal(player.MaxHp, player.leftHp);
         return InGameMgr.Instance;
     }
 
@@ -48,8 +45,9 @@ public class InGameTests : TestEnv
     public void the_gem_battle_plays_with_the_player_and_bots_to_its_rewards_in_the_lobby()
     {
         StartServer();
-        InGameMgr game = play_single(0, 12f, true);
+        InGameMgr game = play_single(0, 12f);
         Ctr_Chr player = game.Chr_Player;
+        player.SetCustomHp(1e6f, false);
         Vector3 start = player.transform.position;
 
         // the desktop player moves with the axes and shoots with the mouse
@@ -64,10 +62,19 @@ public class InGameTests : TestEnv
         // the bots move and shoot
         Engine.Run(3f);
         Assert.Contains(game.List_Enemy, bot => bot.Cnt_Total_FireShot > 0);
+        for (int i = 0; i < 20; ++i)
+            player.GetJam(-1);
 
+        // the won game shows the win text alone
+        Assert.True(Engine.RunUntil(() => game.GameResultJson != null, 60f));
+        Ctr_ResultTeam teams = Object.FindObjectOfType<Ctr_ResultTeam>();
+        Assert.True(Engine.RunUntil(() => ((GameObject)field(teams, "Pan_TextWin")).activeInHierarchy, 5f));
+        Assert.False(((GameObject)field(teams, "Pan_TextLose")).activeInHierarchy || ((GameObject)field(teams, "Pan_TextDraw")).activeInHierarchy);
         long gold = NetDataMgr.Instance.MyUserInfo_.gold_;
         to_result_and_home(game);
         JSONObject result = game.GameResultJson;
+        // the hero played gets the game's trophies too
+        Assert.Equal(int.Parse(result.GetField("trophy").str), NetDataMgr.Instance.Dic_HeroInfo_[player.DataChrInfo.chrInfo.CharacterID_].trophy_);
         Assert.Equal(int.Parse(result.GetField("accExp").str), NetDataMgr.Instance.MyUserInfo_.total_exp_);
         Assert.Equal(gold + int.Parse(result.GetField("winGold").str) + int.Parse(result.GetField("mvpGold").str) + int.Parse(result.GetField("boosterGold").str),
             NetDataMgr.Instance.MyUserInfo_.gold_);
@@ -80,6 +87,18 @@ public class InGameTests : TestEnv
         InGameMgr_TDB game = (InGameMgr_TDB)play_single(1, 12f);
         Assert.Equal(2, game.List_Alliance.Count(c => c.NowChrType == Ctr_Chr.ChrType.Turret && c.DataChrInfo != null));
         Assert.Contains(game.List_HitAbleChest, chest => chest == game.TowerEnemy);
+
+        // the others hold still: a shot of the player beside the enemy tower hits it once, its spent bullet out of play
+        Ctr_Chr player = game.Chr_Player;
+        foreach (Ctr_Chr chr in game.List_Alliance.Concat(game.List_Enemy))
+            chr.AutoTargeting = false;
+        player.SetCustomHp(1e6f, false);
+        player.transform.position = game.TowerEnemy.transform.position + new Vector3(4f, 0f, 0f);
+        Engine.Run(1f);
+        float hp = game.TowerEnemy.leftHp;
+        Input.Click(Camera.main.WorldToScreenPoint(game.TowerEnemy.transform.position));
+        Engine.Run(3f);
+        Assert.Equal(hp - player.DataChrInfo.bulletInfo.BulletDamage_, game.TowerEnemy.leftHp);
         to_result_and_home(game);
         Assert.True(NetDataMgr.Instance.MyUserInfo_.total_exp_ > 0);
     }
@@ -88,8 +107,12 @@ public class InGameTests : TestEnv
     public void battle_royale_ranks_the_player_by_those_left_and_the_poison_closes()
     {
         StartServer();
-        InGameMgr game = play_single(2, 20f, true);
+        InGameMgr game = play_single(2, 20f);
+        game.Chr_Player.SetCustomHp(1e6f, false);
         Engine.Run(1f);
+        // all but two of the others fall: the player, dying then, ranks No. 3, in the reward table's middle row
+        foreach (Ctr_Chr bot in game.List_Enemy.Where(c => c.NowState != Ctr_Chr.ChrState.dead).Skip(2).ToList())
+            bot.HitDamage(1e7f, game.Chr_Player, true);
         int alive = game.List_Enemy.Count(c => c.NowState != Ctr_Chr.ChrState.dead);
         Assert.NotEqual(Ctr_Chr.ChrState.dead, game.Chr_Player.NowState);
         game.Chr_Player.HitDamage(1e7f, game.List_Enemy[0], false);
@@ -97,6 +120,7 @@ public class InGameTests : TestEnv
         Assert.Equal("No. " + (alive + 1), ((UnityEngine.UI.Text)field(game, "lbl_resultRank")).text);
         Assert.True(Engine.RunUntil(() => ((System.Collections.Generic.List<GameObject>)field(game, "List_Poison")).Any(p => p.activeSelf), 15f));
         to_result_and_home(game);
+        Assert.Equal("0", game.GameResultJson.GetField("trophy").str);
     }
 
     [Fact]

@@ -122,6 +122,16 @@ public static partial class GameRegistry
         });
     }
 
+    /// <summary>Objects that the game's code only ever switches on: saved inactive.</summary>
+    static void Hide(object owner, params string[] fields)
+    {
+        foreach (string field in fields)
+        {
+            object value = get(owner, field);
+            (value as GameObject ?? ((Component)value).gameObject).SetActive(false);
+        }
+    }
+
     /// <summary>The component of that type under the object (the one wiring made for a field).</summary>
     static T Find<T>(Component root) where T : Component
     {

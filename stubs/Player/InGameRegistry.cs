@@ -115,6 +115,7 @@ public static partial class GameRegistry
     static void PoisonWaves(InGameMgr_BR mgr)
     {
         mgr.NowGameMode = InGameMgr.GameMode.BR;
+        Hide(mgr, "Obj_ptc_Win");
         List<GameObject> waves = new List<GameObject>();
         for (int k = 0; k < 8; ++k)
         {
@@ -205,9 +206,12 @@ public static partial class GameRegistry
             foreach (string list in new[] { "List_AllienceChrRoot", "List_EnemyChrRoot", "List_AllienceNick", "List_EnemyNick",
                 "List_AllienceFlag", "List_EnemyFlag", "List_AllienceJam", "List_EnemyJam" })
                 Fill(teams, list, 3, teams.transform);
+            Hide(teams, "Pan_TextWin", "Pan_TextLose", "Pan_TextDraw", "Obj_ptc_Win", "Trans_MVP");
         }
         Ctr_Reward reward = (Ctr_Reward)get(mgr, "CtrReward");
         reward.gameObject.SetActive(false);
+        Hide(reward, "Obj_LvUpText", "Pan_NoMoreReward");
+        Hide(mgr, "Obj_PanDisconnected", "Obj_PanRespawn", "Pan_Reload", "Pan_ComboNoti");
         Fill(reward, "Sprites_Chest", 4, reward.transform);
         Transform figures = (Transform)get(reward, "Pool_Chr");
         foreach (CharacterTableData hero in JsonHeroes())
@@ -276,6 +280,7 @@ public static partial class GameRegistry
         chr.Collider_Body = Body(chr);
         foreach (string field in new[] { "Prf_Bullet", "Prf_SkillBullet" })
             Bullet((Ctr_Bullet)get(chr, field));
+        ((Transform)get(chr, "Trans_BulletPool")).gameObject.SetActive(false);     // spent bullets wait there out of play
         return chr;
     }
 

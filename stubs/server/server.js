@@ -181,7 +181,7 @@ const pages = {
     return ok({
       characterList: ids.filter((id) => user.heroes[id]).map((id) => {
         const h = user.heroes[id];
-        return JSON.stringify({ char_id: h.char_id, char_lv: hero_level(h), skin_id: 0, trophy: 0, stone: h.stone,
+        return JSON.stringify({ char_id: h.char_id, char_lv: hero_level(h), skin_id: 0, trophy: h.trophy || 0, stone: h.stone,
           health_lv: h.health_lv, primary_lv: h.primary_lv, super_lv: h.super_lv });
       }),
     });
@@ -500,7 +500,8 @@ Object.assign(pages, {
   game_singleresult(req) {
     const user = users[req.gsn];
     if (!user) return fail(4);
-    const mode_id = +req.mode, win = +req.win || 2;
+    // battle royale sends its rank: 1 the top (win) row, 2 to 4 the middle (draw) one, 5 and below the low (lose) one
+    const mode_id = +req.mode, rank = +req.battle_rank || 0, win = rank > 0 ? (rank === 1 ? 1 : rank <= 4 ? 3 : 2) : +req.win || 2;
     const mode = table('BattleModeTable').find((m) => m.ModeID === mode_id);
     const row = table('IngameRewardTable').find((r) => r.IngameModeID === mode_id && r.IngameResult === win);
     if (!mode || !row) return fail(ERR_STATE);
@@ -508,6 +509,8 @@ Object.assign(pages, {
     user.level = level_of(user.exp);
     user.trophy = Math.max(0, user.trophy + row.GetTrophy);
     user.trophy_max = Math.max(user.trophy_max, user.trophy);
+    const hero = user.heroes[req.play_char_id];
+    if (hero) hero.trophy = Math.max(0, (hero.trophy || 0) + row.GetTrophy);
     if (win === 1) ++user.win_sum;
     count(user, 1, 1);
     if (win === 1) count(user, 2, 1);

@@ -609,7 +609,8 @@ public class Ctr_Chr : MonoBehaviour
     #region 프레임
     void Update()
     {
-        if (ChrState.dead == NowState || null == DataChrInfo || null == InGameMgr.Instance || InGameMgr.Instance.EndGame)
+        // 게임 시작 전(로딩 중)과 끝난 뒤에는 움직이지 않는다
+        if (ChrState.dead == NowState || null == DataChrInfo || null == InGameMgr.Instance || InGameMgr.Instance.EndGame || InGameMgr.Instance.LeftgameTime <= 0f)
             return;
 
         float dt = Time.deltaTime;
