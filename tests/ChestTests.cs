@@ -13,12 +13,23 @@ public class ChestTests : TestEnv
         OutGameMgr_Temp mgr = run_to_lobby();
         long jewel = NetDataMgr.Instance.MyUserInfo_.jewel_;
 
-        // a locked chest: its popup unlocks it and its timer runs
-        mgr.ui_battle.chest_group.on_btn_chest_slot_click(0);
-        Assert.True(mgr.popup_chest_cost.gameObject.activeSelf);
-        mgr.popup_chest_cost.on_btn_unlock_click();
-        Assert.True(Engine.RunUntil(() => slot3.complete_type_ == NetChestInfo.TYPE_TIMER, 10f));
-        Assert.True(AppUtil.GetRemainTimeSpan(slot3.open_time_).TotalMinutes > 170);
+        // a locked chest: its popup unlocks it and its slot's timer runs on the server's clock, whatever the local time zone
+        System.Environment.SetEnvironmentVariable("TZ", "Asia/Seoul");
+        System.TimeZoneInfo.ClearCachedData();
+        try
+        {
+            mgr.ui_battle.chest_group.on_btn_chest_slot_click(0);
+            Assert.True(mgr.popup_chest_cost.gameObject.activeSelf);
+            mgr.popup_chest_cost.on_btn_unlock_click();
+            Assert.True(Engine.RunUntil(() => slot3.complete_type_ == NetChestInfo.TYPE_TIMER, 10f));
+            Engine.Run(1.5f);
+            Assert.Matches("running_time_remain_ \"2:5\\d:\\d\\d\"", Engine.DumpScreen());
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("TZ", null);
+            System.TimeZoneInfo.ClearCachedData();
+        }
 
         // opened now, for the jewels its time left costs
         mgr.ui_battle.chest_group.on_btn_chest_slot_click(0);

@@ -78,6 +78,7 @@ public class MatchTests : TestEnv
         NetDataMgr.Instance.MyUserInfo_.level_ = JsonTableMgr.inst_.common_.GetMultiMatch_Level(0);
 
         pick_mode_and_hero(mgr, 1);
+        Assert.Contains("lbl_modeName \"Team Defence\"", Engine.DumpScreen());
         List<SocketIOEvent> other = second_player("200002", (int)CtrUi_Battle.GameMode.TeamDefense, 201002);
         Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "InGameScene_TDB", 10f));
 

@@ -116,6 +116,8 @@ public class ProfileTests : TestEnv
         posts.on_post_item_click(gift.post_seq_);
         Assert.True(Engine.RunUntil(() => gift.status_ == NetPostInfo.READ_POST, 10f));
         PostDetail detail = find<PostDetail>(mgr);
+        var items = (System.Collections.Generic.List<PostDetail.PostItem>)typeof(PostDetail).GetField("post_items_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(detail);
+        Assert.Contains(items, i => i.txt_count_.gameObject.activeInHierarchy);
         detail.on_btn_get_item_click();
         // the chest among the items opens through its sequence
         tap_through_sequence(mgr);
@@ -124,8 +126,11 @@ public class ProfileTests : TestEnv
         Assert.True(user.gold_ >= gold + 1000);
         Assert.True(user.jewel_ >= jewel + 100);
         Assert.True(NetDataMgr.Instance.Dic_HeroInfo_[201003].stone_ >= 10);
+        Assert.DoesNotContain(items, i => i.txt_count_.gameObject.activeInHierarchy);
 
+        // a post without items shows none of the last one's
         posts.on_post_item_click(note.post_seq_);
+        Assert.DoesNotContain(items, i => i.txt_count_.gameObject.activeInHierarchy);
         detail.on_btn_delete_post_click();
         Assert.True(Engine.RunUntil(() => NetDataMgr.Instance.Dic_PostInfo_.Count == 0, 10f));
         Assert.Contains(JsonTableMgr.inst_.get_localize_str(8020012), Engine.DumpScreen());

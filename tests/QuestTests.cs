@@ -51,6 +51,13 @@ public class QuestTests : TestEnv
         QuestRewardTableData reward = JsonTableMgr.inst_.FindQuestRewardListByID(JsonTableMgr.inst_.FindQuestByID(1).QuestRewardID_)[0];
         Assert.Equal(gold + reward.ItemCount_, NetDataMgr.Instance.MyUserInfo_.gold_);
         Assert.Equal(1, NetDataMgr.Instance.Dic_QuestInfo_[11200001].cur_cnt_);
+        // the answer updated all that the reward gave: the server's user reads the same
+        long jewel = NetDataMgr.Instance.MyUserInfo_.jewel_;
+        NetDataMgr.Instance.MyUserInfo_.gold_ = 0;
+        mgr.request_refresh_lobby_data();
+        Assert.True(Engine.RunUntil(() => NetDataMgr.Instance.MyUserInfo_.gold_ != 0 && !SystemMsg.inst_.gameObject.activeSelf, 10f));
+        Assert.Equal(gold + reward.ItemCount_, NetDataMgr.Instance.MyUserInfo_.gold_);
+        Assert.Equal(jewel, NetDataMgr.Instance.MyUserInfo_.jewel_);
 
         // taken already: the server refuses
         battles.on_btn_get_reward_click();

@@ -25,7 +25,12 @@ public static partial class GameRegistry
         Panel<UIProfile>("prefab/out_ui/ui_profile", ui =>
         {
             Tabs(ui, "tab_profile_", "tab_post_");
-            Fill(Find<PostDetail>(ui), "post_items_", 4, ui.transform);
+            // the post detail's items, each with its marks, icon and count inside the grade frame that clear() hides
+            PostDetail detail = Find<PostDetail>(ui);
+            Fill(detail, "post_items_", 4, detail.transform);
+            foreach (PostDetail.PostItem item in (IList)get(detail, "post_items_"))
+                foreach (Component part in new Component[] { item.mask_color_, item.mask2_color_, item.item_icon_, item.txt_count_ })
+                    part.transform.SetParent(item.grade_frame_.transform, false);
         });
         Panel<UILeague>("prefab/out_ui/ui_league", ui =>
         {
@@ -39,8 +44,10 @@ public static partial class GameRegistry
             Fill(language, "select_bar_spr_", 2, ui.transform);
             // the check mark's colours, unselected and selected
             set(language, "check_bg_color_", new System.Collections.Generic.List<Color> { Color.white, Color.green });
+            // the credits' coupon: a code that the server's config holds
+            ((UnityEngine.UI.Text)get(Find<PopupCredit>(ui), "txt_coupon_")).text = "WELCOME";
         });
-        Panel<UICharacter>("prefab/out_ui/ui_character");
+        Panel<UICharacter>("prefab/out_ui/ui_character", ui => Hide(get(ui, "default_hero_item_"), "max_level_"));
         Panel<UIShop>("prefab/out_ui/ui_shop", ui =>
         {
             Fill(Find<ShopTodayGroup>(ui), "shop_datas_", 4, ui.transform);

@@ -585,17 +585,11 @@ function achievements(user) {
   });
 }
 
-// a quest's reward: gold and jewels to the user, a chest into a free slot; the first row's currency is answered
+// a quest's reward: QuestRewardTable's one currency row (gold or jewels) to the user, and answered
 function give_quest_reward(user, reward_id) {
-  const rows = table('QuestRewardTable').filter((r) => r.QuestRewardID === reward_id);
-  for (const r of rows) {
-    if (r.ItemType === 2) {
-      const slot = [3, 4, 5, 6].find((id) => user.chests[id].chest_id <= 0);
-      if (slot) user.chests[slot] = { chest_id: r.ItemID, complete_type: 0, complete_value: '' };
-    } else give_item(user, { item_type: r.ItemType, item_id: r.ItemID, item_cnt: r.ItemCount });
-  }
-  const money = rows.length ? rows[0].ItemType : 5;
-  return { curMoneyType: String(money), curMoney: String(money === 6 ? user.jewel : user.gold) };
+  const r = table('QuestRewardTable').find((row) => row.QuestRewardID === reward_id);
+  give_item(user, { item_type: r.ItemType, item_id: r.ItemID, item_cnt: r.ItemCount });
+  return { curMoneyType: String(r.ItemType), curMoney: String(r.ItemType === 6 ? user.jewel : user.gold) };
 }
 
 Object.assign(pages, {

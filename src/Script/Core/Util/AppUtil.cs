@@ -59,7 +59,7 @@ public static class AppUtil
     /// <summary>
     /// 14자리 시간 문자열(Const.TIME_14_FORMAT)까지 남은 시간 (_is_utc : UTC 기준 시간)
     /// </summary>
-    public static TimeSpan GetRemainTimeSpan(string _time, bool _is_utc = false)
+    public static TimeSpan GetRemainTimeSpan(string _time, bool _is_utc = true)
     {
         DateTime target;
         if (!DateTime.TryParseExact(_time, Const.TIME_14_FORMAT, KR_Format, DateTimeStyles.None, out target))

@@ -139,9 +139,14 @@ public class PopupLeagueRewardRankPage : MonoBehaviour
 
 			if ( demote_guide_.is_active() )
 			{
-				if ( _demote_expect > my_rank )
+				if ( _demote_expect < my_rank )
 				{
 					demote_guide_.set_demoted_result( my_league_tbl.LeagueName_ );
+				}
+				else
+				{
+					LeagueTableData next_league_tbl	= JsonTableMgr.inst_.FindLeagueByID( my_league_tbl.DemoteLeagueID_ );
+					demote_guide_.set_demoted_result( next_league_tbl.LeagueName_ );
 				}
 			}
 
