@@ -588,8 +588,8 @@ function achievements(user) {
 // a quest's reward: QuestRewardTable's one currency row (gold or jewels) to the user, and answered
 function give_quest_reward(user, reward_id) {
   const r = table('QuestRewardTable').find((row) => row.QuestRewardID === reward_id);
-  give_item(user, { item_type: r.ItemType, item_id: r.ItemID, item_cnt: r.ItemCount });
-  return { curMoneyType: String(r.ItemType), curMoney: String(r.ItemType === 6 ? user.jewel : user.gold) };
+  const got = give_item(user, { item_type: r.ItemType, item_id: r.ItemID, item_cnt: r.ItemCount });
+  return { curMoneyType: got.item_type, curMoney: got.item_curCnt };
 }
 
 Object.assign(pages, {
