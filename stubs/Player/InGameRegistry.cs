@@ -81,9 +81,7 @@ public static partial class GameRegistry
             turret.ChrID = "T_001";
             turret.NowChrType = Ctr_Chr.ChrType.Turret;
             turret.Idx_Turret = i;
-            turret.Collider_Body = Body(turret);
-            foreach (string field in new[] { "Prf_Bullet", "Prf_SkillBullet" })
-                Bullet((Ctr_Bullet)get(turret, field));
+            Arm(turret);
             (i % 2 == 0 ? mgr.List_Alliance : mgr.List_Enemy).Add(turret);
             turrets.Add(turret.transform);
         }
@@ -277,11 +275,17 @@ public static partial class GameRegistry
     {
         Ctr_Chr chr = Build<Ctr_Chr>(hero.PrefabID_);
         chr.ChrID = hero.PrefabID_;
+        Arm(chr);
+        return chr;
+    }
+
+    /// <summary>A fighter's parts (a hero's or a map turret's): the body, the bullet templates, the pool that spent bullets wait in out of play.</summary>
+    static void Arm(Ctr_Chr chr)
+    {
         chr.Collider_Body = Body(chr);
         foreach (string field in new[] { "Prf_Bullet", "Prf_SkillBullet" })
             Bullet((Ctr_Bullet)get(chr, field));
-        ((Transform)get(chr, "Trans_BulletPool")).gameObject.SetActive(false);     // spent bullets wait there out of play
-        return chr;
+        ((Transform)get(chr, "Trans_BulletPool")).gameObject.SetActive(false);
     }
 
     /// <summary>The body: a direct child with its collider, on layer Player.</summary>
