@@ -91,9 +91,11 @@ public static partial class GameRegistry
             tower_root.SetParent(mgr.transform, false);
             turret_root.SetParent(mgr.transform, false);
             foreach (float y in new[] { -9f, 9f })
-                new GameObject("tower").transform.SetParent(tower_root, false);
-            tower_root.GetChild(0).position = new Vector3(0f, -9f, 0f);
-            tower_root.GetChild(1).position = new Vector3(0f, 9f, 0f);
+            {
+                Transform point = new GameObject("tower").transform;
+                point.SetParent(tower_root, false);
+                point.position = new Vector3(0f, y, 0f);
+            }
             for (int i = 0; i < 4; ++i)
             {
                 Transform point = new GameObject("turret_" + i).transform;
