@@ -71,11 +71,16 @@ public class QuestRewardTableLoader : JSONQuestRewardTableJsonLoader
         {
             Debug.LogError( "QuestRewardTable.bytes Load Failed! - Auto Try Json Load!" );
             base.LoadAndCache();
-            return;
         }
 
-        List<object> Datalist = MiniJSON.Json.Deserialize( tbl.ToString() ) as List<object>;
-        is_binary_load_ = true;
+        List<object> Datalist = tbl == null ? JsonData_ : MiniJSON.Json.Deserialize( tbl.ToString() ) as List<object>;
+        if ( Datalist == null )
+        {
+            Debug.LogError( "QuestRewardTable.bytes Load Failed! - Auto Try Json Load!" );
+            base.LoadAndCache();
+            Datalist = JsonData_;
+        }
+        is_binary_load_ = Datalist != JsonData_;
 
         tables_ = new List< QuestRewardTableData >();
         foreach ( object item in Datalist )

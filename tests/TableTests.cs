@@ -52,6 +52,30 @@ public class TableTests : TestEnv
     }
 
     [Fact]
+    public void without_a_cached_table_or_with_one_that_is_no_list_each_table_reads_its_json_rows()
+    {
+        JsonTableMgr.create_instnace();
+        foreach (object loader in loaders(JsonTableMgr.inst_))
+            loader.GetType().GetMethod("save_to_binary", new System.Type[] { typeof(string) }).Invoke(loader, new object[] { "{}" });
+        for (int run = 0; run < 2; ++run)
+        {
+            if (1 == run)
+                foreach (string file in System.IO.Directory.GetFiles(data_path_, "*.bytes"))
+                    System.IO.File.Delete(file);
+            JsonTableMgr.release_instance();
+            JsonTableMgr.create_instnace();
+            JsonTableMgr.inst_.load_json_data();
+            foreach (object loader in loaders(JsonTableMgr.inst_))
+            {
+                Assert.False((bool)member(loader, "is_binary_load_"));
+                Assert.Equal(((List<object>)member(loader, "JsonData_")).Count, ((System.Collections.ICollection)member(loader, "tables_")).Count);
+            }
+            Assert.Equal("C_001", JsonTableMgr.inst_.FindCharacterByID(201001).PrefabID_);
+            Assert.Equal("Network error. The game will restart.", JsonTableMgr.inst_.get_localize_str(2000004, SystemLanguage.English));
+        }
+    }
+
+    [Fact]
     public void localized_strings_follow_the_saved_language_else_the_system_language()
     {
         JsonTableMgr.create_instnace();

@@ -84,17 +84,16 @@ public class IngameRewardTableLoader : JSONIngameRewardTableJsonLoader
 		{
 			Debug.LogError("IngameRewardTable.bytes Load Failed! - Auto Try Json Load!");
 			base.LoadAndCache();
-			return;
 		}
 
-		var data_set = MiniJSON.Json.Deserialize(loaded_data.ToString()) as List<object>;
+		var data_set = null == loaded_data ? JsonData_ : MiniJSON.Json.Deserialize(loaded_data.ToString()) as List<object>;
 		if(null == data_set)
 		{
 			Debug.LogError("IngameRewardTable.bytes Load Failed! - Auto Try Json Load!");
 			base.LoadAndCache();
-			return;
+			data_set = JsonData_;
 		}
-		is_binary_load_ = true; 
+		is_binary_load_ = data_set != JsonData_; 
 
 		tables_ = new List<IngameRewardTableData>(); 
 		foreach(object it in data_set)

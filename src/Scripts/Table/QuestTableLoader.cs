@@ -44,10 +44,16 @@ public class QuestTableLoader : JSONQuestTableJsonLoader
             Debug.LogError("QuestTable.bytes Load Failed! - Auto Try Json Load!");
             base.LoadAndCache();
         }
-        else
+        // rows from the cached binary, else from the Json resource
         {
-            var JsonData_ = MiniJSON.Json.Deserialize(binary_data.ToString()) as System.Collections.Generic.List<object>;
-            is_binary_load_ = true;
+            var JsonData_ = binary_data == null ? base.JsonData_ : MiniJSON.Json.Deserialize(binary_data.ToString()) as System.Collections.Generic.List<object>;
+            if (JsonData_ == null)
+            {
+                Debug.LogError("QuestTable.bytes Load Failed! - Auto Try Json Load!");
+                base.LoadAndCache();
+                JsonData_ = base.JsonData_;
+            }
+            is_binary_load_ = JsonData_ != base.JsonData_;
             tables_ = new System.Collections.Generic.List<QuestTableData>();
             foreach (var item in JsonData_)
             {

@@ -32,17 +32,17 @@ public class CharacterTableLoader : JSONCharacterTableJsonLoader
             Debug.LogError("CharacterTable.bytes Load Failed! - Auto Try Json Load!");
             base.LoadAndCache();
         }
-        else
+        // rows from the cached binary, else from the Json resource
         {
-            var json_list = (Json.Deserialize(binary_data.ToString()) as List<object>);
+            var json_list = binary_data == null ? this.JsonData_ : (Json.Deserialize(binary_data.ToString()) as List<object>);
             if (json_list == null)
             {
                 Debug.LogError("CharacterTable.bytes Load Failed! - Auto Try Json Load!");
                 base.LoadAndCache();
-                return;
+                json_list = this.JsonData_;
             }
             
-            this.is_binary_load_ = true;
+            this.is_binary_load_ = json_list != this.JsonData_;
             this.tables_ = new List<CharacterTableData>();
             
             foreach (var data in json_list)

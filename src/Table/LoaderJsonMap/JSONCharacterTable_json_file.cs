@@ -174,6 +174,10 @@ public class JSONCharacterTableJsonLoader
     {
         object fieldData = null;
         fieldData = (JsonData_[ _Index ] as Dictionary<string, object>)["Primary_Upgrade"];
+        if (fieldData == null)
+        {
+            return null;
+        }
         var JsonList = ( Json.Deserialize(fieldData.ToString()) as List<object>);
         if (JsonList == null)
         {
@@ -242,6 +246,10 @@ public class JSONCharacterTableJsonLoader
     {
         object fieldData = null;
         fieldData = (JsonData_[ _Index ] as Dictionary<string, object>)["Super_Upgrade"];
+        if (fieldData == null)
+        {
+            return null;
+        }
         var JsonList = ( Json.Deserialize(fieldData.ToString()) as List<object>);
         if (JsonList == null)
         {

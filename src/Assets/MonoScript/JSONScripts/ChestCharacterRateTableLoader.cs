@@ -64,10 +64,16 @@ public class ChestCharacterRateTableLoader : JSONChestCharacterRateTableJsonLoad
             Debug.LogError("ChestCharacterRateTable.bytes Load Failed! - Auto Try Json Load!");
             base.LoadAndCache();    // Json 데이터 로드
         }
-        else
+        // rows from the cached binary, else from the Json resource
         {
-            List<object> JsonData = MiniJSON.Json.Deserialize(data.ToString()) as List<object>;
-            is_binary_load_ = true;
+            List<object> JsonData = null == data ? JsonData_ : MiniJSON.Json.Deserialize(data.ToString()) as List<object>;
+            if (null == JsonData)
+            {
+                Debug.LogError("ChestCharacterRateTable.bytes Load Failed! - Auto Try Json Load!");
+                base.LoadAndCache();    // Json 데이터 로드
+                JsonData = JsonData_;
+            }
+            is_binary_load_ = JsonData != JsonData_;
             tables_ = new List<ChestCharacterRateTableData>();
 
             foreach (object obj in JsonData)

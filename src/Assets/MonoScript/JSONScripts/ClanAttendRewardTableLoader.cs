@@ -203,10 +203,16 @@ public class ClanAttendRewardTableLoader : JSONClanAttendRewardTableJsonLoader
             Debug.LogError("ClanAttendRewardTable.bytes Load Failed! - Auto Try Json Load!");
             base.LoadAndCache();    // Json 데이터 로드
         }
-        else
+        // rows from the cached binary, else from the Json resource
         {
-            List<object> JsonData = MiniJSON.Json.Deserialize(data.ToString()) as List<object>;
-            is_binary_load_ = true;
+            List<object> JsonData = null == data ? JsonData_ : MiniJSON.Json.Deserialize(data.ToString()) as List<object>;
+            if (null == JsonData)
+            {
+                Debug.LogError("ClanAttendRewardTable.bytes Load Failed! - Auto Try Json Load!");
+                base.LoadAndCache();    // Json 데이터 로드
+                JsonData = JsonData_;
+            }
+            is_binary_load_ = JsonData != JsonData_;
             tables_ = new List<ClanAttendRewardTableData>();
 
             foreach (object obj in JsonData)

@@ -417,12 +417,17 @@ public class ShotTypeTableLoader : JSONShotTypeTableJsonLoader
 		{
 			Debug.LogError("ShotTypeTable.bytes Load Failed! - Auto Try Json Load!");
 			base.LoadAndCache();
-			return;
 		}
 
-		List<object> lLoadData = Json.Deserialize(lBinaryData.ToString()) as List<object>;
+		List<object> lLoadData = null == lBinaryData ? JsonData_ : Json.Deserialize(lBinaryData.ToString()) as List<object>;
+		if(null == lLoadData)
+		{
+			Debug.LogError("ShotTypeTable.bytes Load Failed! - Auto Try Json Load!");
+			base.LoadAndCache();
+			lLoadData = JsonData_;
+		}
 
-		is_binary_load_ = true;
+		is_binary_load_ = lLoadData != JsonData_;
 		
 		tables_ = new List<ShotTypeTableData>();
 		foreach (object row in lLoadData)
@@ -547,12 +552,17 @@ public class StringTableLoader : JSONStringTableJsonLoader
 		{
 			Debug.LogError("StringTable.bytes Load Failed! - Auto Try Json Load!");
 			base.LoadAndCache();
-			return;
 		}
 
-		List<object> lLoadData = Json.Deserialize(lBinaryData.ToString()) as List<object>;
+		List<object> lLoadData = null == lBinaryData ? JsonData_ : Json.Deserialize(lBinaryData.ToString()) as List<object>;
+		if(null == lLoadData)
+		{
+			Debug.LogError("StringTable.bytes Load Failed! - Auto Try Json Load!");
+			base.LoadAndCache();
+			lLoadData = JsonData_;
+		}
 
-		is_binary_load_ = true;
+		is_binary_load_ = lLoadData != JsonData_;
 		
 		tables_ = new List<StringTableData>();
 		foreach (object row in lLoadData)
@@ -735,7 +745,7 @@ public class JsonTableMgr
 		string_local_.LoadAndCache();
 		
 		int lLang = PlayerPrefs.GetInt("Language", -1);
-		if(0 < lLang)
+		if(0 <= lLang)
 			s_language_ = (SystemLanguage)lLang;
 		else
 		{

@@ -70,9 +70,15 @@ public class EventTableLoader : JSONEventTableJsonLoader {
         if (binary_data == null) {
             Debug.LogError ("EventTable.bytes Load Failed! - Auto Try Json Load!") ;
             base.LoadAndCache () ;
-        } else {
-            List<object> binary_data_list = MiniJSON.Json.Deserialize (binary_data.ToString ()) as List<object> ;
-            is_binary_load_ = true ;
+        }
+        {  // rows from the cached binary, else from the Json resource
+            List<object> binary_data_list = binary_data == null ? JsonData_ : MiniJSON.Json.Deserialize (binary_data.ToString ()) as List<object> ;
+            if (binary_data_list == null) {
+                Debug.LogError ("EventTable.bytes Load Failed! - Auto Try Json Load!") ;
+                base.LoadAndCache () ;
+                binary_data_list = JsonData_ ;
+            }
+            is_binary_load_ = binary_data_list != JsonData_ ;
             tables_ = new List<EventTableData> () ;
 
             foreach (object data in binary_data_list) {

@@ -112,16 +112,15 @@ public class TipMessageTableLoader : JSONTipMessageTableJsonLoader
         {
             Debug.LogError("TipMessageTable.bytes Load Failed! - Auto Try Json Load!");
             base.LoadAndCache();
-            return;
         }
-        var json_data = MiniJSON.Json.Deserialize(binObj.ToString()) as List<object>;
+        var json_data = binObj == null ? JsonData_ : MiniJSON.Json.Deserialize(binObj.ToString()) as List<object>;
         if (json_data == null)
         {
             Debug.LogError("TipMessageTable.bytes Load Failed! - Auto Try Json Load!");
             base.LoadAndCache();
-            return;
+            json_data = JsonData_;
         }
-        is_binary_load_ = true;
+        is_binary_load_ = json_data != JsonData_;
         tables_ = new List<TipMessageTableData>();
 
         foreach(Dictionary<string, object> data in json_data)

@@ -124,16 +124,15 @@ public class WeeklyRankingRewardTableLoader : JSONWeeklyRankingRewardTableJsonLo
         {
             Debug.LogError("WeeklyRankingRewardTable.bytes Load Failed! - Auto Try Json Load!");
             base.LoadAndCache();
-            return;
         }
-        var json_data = MiniJSON.Json.Deserialize(binObj.ToString()) as List<object>;
+        var json_data = binObj == null ? JsonData_ : MiniJSON.Json.Deserialize(binObj.ToString()) as List<object>;
         if (json_data == null)
         {
             Debug.LogError("WeeklyRankingRewardTable.bytes Load Failed! - Auto Try Json Load!");
             base.LoadAndCache();
-            return;
+            json_data = JsonData_;
         }
-        is_binary_load_ = true;
+        is_binary_load_ = json_data != JsonData_;
         tables_ = new List<WeeklyRankingRewardTableData>();
 
         foreach(Dictionary<string, object> data in json_data)

@@ -42,10 +42,15 @@ public class BulletTypeTableLoader : JSONBulletTypeTableJsonLoader
         {
             Debug.LogError("BulletTypeTable.bytes Load Failed! - Auto Try Json Load!");
             base.LoadAndCache();
-            return;
         }
-        List<object> json_data = Json.Deserialize(data_json.ToString()) as List<object>;
-        is_binary_load_ = true;
+        List<object> json_data = null == data_json ? JsonData_ : Json.Deserialize(data_json.ToString()) as List<object>;
+        if (null == json_data)
+        {
+            Debug.LogError("BulletTypeTable.bytes Load Failed! - Auto Try Json Load!");
+            base.LoadAndCache();
+            json_data = JsonData_;
+        }
+        is_binary_load_ = json_data != JsonData_;
 
         tables_ = new List<BulletTypeTableData>();
         foreach (object data in json_data)
