@@ -99,6 +99,28 @@ public class InGameTests : TestEnv
         Input.Click(Camera.main.WorldToScreenPoint(game.TowerEnemy.transform.position));
         Engine.Run(3f);
         Assert.Equal(hp - player.DataChrInfo.bulletInfo.BulletDamage_, game.TowerEnemy.leftHp);
+
+        // the tower falls once, though another shot reaches it before it opens
+        float cam_y = game.FollowCam.Offset.y;
+        game.TowerEnemy.UpdateHitDamage(game.TowerEnemy.leftHp);
+        game.TowerEnemy.UpdateHitDamage(100f);
+        Engine.Run(0.1f);
+        Assert.Equal(1f, Mathf.Abs(game.FollowCam.Offset.y - cam_y));
+
+        // the result brings a grade-1 chest and the exp of the table's last level: the chest shows, the exp counts to its end
+        Assert.True(Engine.RunUntil(() => game.GameResultJson != null, 60f));
+        System.Collections.Generic.List<UserLevelTableData> levels = JsonTableMgr.inst_.user_level_.tables_;
+        NetDataMgr.Instance.MyUserInfo_.level_ = levels.Count - 1;
+        NetDataMgr.Instance.MyUserInfo_.total_exp_ = levels[levels.Count - 1].AccumulateExp_ - 500;
+        game.GameResultJson.GetField("accExp").str = (levels[levels.Count - 1].AccumulateExp_ + 100).ToString();
+        game.GameResultJson.GetField("chestReceive").str = "1";
+        game.GameResultJson.GetField("chestGrade").str = "1";
+        game.BtnClickReward();
+        Engine.Run(0.1f);
+        object reward = field(game, "CtrReward");
+        Assert.True(Engine.RunUntil(() => ((GameObject)field(reward, "Obj_BtnHome")).activeInHierarchy, 20f));
+        Assert.True(((GameObject)field(reward, "Pan_RewardChest")).activeSelf);
+        Assert.Equal("+600", ((UnityEngine.UI.Text)field(reward, "lbl_getExp")).text);
         to_result_and_home(game);
         Assert.True(NetDataMgr.Instance.MyUserInfo_.total_exp_ > 0);
     }

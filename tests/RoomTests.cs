@@ -40,9 +40,20 @@ public class RoomTests : TestEnv
         }
     }
 
+    System.Globalization.CultureInfo culture_;
+
+    public override void Dispose()
+    {
+        if (culture_ != null)
+            System.Globalization.CultureInfo.CurrentCulture = culture_;
+        base.Dispose();
+    }
+
     [Fact]
     public void a_room_game_between_the_game_client_and_another_player_runs_to_its_result()
     {
+        culture_ = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
         StartServer();
         OutGameMgr_Temp mgr = run_to_lobby();
         NetDataMgr.Instance.MyUserInfo_.level_ = JsonTableMgr.inst_.common_.GetMultiMatch_Level(0);
@@ -66,6 +77,20 @@ public class RoomTests : TestEnv
         other.socket.Close();
         Assert.True(Engine.RunUntil(() => game.NowBotMaster == NetDataMgr.Instance.MyGsn_ && remote.AiMasterGSN == NetDataMgr.Instance.MyGsn_ && remote.isPlayer, 5f));
         Assert.True(Engine.RunUntil(() => game.Trans_NodeWorld.GetComponentsInChildren<Ctr_Chest>().Any(c => c.idx_Chest > last_jam), 5f));
+        // on a device that writes decimals with a comma, the gem lands where it was spawned (within 1.5 of the centre)
+        Engine.Run(0.3f);
+        Ctr_Chest gem = game.Trans_NodeWorld.GetComponentsInChildren<Ctr_Chest>().First(c => c.idx_Chest > last_jam);
+        Assert.True(Mathf.Abs(gem.transform.position.x) <= 1.5f && Mathf.Abs(gem.transform.position.y) <= 1.5f);
+
+        // the game client's player, with the most gems, is the MVP: the result names it and pays its gold
+        game.Chr_Player.SetCustomHp(1e6f, false);
+        for (int i = 1; i <= 10; ++i)
+        {
+            game.Chr_Player.GetJam(-1);
+            Assert.True(Engine.RunUntil(() => game.Chr_Player.Cnt_HasJam >= i, 5f));
+        }
         Assert.True(Engine.RunUntil(() => game.GameResultJson != null, 40f));
+        Assert.Equal(game.Chr_Player, game.Chr_MVP);
+        Assert.NotEqual("0", game.GameResultJson.GetField("mvpGold").str);
     }
 }

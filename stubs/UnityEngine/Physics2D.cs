@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's 2D physics: colliders give axis-aligned bounds from their size,
-// offset and the object's position and scale; OverlapPoint, OverlapCollider and OnTriggerEnter2D
+// offset and the object's position and scale; OverlapPoint, OverlapCollider, IsTouching and OnTriggerEnter2D
 // are computed from those bounds. Layers are named by LayerMask.
 using System.Collections.Generic;
 
@@ -89,6 +89,11 @@ namespace UnityEngine
                 results[count++] = other;
             }
             return count;
+        }
+
+        public bool IsTouching(Collider2D collider)
+        {
+            return overlaps(collider);
         }
 
         static bool passes(ContactFilter2D filter, Collider2D other)

@@ -485,6 +485,7 @@ public class InGameMgr_TDB : InGameMgr
             if (List_Enemy[i].Dmg_Total_Tower > 0f)
             {
                 scoreTowerDmg = (int) (List_Enemy[i].Dmg_Total_Tower / TowerAlliance.SetHp * 10f) * 3;
+                score += scoreTowerDmg;
             }
 
             if (score > mvpScore)
@@ -547,7 +548,7 @@ public class InGameMgr_TDB : InGameMgr
         dicParam.Add ("boss_hp", 0);
         if (!string.IsNullOrEmpty (Chr_MVP.UserGsn))
         {
-            if (!string.IsNullOrEmpty (Chr_MVP.AiMasterGSN))
+            if (string.IsNullOrEmpty (Chr_MVP.AiMasterGSN))
             {
                 dicParam.Add ("mvp", Chr_MVP.UserGsn);
             }

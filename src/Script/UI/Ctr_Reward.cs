@@ -83,6 +83,8 @@ public class Ctr_Reward : MonoBehaviour
         Pan_RewardChest.SetActive(false);
         Pan_SlotFull.SetActive(false);
         Pan_RewardWin.SetActive(false);
+        Pan_NoMoreReward.SetActive(false);
+        NoMoreReward = false;
 
         if (NetDataMgr.Instance.MyUserInfo_.level_ == 0)
             NetDataMgr.Instance.MyUserInfo_.level_ = 1;
@@ -214,7 +216,7 @@ public class Ctr_Reward : MonoBehaviour
             yield return new WaitForSeconds(0.5f);
         }
 
-        if (chestReceive != 0 && chestGrade > 1)
+        if (chestReceive != 0 && chestGrade > 0)
         {
             Pan_RewardChest.SetActive(true);
 
@@ -320,7 +322,7 @@ public class Ctr_Reward : MonoBehaviour
                 ckUpExp = NetDataMgr.Instance.MyUserInfo_.total_exp_ + nowAddXP - JsonTableMgr.inst_.user_level_.tables_[next_lv].AccumulateExp_;
                 if (ckUpExp < 0) ckUpExp = 0;
 
-                lbl_nowExp.text = string.Format("{0:F0}/{1}", ckUpExp, JsonTableMgr.inst_.user_level_.tables_[next_lv + 1].NecessaryExp_);
+                lbl_nowExp.text = next_lv + 1 < JsonTableMgr.inst_.user_level_.tables_.Count ? string.Format("{0:F0}/{1}", ckUpExp, JsonTableMgr.inst_.user_level_.tables_[next_lv + 1].NecessaryExp_) : string.Empty;
             }
 
             lbl_getExp.transform.localScale = Vector3.one * 1.1f;

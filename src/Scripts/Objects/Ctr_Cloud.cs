@@ -97,7 +97,7 @@ public class Ctr_Cloud : MonoBehaviour
             for (int i = List_hideChrInfo.Count - 1; i >=0 ; i--)
             {
                 //빠져나간 경우
-                if( _CloudCollider.OverlapCollider(new ContactFilter2D(), new Collider2D[] { List_hideChrInfo[i].chrCollider }) == 0)
+                if( _CloudCollider.IsTouching(List_hideChrInfo[i].chrCollider) == false)
                 {
                     List_hideChrInfo[i].ctrChr.isHide = false; //은닉상태 종료
 

@@ -332,6 +332,11 @@ public class Ctr_Chest : MonoBehaviour
 
     public void UpdateHitDamage(float _dmg)
     {
+        if (leftHp <= 0f)
+        {
+            return;
+        }
+
         Renderer_HitRenderer.DOKill();
         Renderer_HitRenderer.color = new Color32(255, 0, 0, 200);
         Renderer_HitRenderer.DOFade(0, 0.2f);
@@ -407,8 +412,9 @@ public class Ctr_Chest : MonoBehaviour
         else
         {
             Invoke("RecoveryFromTime", 1.5f);
-            Trans_HpBar.localScale = new Vector3(leftHp / SetHp, 1, 1);
+            Trans_HpBar.localScale = new Vector3(1, 1, 1);
         }
+        Renderer_HpBar.sprite = Sprite.Create(NowTexHpGauge, new Rect(0f, 0f, NowTexHpGauge.width * (leftHp / SetHp), NowTexHpGauge.height), new Vector2(0f, 0.5f));
 
         lbl_leftHp.text = string.Format("{0:F0}", leftHp);
     }

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -760,7 +761,7 @@ public abstract class InGameMgr : MonoBehaviour
 
 			int getObjID = (int)_ev.data.GetField("objID").f;
 			string[] tmpPos = _ev.data.GetField("pos").str.Split(new string[] { "," }, System.StringSplitOptions.None);
-			InGameMgr_TJB.Instance_.UpdateSpawnJam(new Vector3(float.Parse(tmpPos[0]), float.Parse(tmpPos[1]), float.Parse(tmpPos[1]) * 0.01f), getObjID);
+			InGameMgr_TJB.Instance_.UpdateSpawnJam(new Vector3(float.Parse(tmpPos[0], CultureInfo.InvariantCulture), float.Parse(tmpPos[1], CultureInfo.InvariantCulture), float.Parse(tmpPos[1], CultureInfo.InvariantCulture) * 0.01f), getObjID);
 		}
 		else if (tmpTag.Equals("GETJAM"))
 		{
@@ -825,7 +826,7 @@ public abstract class InGameMgr : MonoBehaviour
 						{
 							string[] tmpPos = tmpJsonList[0].str.Split(new string[] { "," }, System.StringSplitOptions.None);
 							Cnt_DropPosion = int.Parse(tmpPos[2]);
-							chr.transform.position = new Vector3(float.Parse(tmpPos[0]), float.Parse(tmpPos[1]), float.Parse(tmpPos[1]) * 0.01f);
+							chr.transform.position = new Vector3(float.Parse(tmpPos[0], CultureInfo.InvariantCulture), float.Parse(tmpPos[1], CultureInfo.InvariantCulture), float.Parse(tmpPos[1], CultureInfo.InvariantCulture) * 0.01f);
 							UpdateDropChrPosion(chr);
 						}
 						else if (NowGameMode == GameMode.TJB)
@@ -834,7 +835,7 @@ public abstract class InGameMgr : MonoBehaviour
 							for (int i = 0; i < tmpJsonList.Count; i++)
 							{
 								string[] tmpPos = tmpJsonList[i].str.Split(new string[] { "," }, System.StringSplitOptions.None);
-								List_DropJamPos.Add(new Vector3(float.Parse(tmpPos[0]), float.Parse(tmpPos[1]), float.Parse(tmpPos[2])));
+								List_DropJamPos.Add(new Vector3(float.Parse(tmpPos[0], CultureInfo.InvariantCulture), float.Parse(tmpPos[1], CultureInfo.InvariantCulture), float.Parse(tmpPos[2], CultureInfo.InvariantCulture)));
 							}
 							UpdateDropChrJam(chr, List_DropJamPos);
 						}
@@ -878,7 +879,7 @@ public abstract class InGameMgr : MonoBehaviour
 					return;
 				}
 				string[] cPos = _ev.data.GetField("cPos").str.Split(new string[] { "," }, System.StringSplitOptions.None);
-				chr.Init_Chr(new Vector2(float.Parse(cPos[0]), float.Parse(cPos[1])), chr.DataChrInfo.lv_hp, chr.DataChrInfo.lv_shot, chr.DataChrInfo.lv_skill);
+				chr.Init_Chr(new Vector2(float.Parse(cPos[0], CultureInfo.InvariantCulture), float.Parse(cPos[1], CultureInfo.InvariantCulture)), chr.DataChrInfo.lv_hp, chr.DataChrInfo.lv_shot, chr.DataChrInfo.lv_skill);
 			}
 		}
 		else if (tmpTag.Equals("BOTADD"))
@@ -1119,7 +1120,7 @@ public abstract class InGameMgr : MonoBehaviour
 		JSONObject jsonData = new JSONObject();
 
 		jsonData.AddField("tag", "SPAWNJAM");
-		jsonData.AddField("pos", string.Format("{0},{1}", _pos.x, _pos.y));
+		jsonData.AddField("pos", string.Format(CultureInfo.InvariantCulture, "{0},{1}", _pos.x, _pos.y));
 		jsonData.AddField("objID", _objIdx);
 
 		ServerConnectMgr.Instance.SIO_SendInGameEvent("HISYNC", jsonData);
@@ -1148,7 +1149,7 @@ public abstract class InGameMgr : MonoBehaviour
 		// 싱글일 때는 이 코드까지 들어올 수 없다.
 		if (NowGameMode == GameMode.BR || NowGameMode == GameMode.TDB)
 		{
-			jsonList.Add(string.Format("{0},{1},{2}", _chr.transform.position.x, _chr.transform.position.y, Cnt_DropPosion));
+			jsonList.Add(string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", _chr.transform.position.x, _chr.transform.position.y, Cnt_DropPosion));
 		}
 		else if (NowGameMode == GameMode.TJB)
 		{
@@ -1191,7 +1192,7 @@ public abstract class InGameMgr : MonoBehaviour
 				}
 
 				Cnt_DropJam += 1;
-				jsonList.Add(string.Format("{0},{1},{2}", tmpBounds.center.x, tmpBounds.center.y, Cnt_DropJam));
+				jsonList.Add(string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", tmpBounds.center.x, tmpBounds.center.y, Cnt_DropJam));
 			}
 		}
 
@@ -1206,7 +1207,7 @@ public abstract class InGameMgr : MonoBehaviour
 
 		jsonData.AddField("tag", "RESPAWN");
 		jsonData.AddField("gsn", _gsn);
-		jsonData.AddField("cPos", string.Format("{0},{1}", _curPos.x, _curPos.y));
+		jsonData.AddField("cPos", string.Format(CultureInfo.InvariantCulture, "{0},{1}", _curPos.x, _curPos.y));
 
 		ServerConnectMgr.Instance.SIO_SendInGameEvent("HISYNC", jsonData);
 	}

@@ -63,6 +63,18 @@ public class Ctr_ResultTeam : MonoBehaviour
         Trans_Allience.localScale = Vector3.zero;
         Trans_Enemy.localScale = Vector3.zero;
         Trans_MVP.localScale = Vector3.zero;
+        Pan_TextWin.SetActive(false);
+        Pan_TextLose.SetActive(false);
+        Pan_TextDraw.SetActive(false);
+        Obj_ptc_Win.SetActive(false);
+
+        // the characters of an earlier result go; the MVP mark stays
+        List<Transform> roots = new List<Transform>(List_AllienceChrRoot);
+        roots.AddRange(List_EnemyChrRoot);
+        foreach (Transform root in roots)
+            for (int c = root.childCount - 1; c >= 0; c--)
+                if (root.GetChild(c) != Trans_MVP)
+                    Destroy(root.GetChild(c).gameObject);
 
         for (int i = 0; i < List_AllienceJam.Count; i++)
         {

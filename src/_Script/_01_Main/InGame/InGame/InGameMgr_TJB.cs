@@ -331,7 +331,7 @@ public class InGameMgr_TJB : InGameMgr {
 
         
         if (string.IsNullOrEmpty(Chr_MVP.UserGsn) == false) {
-            if (string.IsNullOrEmpty(Chr_MVP.AiMasterGSN) == false) {
+            if (string.IsNullOrEmpty(Chr_MVP.AiMasterGSN)) {
                 data.Add("mvp", Chr_MVP.UserGsn);
             }
             else {
