@@ -57,4 +57,40 @@ public class LobbyTests : TestEnv
         SystemMsg.inst_.on_btn_yes_or_ok_click();
         Assert.True(Application.IsQuitRequested);
     }
+
+    [Fact]
+    public void a_lobby_check_that_is_refused_or_unanswered_shows_its_error_and_goes_no_further()
+    {
+        StartServer();
+        run_to_lobby();
+        string gsn = NetDataMgr.Instance.MyGsn_, nick = NetDataMgr.Instance.MyUserInfo_.nick_name_;
+        System.IO.TextWriter console = System.Console.Out;
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
+        try
+        {
+            // a gsn that the server does not know: the first check is refused, the user kept, and OK restarts
+            NetDataMgr.Instance.MyGsn_ = "999999";
+            Engine.LoadScene("OutGameTemp");
+            Assert.True(Engine.RunUntil(() => Engine.DumpScreen().Contains(NetErrorCode.GetSysMsgByErrorCode(4)), 10f));
+            Engine.Run(0.5f);
+            Assert.Equal(nick, NetDataMgr.Instance.MyUserInfo_.nick_name_);
+            SystemMsg.inst_.on_btn_yes_or_ok_click();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "QuitScene", 5f));
+
+            // the server gone: the first check and a refresh show the network error
+            NetDataMgr.Instance.MyGsn_ = gsn;
+            StartServer();
+            Engine.LoadScene("OutGameTemp");
+            Assert.True(Engine.RunUntil(() => Engine.DumpScreen().Contains(JsonTableMgr.inst_.get_localize_str(2000004)), 10f));
+            SystemMsg.inst_.gameObject.SetActive(false);
+            OutGameMgr_Temp.inst_.request_refresh_lobby_data();
+            Assert.True(Engine.RunUntil(() => Engine.DumpScreen().Contains(JsonTableMgr.inst_.get_localize_str(2000004)), 10f));
+        }
+        finally
+        {
+            System.Console.SetOut(console);
+        }
+        Assert.DoesNotContain("Exception: ", log.ToString());
+    }
 }

@@ -27,8 +27,12 @@ public class QuestTests : TestEnv
     {
         StartServer();
         OutGameMgr_Temp mgr = run_to_lobby();
-        open_quests(mgr, false);
+        PopupQuestAchieve first = open_quests(mgr, false);
         Assert.All(NetDataMgr.Instance.Dic_QuestInfo_.Values, q => Assert.Equal(0, q.cur_cnt_));
+        // the popup stays open past midnight: its countdown runs to the next one
+        typeof(PopupQuestAchieve).GetField("quest_reset_time_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(first, System.DateTime.Today);
+        Engine.Run(1.2f);
+        Assert.DoesNotContain("-", ((UnityEngine.UI.Text)typeof(PopupQuestAchieve).GetField("txt_quest_reset_limit_", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(first)).text);
         Assert.Equal(3, NetDataMgr.Instance.Dic_QuestInfo_.Count);
 
         // a single game (its result) counts a battle

@@ -372,6 +372,12 @@ public class LogoMgr : MonoBehaviour
         FirebaseMessaging.MessageReceived += OnMessageReceived;
     }
 
+    void OnDestroy()
+    {
+        FirebaseMessaging.TokenReceived -= OnTokenReceived;
+        FirebaseMessaging.MessageReceived -= OnMessageReceived;
+    }
+
     public void OnTokenReceived(object sender, TokenReceivedEventArgs token)
     {
         UnityEngine.Debug.Log("Received Registration Token: " + token.Token);
@@ -717,6 +723,7 @@ public class LogoMgr : MonoBehaviour
         foreach (var table in update_need_tables_)
         {
             ++count;
+            time_out_check = 0.0f;
             text_info_.text = string.Format("8_DownLoading TableData ({0}/{1})", count, update_need_tables_.Count);
 
             url = string.Format(JSON_FILE_FORMAT, ConfigData.TABLE_NAMES[(int)table]);

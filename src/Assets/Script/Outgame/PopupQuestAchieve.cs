@@ -53,7 +53,7 @@ public class PopupQuestAchieve : CtrUiPan
 			{
 				next_update_time_ = Time.realtimeSinceStartup + UPDATE_INTERVAL;
 
-				if (DateTime.MaxValue == quest_reset_time_)
+				if (DateTime.MaxValue == quest_reset_time_ || DateTime.Now >= quest_reset_time_)
 				{
 					var tomorrow = DateTime.Now.AddDays(1);
 					quest_reset_time_ = new DateTime(tomorrow.Year, tomorrow.Month, tomorrow.Day, 0, 0, 0);

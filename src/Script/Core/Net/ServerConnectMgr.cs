@@ -139,6 +139,7 @@ public class ServerConnectMgr : MonoBehaviour
                 break;
 
             Debug.LogErrorFormat("NetRequest Error! {0} : {1}", _url, www.isDone ? www.error : "time out");
+            www.Dispose();
             if (false == net_retry_ || NET_RETRY_COUNT <= tried)
             {
                 _callback(false, null);

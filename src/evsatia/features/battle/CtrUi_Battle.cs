@@ -151,7 +151,7 @@ public class CtrUi_Battle : CtrUiPan
 			ServerConnectMgr.Instance.SIO_AddListener("MATCH_TIMEOUT", SIO_MatchTimeoutCallback);
 			ServerConnectMgr.Instance.SIO_AddListener("MATCH_CANCEL", SIO_MatchCancelCallback);
 
-			StartCoroutine(ConnectServerBattle());
+			StartCoroutine("ConnectServerBattle");
 		}
 	}
 
@@ -222,7 +222,7 @@ public class CtrUi_Battle : CtrUiPan
 			else
 			{
 				JSONObject js = new JSONObject();
-				js.AddField("gsn", ServerConnectMgr.Instance.UserGsn);
+				js.AddField("gsn", NetDataMgr.Instance.MyGsn_);
 				ServerConnectMgr.Instance.SIO_SendEvent("MATCH_CANCEL", js);
 			}
 		}
@@ -232,7 +232,7 @@ public class CtrUi_Battle : CtrUiPan
 	IEnumerator ConnectServerBattle()
 	{
 		#region 튜토리얼 방지. data check 중 upload로 data updtae가 오면 문제가 될수 있음
-		if (!TableDataMgr.Instance.isLoadComplete)
+		while (!TableDataMgr.Instance.isLoadComplete)
 		{
 			Debug.Log("TableDataMgr Data Load Check Start!");
 			yield return null;

@@ -13,8 +13,8 @@ public class VerticalOutCover : MonoBehaviour
         float upOutCoverSize    = 0;
         float downOutCoverSize  = 0;
 
-        if (0 < SafeArea.y)                                     upOutCoverSize =    (SafeArea.y / screenHeight) * 1280;
-        if (0 > ((SafeArea.y + SafeArea.height) - screenHeight))downOutCoverSize=   ((screenHeight - (SafeArea.y + SafeArea.height)) / screenHeight) * 1280;
+        if (0 < SafeArea.y)                                     downOutCoverSize=   (SafeArea.y / screenHeight) * 1280;
+        if (0 > ((SafeArea.y + SafeArea.height) - screenHeight))upOutCoverSize =    ((screenHeight - (SafeArea.y + SafeArea.height)) / screenHeight) * 1280;
         
         if (0 < downOutCoverSize || 0 < upOutCoverSize)
         {

@@ -131,6 +131,10 @@ public class PopupHeroDetail : CtrUiPan
         {
             txt_att_range_.text = JsonTableMgr.inst_.get_localize_str(tbl_hero_.UI_BasicRange_);
         }
+        else
+        {
+            txt_att_range_.text = string.Empty;
+        }
 
         // 스킬 공격 범위
         ShotTypeTableData super_shot = json_tbl.FindShotTypeByShotID(tbl_hero_.Super_ShotID_);

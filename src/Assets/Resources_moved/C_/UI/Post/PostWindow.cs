@@ -82,6 +82,7 @@ public class PostWindow : CtrUiPan
         var post_table = NetDataMgr.Instance.Dic_PostInfo_;
         if (0 >= post_table.Count)
         {
+            NetDataMgr.Instance.MyUserInfo_.post_cnt_ = 0;
             no_post_msg_.SetActive(true);
             return;
         }

@@ -46,6 +46,7 @@ public class PopupLeagueRewardGradePage : MonoBehaviour
 
 		if ( _open )
 		{
+			is_set_position_	= false;
 			set_league_info( _last_week_league_id );
 			create_league_cards( _last_week_league_id );
 

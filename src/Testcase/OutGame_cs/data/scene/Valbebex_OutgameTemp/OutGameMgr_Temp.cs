@@ -346,13 +346,18 @@ public class OutGameMgr_Temp : MonoBehaviour
     private void on_check_lobby_response(bool _is_success, JSONObject _resp)
     {
         if (false == _is_success)
+        {
             Debug.LogError("check_lobby Connection Error!");
+            SystemMsg.show_msg(2000004, () => AppUtil.RestartApplication());
+            return;
+        }
 
         JSONObject _data_json = _resp["data"];
         string _result = _resp["result"].str;
         if ("success" != _result)
         {
-            SystemMsg.net_error(_data_json["code"].str, MsgTy.kOK);
+            SystemMsg.net_error(_data_json["code"].str, MsgTy.kOK, () => AppUtil.RestartApplication());
+            return;
         }
 
         // 이 데이터 받기 전까지는 UI 를 띄우지 마세요!!!
@@ -380,6 +385,7 @@ public class OutGameMgr_Temp : MonoBehaviour
         if (false == _is_success)
         {
             SystemMsg.show_msg(2000004, () => AppUtil.RestartApplication());
+            return;
         }
 
         JSONObject _data_json = _resp["data"];

@@ -467,7 +467,7 @@ public class PopupChestCostOpen : CtrUiPan
 			int nCutTime				= JsonTableMgr.inst_.common_.GetAdChestTimeCut(0);
 			TimeSpan tsCutTime2			= new TimeSpan(0, nCutTime, 0);
 
-			txt_time_ad_cut_time_.text	= string.Format("{0:0}:{1:00}:{2:00}", (int)(-tsCutTime2.TotalHours), tsCutTime2.Minutes, tsCutTime2.Seconds);
+			txt_time_ad_cut_time_.text	= string.Format("-{0:0}:{1:00}:{2:00}", (int)tsCutTime2.TotalHours, tsCutTime2.Minutes, tsCutTime2.Seconds);
 			txt_time_ad_cut_time2_.text	= txt_time_ad_cut_time_.text;
 		}
 	}

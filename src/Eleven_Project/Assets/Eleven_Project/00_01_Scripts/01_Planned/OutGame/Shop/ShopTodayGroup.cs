@@ -153,7 +153,8 @@ public class ShopTodayGroup : MonoBehaviour
     {
         // 갱신 시간 얻어오기.
         string refresh_str = PlayerPrefs.GetString("TodayRefresh", string.Empty);
-        next_refresh_time_ = System.DateTime.ParseExact(refresh_str, Const.TIME_14_FORMAT, AppUtil.KR_Format);
+        if (false == string.IsNullOrEmpty(refresh_str))
+            next_refresh_time_ = System.DateTime.ParseExact(refresh_str, Const.TIME_14_FORMAT, AppUtil.KR_Format);
 
         List<ShopTableData> refresh_li = JsonTableMgr.inst_.FindShopDataByCategory(eShopCategory.kShopRefresh);
         tbl_shop_refresh_ = refresh_li[0];
