@@ -120,7 +120,7 @@ public class JSONQuestRewardTableJsonLoader
         // Json文字列からバイナリ変換
         System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter =
                                         new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-        FileStream file = File.Create(path);
+        using FileStream file = File.Create(path);
         formatter.Serialize(file, _data_string);
         file.Close();
     }

@@ -43,7 +43,7 @@ public class QuestRewardTableLoader : JSONQuestRewardTableJsonLoader
         // アプリ領域からファイル取得
         if (!string.IsNullOrEmpty( path ) && File.Exists( path ))
         {
-            FileStream file = File.OpenRead(path);
+            using FileStream file = File.OpenRead(path);
             byte[] bytes = new byte[file.Length];
             file.Read(bytes, 0, (int)file.Length);
 

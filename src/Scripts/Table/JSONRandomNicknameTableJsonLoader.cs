@@ -61,7 +61,7 @@ public class JSONRandomNicknameTableJsonLoader
         string bin_path = string.Empty;
         bin_path = string.Format("{0}/RandomNicknameTable.bytes", Application.persistentDataPath);
         BinaryFormatter binary_formatter_ = new BinaryFormatter();
-        FileStream binary_stream = File.Create(bin_path);
+        using FileStream binary_stream = File.Create(bin_path);
         binary_formatter_.Serialize(binary_stream, _data_string);
         binary_stream.Close();
     }

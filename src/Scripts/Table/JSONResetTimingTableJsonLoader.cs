@@ -94,7 +94,7 @@ public class JSONResetTimingTableJsonLoader
         string bin_path = string.Empty;
         bin_path = string.Format("{0}/ResetTimingTable.bytes", Application.persistentDataPath);
         BinaryFormatter binary_formatter_ = new BinaryFormatter();
-        FileStream binary_stream = File.Create(bin_path);
+        using FileStream binary_stream = File.Create(bin_path);
         binary_formatter_.Serialize(binary_stream, _data_string);
         binary_stream.Close();
     }

@@ -43,7 +43,7 @@ public class RandomNicknameTableLoader : JSONRandomNicknameTableJsonLoader
         {
             if (File.Exists(bin_path))
             {
-                FileStream binary_stream = File.OpenRead(bin_path);
+                using FileStream binary_stream = File.OpenRead(bin_path);
                 byte[] binary_data = new byte[binary_stream.Length];
                 binary_stream.Read(binary_data, 0, (int)binary_stream.Length);
                 MemoryStream memory_stream = new MemoryStream(binary_data);

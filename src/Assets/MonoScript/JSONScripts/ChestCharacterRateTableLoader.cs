@@ -30,7 +30,7 @@ public class ChestCharacterRateTableLoader : JSONChestCharacterRateTableJsonLoad
 
         if (false == string.IsNullOrEmpty(file_path) && true == File.Exists(file_path))
         {
-            FileStream reader = File.OpenRead(file_path);
+            using FileStream reader = File.OpenRead(file_path);
 
             byte[] serialized_data = new byte[reader.Length];
             reader.Read(serialized_data, 0, (int)reader.Length);

@@ -391,7 +391,7 @@ public class JSONChestTableJsonLoader
         string file_path = string.Empty;
         file_path = $"{Application.persistentDataPath}/ChestTable.bytes";
 
-        FileStream      writer    = File.Create(file_path);
+        using FileStream      writer    = File.Create(file_path);
         BinaryWriter    formatter = new BinaryWriter(writer);
 
         formatter.Write(_data_string ?? string.Empty);
@@ -496,7 +496,7 @@ public class ChestTableLoader : JSONChestTableJsonLoader
 
         if (false == string.IsNullOrEmpty(file_path) && true == File.Exists(file_path))
         {
-            FileStream reader = File.OpenRead(file_path);
+            using FileStream reader = File.OpenRead(file_path);
 
             byte[] serialized_data = new byte[reader.Length];
             reader.Read(serialized_data, 0, (int)reader.Length);

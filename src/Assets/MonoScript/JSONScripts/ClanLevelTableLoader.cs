@@ -119,7 +119,7 @@ public class JSONClanLevelTableJsonLoader
         string file_path = string.Empty;
         file_path = $"{Application.persistentDataPath}/ClanLevelTable.bytes";
 
-        FileStream      writer    = File.Create(file_path);
+        using FileStream      writer    = File.Create(file_path);
         BinaryWriter    formatter = new BinaryWriter(writer);
 
         formatter.Write(_data_string ?? string.Empty);

@@ -148,7 +148,7 @@ public class JSONShotTypeTableJsonLoader
 
 		lstrPath = string.Format("{0}/ShotTypeTable.bytes", Application.persistentDataPath);
 		BinaryFormatter formatter = new BinaryFormatter();
-		FileStream file = File.Create(lstrPath);
+		using FileStream file = File.Create(lstrPath);
 		formatter.Serialize(file, _data_string);
 		file.Close();
 	}
@@ -281,7 +281,7 @@ public class JSONStringTableJsonLoader
 
 		lstrPath = string.Format("{0}/StringTable.bytes", Application.persistentDataPath);
 		BinaryFormatter formatter = new BinaryFormatter();
-		FileStream file = File.Create(lstrPath);
+		using FileStream file = File.Create(lstrPath);
 		formatter.Serialize(file, _data_string);
 		file.Close();
 	}
@@ -395,7 +395,7 @@ public class ShotTypeTableLoader : JSONShotTypeTableJsonLoader
 		
 		if(!string.IsNullOrEmpty(lstrPath) && File.Exists(lstrPath))
 		{
-			FileStream lBinaryStream = File.OpenRead(lstrPath);
+			using FileStream lBinaryStream = File.OpenRead(lstrPath);
 			byte[] lData = new byte[lBinaryStream.Length];
 			lBinaryStream.Read(lData, 0, (int)lBinaryStream.Length);
 			
@@ -530,7 +530,7 @@ public class StringTableLoader : JSONStringTableJsonLoader
 		
 		if(!string.IsNullOrEmpty(lstrPath) && File.Exists(lstrPath))
 		{
-			FileStream lBinaryStream = File.OpenRead(lstrPath);
+			using FileStream lBinaryStream = File.OpenRead(lstrPath);
 			byte[] lData = new byte[lBinaryStream.Length];
 			lBinaryStream.Read(lData, 0, (int)lBinaryStream.Length);
 			

@@ -39,7 +39,7 @@ public class EventRewardTableLoader : JSONEventRewardTableJsonLoader {
         string file_path = string.Empty ;
         file_path = string.Format ("{0}/EventRewardTable.bytes", Application.persistentDataPath) ;
         if (!string.IsNullOrEmpty (file_path) && File.Exists (file_path)) {
-            FileStream fs = File.OpenRead (file_path) ;
+            using FileStream fs = File.OpenRead (file_path) ;
             byte[] bytes = new byte[(int)fs.Length] ;
             fs.Read (bytes, 0, (int)fs.Length) ;
             MemoryStream ms = new MemoryStream (bytes) ;

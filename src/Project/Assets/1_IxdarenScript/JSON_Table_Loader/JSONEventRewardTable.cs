@@ -80,7 +80,7 @@ public class JSONEventRewardTableJsonLoader {
         file_path = string.Format ("{0}/EventRewardTable.bytes", Application.persistentDataPath) ;
 
         BinaryFormatter formatter = new BinaryFormatter() ;
-        FileStream fs = File.Create (file_path) ;
+        using FileStream fs = File.Create (file_path) ;
         formatter.Serialize (fs, _data_string) ;
         fs.Close () ;
     }

@@ -157,7 +157,7 @@ public class JSONEventTableJsonLoader {
         file_path = string.Format ("{0}/EventTable.bytes", Application.persistentDataPath) ;
 
         BinaryFormatter formatter = new BinaryFormatter() ;
-        FileStream fs = File.Create (file_path) ;
+        using FileStream fs = File.Create (file_path) ;
         formatter.Serialize (fs, _data_string) ;
         fs.Close () ;
     }

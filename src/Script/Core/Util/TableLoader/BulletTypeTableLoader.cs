@@ -19,7 +19,7 @@ public class BulletTypeTableLoader : JSONBulletTypeTableJsonLoader
         binary_data_file_path = string.Format("{0}/BulletTypeTable.bytes", Application.persistentDataPath);
         if (!string.IsNullOrEmpty(binary_data_file_path) && File.Exists(binary_data_file_path))
         {
-            FileStream file = File.OpenRead(binary_data_file_path);
+            using FileStream file = File.OpenRead(binary_data_file_path);
             byte[] file_buffer = new byte[file.Length];
             file.Read(file_buffer, 0, (int)file.Length);
 

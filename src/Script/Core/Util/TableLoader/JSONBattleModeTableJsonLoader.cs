@@ -143,7 +143,7 @@ public class JSONBattleModeTableJsonLoader
 
         binary_data_file_path = string.Format("{0}/BattleModeTable.bytes", Application.persistentDataPath);
 
-        FileStream file = File.Create(binary_data_file_path);
+        using FileStream file = File.Create(binary_data_file_path);
         BinaryWriter writer = new BinaryWriter(file);
         writer.Write(_data_string ?? string.Empty);
         writer.Flush();
