@@ -1,14 +1,7 @@
 using UnityEngine ;
 using System.Collections.Generic ;
-using System.Runtime.Serialization ;
 using System.Runtime.Serialization.Formatters.Binary ;
 using System.IO ;
-
-public sealed class TableStringOnlyBinder : SerializationBinder {
-    public override System.Type BindToType (string _assembly_name, string _type_name) {
-        throw new SerializationException ("Unexpected type in table cache: " + _type_name) ;
-    }
-}
 
 public class CommonTableData {
     public bool isTimeZoneUse_ ;
@@ -65,7 +58,7 @@ public class CommonTableLoader : JSONCommonTableJsonLoader {
             fs.Read (bytes, 0, (int)fs.Length) ;
             MemoryStream ms = new MemoryStream (bytes) ;
             BinaryFormatter formatter = new BinaryFormatter () ;
-            formatter.Binder = new TableStringOnlyBinder () ;
+            formatter.Binder = new StringOnlyBinder () ;
             obj = formatter.Deserialize (ms) ;
             fs.Close () ;
         }

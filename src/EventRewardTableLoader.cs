@@ -44,7 +44,7 @@ public class EventRewardTableLoader : JSONEventRewardTableJsonLoader {
             fs.Read (bytes, 0, (int)fs.Length) ;
             MemoryStream ms = new MemoryStream (bytes) ;
             BinaryFormatter formatter = new BinaryFormatter () ;
-            formatter.Binder = new TableStringOnlyBinder () ;
+            formatter.Binder = new StringOnlyBinder () ;
             obj = formatter.Deserialize (ms) ;
             fs.Close () ;
         }

@@ -58,7 +58,7 @@ public class EventTableLoader : JSONEventTableJsonLoader {
             fs.Read (bytes, 0, (int)fs.Length) ;
             MemoryStream ms = new MemoryStream (bytes) ;
             BinaryFormatter formatter = new BinaryFormatter () ;
-            formatter.Binder = new TableStringOnlyBinder () ;
+            formatter.Binder = new StringOnlyBinder () ;
             obj = formatter.Deserialize (ms) ;
             fs.Close () ;
         }

@@ -109,7 +109,7 @@ public class TableTests : TestEnv
     {
         ConfigData saved = new ConfigData();
         saved.load_config(CONFIG);
-        Assert.Equal(3, saved.more_game_trun_);
+        Assert.Equal(3, saved.more_game_turn_);
         Assert.Equal("1.0.0", saved.version_);
         Assert.Equal(7, saved.table_num_list_[(int)eTables.kStringTable]);
         AppUtil.SaveBinaryFile(saved.loaded_string_, ConfigData.CONFIG_FILE_NAME);

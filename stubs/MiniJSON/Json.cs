@@ -54,7 +54,3 @@ namespace MiniJSON
         }
     }
 }
-
-// `using Jsons;` names this namespace; nothing in it is used (an internal type makes it exist in
-// the assembly).
-namespace Jsons { internal static class NamespaceMarker { } }

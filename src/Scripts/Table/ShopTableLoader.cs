@@ -76,7 +76,7 @@ public class ShopTableLoader : JSONShopTableJsonLoader
                 binary_stream.Read(binary_data, 0, (int)binary_stream.Length);
                 MemoryStream memory_stream = new MemoryStream(binary_data);
                 BinaryFormatter binary_formatter_ = new BinaryFormatter();
-                binary_formatter_.Binder = new TableDataBinder();
+                binary_formatter_.Binder = new StringOnlyBinder();
                 result = binary_formatter_.Deserialize(memory_stream);
                 binary_stream.Close();
             }

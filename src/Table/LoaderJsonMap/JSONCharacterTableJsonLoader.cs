@@ -11,8 +11,8 @@ public class JSONCharacterTableJsonLoader
 	public List<object> JsonData_;
 	string LoadJsonText()
 	{
-		TextAsset petsdatainfo_2dtk = Resources.Load ("JsonRes/JSONCharacterTable") as TextAsset;
-		return petsdatainfo_2dtk.text;
+		TextAsset data = Resources.Load ("JsonRes/JSONCharacterTable") as TextAsset;
+		return data.text;
 	}
 	public virtual void LoadAndCache()
 	{
@@ -318,10 +318,10 @@ public class JSONCharacterTableJsonLoader
 // Cache Save
     public void save_to_binary(string _data_string)
     {
-        string parth = string.Empty;
-        parth = string.Format("{0}/CharacterTable.bytes", Application.persistentDataPath);
+        string path = string.Empty;
+        path = string.Format("{0}/CharacterTable.bytes", Application.persistentDataPath);
         
-        File.WriteAllText(parth, _data_string);
+        File.WriteAllText(path, _data_string);
     }
     public void save_to_binary() 
     {

@@ -11,8 +11,8 @@ public class JSONCharacterUpgradeTableJsonLoader
 	public List<object> JsonData_;
 	string LoadJsonText()
 	{
-		TextAsset petsdatainfo_2dtk = Resources.Load ("JsonRes/JSONCharacterUpgradeTable") as TextAsset;
-		return petsdatainfo_2dtk.text;
+		TextAsset data = Resources.Load ("JsonRes/JSONCharacterUpgradeTable") as TextAsset;
+		return data.text;
 	}
 	public virtual void LoadAndCache()
 	{
@@ -74,10 +74,10 @@ public class JSONCharacterUpgradeTableJsonLoader
 // Cache Save
     public void save_to_binary(string _data_string)
     {
-        string parth = string.Empty;
-        parth = string.Format("{0}/CharacterUpgradeTable.bytes", Application.persistentDataPath);
+        string path = string.Empty;
+        path = string.Format("{0}/CharacterUpgradeTable.bytes", Application.persistentDataPath);
         
-        File.WriteAllText(parth, _data_string);
+        File.WriteAllText(path, _data_string);
     }
     public void save_to_binary() 
     {

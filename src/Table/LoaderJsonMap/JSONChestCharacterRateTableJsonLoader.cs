@@ -11,8 +11,8 @@ public class JSONChestCharacterRateTableJsonLoader
 	public List<object> JsonData_;
 	string LoadJsonText()
 	{
-		TextAsset petsdatainfo_2dtk = Resources.Load ("JsonRes/JSONChestCharacterRateTable") as TextAsset;
-		return petsdatainfo_2dtk.text;
+		TextAsset data = Resources.Load ("JsonRes/JSONChestCharacterRateTable") as TextAsset;
+		return data.text;
 	}
 	public virtual void LoadAndCache()
 	{
@@ -74,10 +74,10 @@ public class JSONChestCharacterRateTableJsonLoader
 // Cache Save
     public void save_to_binary(string _data_string)
     {
-        string parth = string.Empty;
-        parth = string.Format("{0}/ChestCharacterRateTable.bytes", Application.persistentDataPath);
+        string path = string.Empty;
+        path = string.Format("{0}/ChestCharacterRateTable.bytes", Application.persistentDataPath);
         
-        using (BinaryWriter writer = new BinaryWriter(File.Create(parth))) writer.Write(_data_string);
+        using (BinaryWriter writer = new BinaryWriter(File.Create(path))) writer.Write(_data_string);
     }
     public void save_to_binary() 
     {

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using System;
 using System.IO;
 using MiniJSON;
-using Jsons;
 
 #region JsonTable Loader Class
 #region /* * JSONShotTypeTable * */
@@ -364,14 +362,6 @@ public class StringTableData
 #endregion JsonTable Data Class
 
 #region JsonTable Json Loader
-public sealed class TableCacheBinder : SerializationBinder
-{
-	public override Type BindToType(string assemblyName, string typeName)
-	{
-		throw new SerializationException("Unexpected type in table cache: " + typeName);
-	}
-}
-
 #region /* * JSONShotTypeTable * */
 public class ShotTypeTableLoader : JSONShotTypeTableJsonLoader
 {
@@ -402,7 +392,7 @@ public class ShotTypeTableLoader : JSONShotTypeTableJsonLoader
 			MemoryStream lMemoryStream = new MemoryStream(lData);
 			
 			BinaryFormatter lBinaryFormatter = new BinaryFormatter();
-			lBinaryFormatter.Binder = new TableCacheBinder();
+			lBinaryFormatter.Binder = new StringOnlyBinder();
 			result = lBinaryFormatter.Deserialize(lMemoryStream);
 			lBinaryStream.Close();
 		}
@@ -537,7 +527,7 @@ public class StringTableLoader : JSONStringTableJsonLoader
 			MemoryStream lMemoryStream = new MemoryStream(lData);
 			
 			BinaryFormatter lBinaryFormatter = new BinaryFormatter();
-			lBinaryFormatter.Binder = new TableCacheBinder();
+			lBinaryFormatter.Binder = new StringOnlyBinder();
 			result = lBinaryFormatter.Deserialize(lMemoryStream);
 			lBinaryStream.Close();
 		}

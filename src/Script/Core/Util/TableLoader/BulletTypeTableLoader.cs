@@ -23,8 +23,8 @@ public class BulletTypeTableLoader : JSONBulletTypeTableJsonLoader
             byte[] file_buffer = new byte[file.Length];
             file.Read(file_buffer, 0, (int)file.Length);
 
-            MemoryStream memory_steam = new MemoryStream(file_buffer);
-            BinaryReader reader = new BinaryReader(memory_steam);
+            MemoryStream memory_stream = new MemoryStream(file_buffer);
+            BinaryReader reader = new BinaryReader(memory_stream);
             string loaded_text = reader.ReadString();
             if (!string.IsNullOrEmpty(loaded_text))
                 loaded_data = loaded_text;

@@ -35,7 +35,7 @@ public class ConfigData
                 , "StringTable"      
                 , };
 
-    public int more_game_trun_ = -1;
+    public int more_game_turn_ = -1;
     public int interad_turn_ = -1;
     public int review_turn_ = -1;
 
@@ -61,7 +61,7 @@ public class ConfigData
         loaded_string_ = _loaded_data;
 
         config_ = JSONObject.Create(_loaded_data).ToDictionary();
-        more_game_trun_ = int.Parse(config_["moregame_turn"]);
+        more_game_turn_ = int.Parse(config_["moregame_turn"]);
         interad_turn_ = int.Parse(config_["interad_turn"]);
         if (config_.ContainsKey("review_turn"))
             review_turn_ = int.Parse(config_["review_turn"]);
