@@ -1377,7 +1377,7 @@ public abstract class InGameMgr : MonoBehaviour
 		if (snd_GameStart != null)
 			AudioMgr.Instance.PlaySFX(snd_GameStart);
 
-		if (ServerConnectMgr.Instance.SINgoon)
+		if (ServerConnectMgr.Instance.SuperDev)
 		{
 			Chr_Player.AutoTargeting = true;
 			Chr_Player.smartBot = true;
@@ -1392,7 +1392,7 @@ public abstract class InGameMgr : MonoBehaviour
 		Trans_ArrowPlayer.gameObject.SetActive(false);
 	}
 
-	#endregion Use_Prset_Value
+	#endregion Use_Preset_Value
 
 	#region Gameplay
 

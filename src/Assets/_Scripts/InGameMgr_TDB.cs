@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Doozy.Engine.UI;
 using LitJson;
-using NSelrarix;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -430,9 +429,9 @@ public class InGameMgr_TDB : InGameMgr
 
         // 승패 카운트
         if (TowerAlliance.leftHp < TowerEnemy.leftHp)
-            OurTeamResult = 2;
+            OurTeamResult = (int)GameResultType.LOSE;
         else if (TowerAlliance.leftHp > TowerEnemy.leftHp)
-            OurTeamResult = 1;
+            OurTeamResult = (int)GameResultType.WIN;
         else
             OurTeamResult = 3;
 
@@ -618,7 +617,7 @@ public class InGameMgr_TDB : InGameMgr
         }
 
         GameResultJson = _data.GetField ("data");
-        if (OurTeamResult == 1)
+        if (OurTeamResult == (int)GameResultType.WIN)
         {
             ServerConnectMgr.Instance.LastGameWin = true;
         }

@@ -51,7 +51,7 @@ public class LogoMgr : MonoBehaviour
     bool EditorServerLive = false;
 
     [SerializeField]
-    bool RenreNo = false;
+    bool SuperDev = false;
 
     /// <summary>
     /// 인트로 단계
@@ -115,9 +115,9 @@ public class LogoMgr : MonoBehaviour
             {
                 devServer = true;
                 PlayerPrefs.SetInt("LASTDEVLOGIN", 1);
-                if (RenreNo)
+                if (SuperDev)
                 {
-                    ServerConnectMgr.Instance.RenreNo = true;
+                    ServerConnectMgr.Instance.SuperDev = true;
                 }
             }
             
@@ -200,7 +200,7 @@ public class LogoMgr : MonoBehaviour
                             string superDev = intent.Call<string>("getStringExtra", "SuperDev");
                             if (superDev.Equals("RenreNo"))
                             {
-                                ServerConnectMgr.Instance.RenreNo = true;
+                                ServerConnectMgr.Instance.SuperDev = true;
                             }
                         }
                     }

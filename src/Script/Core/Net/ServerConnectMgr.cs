@@ -20,10 +20,9 @@ public class ServerConnectMgr : MonoBehaviour
     public bool LoginDEV = false;
 
     /// <summary>
-    /// 개발용 슈퍼 계정 (인게임에서는 SINgoon 으로 읽는다)
+    /// 개발용 슈퍼 계정
     /// </summary>
-    public bool RenreNo = false;
-    public bool SINgoon { get { return RenreNo; } }
+    public bool SuperDev = false;
 
     /// <summary>
     /// 웹 API 주소 (config 의 api)

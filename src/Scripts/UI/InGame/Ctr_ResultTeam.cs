@@ -167,7 +167,7 @@ public class Ctr_ResultTeam : MonoBehaviour
             Trans_Enemy.DOScale(1.0f, 0.2f).SetDelay(0.2f);
 
         }
-        else if (InGameMgr.Instance.OurTeamResult == 2)
+        else if (InGameMgr.Instance.OurTeamResult == (int)GameResultType.LOSE)
         {
             AudioMgr.Instance.PlaySFX(snd_lose);
             Pan_TextLose.SetActive(true);
@@ -175,7 +175,7 @@ public class Ctr_ResultTeam : MonoBehaviour
             Trans_Enemy.DOScale(1.0f, 0.2f).SetDelay(0.2f);
 
         }
-        else if (InGameMgr.Instance.OurTeamResult == 1)
+        else if (InGameMgr.Instance.OurTeamResult == (int)GameResultType.WIN)
         {
             AudioMgr.Instance.PlaySFX(snd_win);
             Pan_TextWin.SetActive(true);
