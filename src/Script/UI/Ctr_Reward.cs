@@ -236,7 +236,7 @@ public class Ctr_Reward : MonoBehaviour
 
         if (entryFee > 0)
         {
-            if (entryFeeType == 6)
+            if (entryFeeType == (int)eResType.kJewel)
             {
                 AudioMgr.Instance.PlaySFX(snd_getGem);
                 img_winBonusType.sprite = Sprite_Jam;
