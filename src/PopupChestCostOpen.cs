@@ -165,7 +165,7 @@ public class PopupChestCostOpen : CtrUiPan
 		shop_open_group_.SetActive(false);
 		complete_group_.SetActive(false);
 
-		if (_chest.complete_type_ == 0)
+		if (_chest.complete_type_ == NetChestInfo.TYPE_LOCK)
 		{
 			set_unlock_state_data();
 		}
@@ -564,7 +564,7 @@ public class PopupChestCostOpen : CtrUiPan
 		}
 
 		net_chest_.open_time_			= data["completeValue"].str;
-		net_chest_.complete_type_		= 1;
+		net_chest_.complete_type_		= NetChestInfo.TYPE_TIMER;
 
 		string chest_ad_key				= string.Format("Chest{0}Ads", net_chest_.chest_slot_id_);
 		PlayerPrefs.SetInt(chest_ad_key, 0);

@@ -126,7 +126,7 @@ public class ChestUITutorial : MonoBehaviour
                 var chest_data = NetDataMgr.Instance.Dic_ChestInfo_[3];
                 if( 0 < chest_data.chest_id_ )                  // 상자의 interaction 이 필요한지...?
                 {
-                    if( 0 == chest_data.complete_type_ )   // 1회도 오픈하지 않은 경우
+                    if( NetChestInfo.TYPE_LOCK == chest_data.complete_type_ )   // 1회도 오픈하지 않은 경우
                     {
                         first_open_chest = true;
                     }

@@ -92,7 +92,7 @@ public class DefaultQuestItemData : MonoBehaviour
     }
     public void             update_quest_state(bool _is_create)
     {
-        if (net_quest_.status_ == 2)
+        if (net_quest_.status_ == NetQuestInfo.COMPLETE)
         {
             progress_bar_.gameObject.SetActive(false);
             complete_.SetActive(true);
@@ -192,7 +192,7 @@ public class DefaultQuestItemData : MonoBehaviour
         }
 
 
-        net_quest_.status_ = 2;
+        net_quest_.status_ = NetQuestInfo.COMPLETE;
 
         NetDataMgr.Instance.MyUserInfo_.quest_complete_cnt_--;
         NetDataMgr.Instance.on_quest_completed();

@@ -112,7 +112,7 @@ public class DefaultAchieveItemData : MonoBehaviour
     void update_status(bool _is_create)
     {
         // 진행도 상태 처리
-        if (2 == net_achieve_.status_)
+        if (NetAchieveInfo.COMPLETE == net_achieve_.status_)
         {
             // 완료 상태
             progress_bar_.gameObject.SetActive(false);
@@ -185,7 +185,7 @@ public class DefaultAchieveItemData : MonoBehaviour
 
         QuestTableData next_achieve = JsonTableMgr.inst_.FindQuestByID(net_achieve_.achieve_id_, net_achieve_.step_);
         if(next_achieve.QuestCount_ > net_achieve_.cur_cnt_
-            || 2 == net_achieve_.status_)
+            || NetAchieveInfo.COMPLETE == net_achieve_.status_)
         {
             // 다음 레벨의 업적 조건에 못 미치는 경우
             NetDataMgr.Instance.MyUserInfo_.achievement_complete_cnt_ -= 1;

@@ -28,7 +28,7 @@ public class PostDetail : CtrUiPan
 
         net_post_ = NetDataMgr.Instance.Dic_PostInfo_[_post_id];
 
-        if (net_post_.status_ == 0)	// not read complete post
+        if (net_post_.status_ == NetPostInfo.NEW_POST)	// not read complete post
         {
             Dictionary<string, object> data = new Dictionary<string, object>();
             data.Add("pg", "post_read");

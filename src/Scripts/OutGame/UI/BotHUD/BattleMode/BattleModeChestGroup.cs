@@ -92,7 +92,7 @@ public class BattleModeChestGroup : MonoBehaviour
     {
         AudioMgr.Instance.PlaySFX(UISoundList.inst_.btn_);
 
-        if (3 == net_free_chest_.complete_type_)
+        if (NetChestInfo.TYPE_ADS_OPEN == net_free_chest_.complete_type_)
         {
             //광고 받기
             AppUtil.AppLog("Click_BotHUD_BattleMode_FreeChest_Ad");
@@ -104,7 +104,7 @@ public class BattleModeChestGroup : MonoBehaviour
 
             TORREREN_AppHelper.Instance.ShowRewardedAds(on_free_chest_ads_show_complete);
         }
-        else if (1 == net_free_chest_.complete_type_)
+        else if (NetChestInfo.TYPE_TIMER == net_free_chest_.complete_type_)
         {
             //그냥 요청날리기
             TimeSpan remain_time = AppUtil.GetRemainTimeSpan(net_free_chest_.open_time_);
@@ -132,7 +132,7 @@ public class BattleModeChestGroup : MonoBehaviour
         NetChestInfo chest_info = NetDataMgr.Instance.Dic_ChestInfo_[chest_slot.chest_slot_id_];
 
         TimeSpan remain_time = AppUtil.GetRemainTimeSpan(chest_info.open_time_);
-        if (1 == chest_info.complete_type_ && 0 >= remain_time.Ticks)
+        if (NetChestInfo.TYPE_TIMER == chest_info.complete_type_ && 0 >= remain_time.Ticks)
         {
             // 시간이 모두 지났을때만 오픈 가능
             AppUtil.AppLog("Click_BotHUD_BattleMode_Chest_CountDown", "Choice", "Open");
@@ -164,12 +164,12 @@ public class BattleModeChestGroup : MonoBehaviour
         tbl_free_chest_ = _tbl;
         net_free_chest_ = _net_info;
 
-        if (1 == _net_info.complete_type_)
+        if (NetChestInfo.TYPE_TIMER == _net_info.complete_type_)
         {
             free_disable_state_.SetActive(true);
             free_ads_state_.SetActive(false);
         }
-        else if (3 == _net_info.complete_type_)
+        else if (NetChestInfo.TYPE_ADS_OPEN == _net_info.complete_type_)
         {
             AppUtil.AppLog("Appear_FreeChest_Ad");
             free_disable_state_.SetActive(false);

@@ -76,10 +76,10 @@ public class BattleModeChestSlot
 
         switch (_net_info.complete_type_)
         {
-            case 0:
+            case NetChestInfo.TYPE_LOCK:
                 set_wait_state(_tbl);
                 break;
-            case 1:
+            case NetChestInfo.TYPE_TIMER:
                 set_running_state(_tbl, _net_info);
                 break;
             default:
