@@ -1008,7 +1008,7 @@ public class JsonTableMgr
 	{
 		foreach (ShopTableData lData in shop_.tables_)
 		{
-			if(lData.StoreType_ == 1 && 1 == lData.Category_ && lData.ItemID_ == _iPackageID)
+			if(lData.StoreType_ == 1 && (int)eShopCategory.kPackage == lData.Category_ && lData.ItemID_ == _iPackageID)
 			{
 				return lData;
 			}
