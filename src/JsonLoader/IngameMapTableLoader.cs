@@ -79,10 +79,10 @@ public class IngameMapTableLoader : JSONIngameMapTableJsonLoader
 			var tmp_dict = it as Dictionary<string, object>;
 
 			IngameMapTableData data = new IngameMapTableData();
-			data.ModeID_ = (int)Convert.ChangeType((object)tmp_dict["ModeID"], typeof(int));
-			data.MapID_ = (int)Convert.ChangeType((object)tmp_dict["MapID"], typeof(int));
-			data.IsActive_ = (bool)Convert.ChangeType((object)tmp_dict["IsActive"], typeof(bool));
-			data.PrefabID_ = (string)Convert.ChangeType((object)tmp_dict["PrefabID"], typeof(string));
+			data.ModeID_ = (int)Convert.ChangeType(tmp_dict["ModeID"], typeof(int));
+			data.MapID_ = (int)Convert.ChangeType(tmp_dict["MapID"], typeof(int));
+			data.IsActive_ = (bool)Convert.ChangeType(tmp_dict["IsActive"], typeof(bool));
+			data.PrefabID_ = (string)Convert.ChangeType(tmp_dict["PrefabID"], typeof(string));
 
 			tables_.Add(data);
 		}

@@ -101,21 +101,21 @@ public class IngameRewardTableLoader : JSONIngameRewardTableJsonLoader
 			var tmp_dict = it as Dictionary<string, object>;
 
 			IngameRewardTableData data = new IngameRewardTableData();
-			data.IngameRewardID_ = (int)Convert.ChangeType((object)tmp_dict["IngameRewardID"], typeof(int));
-			data.IngameModeID_ = (int)Convert.ChangeType((object)tmp_dict["IngameModeID"], typeof(int));
-			data.IngameModeType_ = (int)Convert.ChangeType((object)tmp_dict["IngameModeType"], typeof(int));
-			data.IngameResult_ = (int)Convert.ChangeType((object)tmp_dict["IngameResult"], typeof(int));
-			data.GetExp_ = (int)Convert.ChangeType((object)tmp_dict["GetExp"], typeof(int));
-			data.GetTrophy_ = (int)Convert.ChangeType((object)tmp_dict["GetTrophy"], typeof(int));
-			data.GetBonusGold_ = (int)Convert.ChangeType((object)tmp_dict["GetBonusGold"], typeof(int));
-			data.GetMvpGold_ = (int)Convert.ChangeType((object)tmp_dict["GetMvpGold"], typeof(int));
-			data.GetEntryFee_ = (int)Convert.ChangeType((object)tmp_dict["GetEntryFee"], typeof(int));
-			data.GetChestID_1_ = (int)Convert.ChangeType((object)tmp_dict["GetChestID_1"], typeof(int));
-			data.GetChestRate_1_ = (int)Convert.ChangeType((object)tmp_dict["GetChestRate_1"], typeof(int));
-			data.GetChestID_2_ = (int)Convert.ChangeType((object)tmp_dict["GetChestID_2"], typeof(int));
-			data.GetChestRate_2_ = (int)Convert.ChangeType((object)tmp_dict["GetChestRate_2"], typeof(int));
-			data.GetChestID_3_ = (int)Convert.ChangeType((object)tmp_dict["GetChestID_3"], typeof(int));
-			data.GetChestRate_3_ = (int)Convert.ChangeType((object)tmp_dict["GetChestRate_3"], typeof(int));
+			data.IngameRewardID_ = (int)Convert.ChangeType(tmp_dict["IngameRewardID"], typeof(int));
+			data.IngameModeID_ = (int)Convert.ChangeType(tmp_dict["IngameModeID"], typeof(int));
+			data.IngameModeType_ = (int)Convert.ChangeType(tmp_dict["IngameModeType"], typeof(int));
+			data.IngameResult_ = (int)Convert.ChangeType(tmp_dict["IngameResult"], typeof(int));
+			data.GetExp_ = (int)Convert.ChangeType(tmp_dict["GetExp"], typeof(int));
+			data.GetTrophy_ = (int)Convert.ChangeType(tmp_dict["GetTrophy"], typeof(int));
+			data.GetBonusGold_ = (int)Convert.ChangeType(tmp_dict["GetBonusGold"], typeof(int));
+			data.GetMvpGold_ = (int)Convert.ChangeType(tmp_dict["GetMvpGold"], typeof(int));
+			data.GetEntryFee_ = (int)Convert.ChangeType(tmp_dict["GetEntryFee"], typeof(int));
+			data.GetChestID_1_ = (int)Convert.ChangeType(tmp_dict["GetChestID_1"], typeof(int));
+			data.GetChestRate_1_ = (int)Convert.ChangeType(tmp_dict["GetChestRate_1"], typeof(int));
+			data.GetChestID_2_ = (int)Convert.ChangeType(tmp_dict["GetChestID_2"], typeof(int));
+			data.GetChestRate_2_ = (int)Convert.ChangeType(tmp_dict["GetChestRate_2"], typeof(int));
+			data.GetChestID_3_ = (int)Convert.ChangeType(tmp_dict["GetChestID_3"], typeof(int));
+			data.GetChestRate_3_ = (int)Convert.ChangeType(tmp_dict["GetChestRate_3"], typeof(int));
 
 			tables_.Add(data);
 		}

@@ -27,7 +27,7 @@ public class JSONIngameMapTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["ModeID"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetMapID(int _Index)
@@ -36,7 +36,7 @@ public class JSONIngameMapTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["MapID"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public bool GetIsActive(int _Index)
@@ -45,7 +45,7 @@ public class JSONIngameMapTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["IsActive"];
 		if(null == ret)
 			return false; 
-		return (bool)Convert.ChangeType((object)ret, typeof(bool));
+		return (bool)Convert.ChangeType(ret, typeof(bool));
 	}
 
 	virtual public string GetPrefabID(int _Index)
@@ -54,7 +54,7 @@ public class JSONIngameMapTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["PrefabID"];
 		if(null == ret)
 			return string.Empty; 
-		return (string)Convert.ChangeType((object)ret, typeof(string));
+		return (string)Convert.ChangeType(ret, typeof(string));
 	}
 
 

@@ -27,7 +27,7 @@ public class JSONIngameRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["IngameRewardID"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetIngameModeID(int _Index)
@@ -36,7 +36,7 @@ public class JSONIngameRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["IngameModeID"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetIngameModeType(int _Index)
@@ -45,7 +45,7 @@ public class JSONIngameRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["IngameModeType"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetIngameResult(int _Index)
@@ -54,7 +54,7 @@ public class JSONIngameRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["IngameResult"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetGetExp(int _Index)
@@ -63,7 +63,7 @@ public class JSONIngameRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["GetExp"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetGetTrophy(int _Index)
@@ -72,7 +72,7 @@ public class JSONIngameRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["GetTrophy"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetGetBonusGold(int _Index)
@@ -81,7 +81,7 @@ public class JSONIngameRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["GetBonusGold"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetGetMvpGold(int _Index)
@@ -90,7 +90,7 @@ public class JSONIngameRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["GetMvpGold"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetGetEntryFee(int _Index)
@@ -99,7 +99,7 @@ public class JSONIngameRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["GetEntryFee"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetGetChestID_1(int _Index)
@@ -108,7 +108,7 @@ public class JSONIngameRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["GetChestID_1"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetGetChestRate_1(int _Index)
@@ -117,7 +117,7 @@ public class JSONIngameRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["GetChestRate_1"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetGetChestID_2(int _Index)
@@ -126,7 +126,7 @@ public class JSONIngameRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["GetChestID_2"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetGetChestRate_2(int _Index)
@@ -135,7 +135,7 @@ public class JSONIngameRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["GetChestRate_2"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetGetChestID_3(int _Index)
@@ -144,7 +144,7 @@ public class JSONIngameRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["GetChestID_3"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetGetChestRate_3(int _Index)
@@ -153,7 +153,7 @@ public class JSONIngameRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["GetChestRate_3"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 

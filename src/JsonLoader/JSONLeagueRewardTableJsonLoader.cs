@@ -27,7 +27,7 @@ public class JSONLeagueRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["LeagueRewardID"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetLeagueID(int _Index)
@@ -36,7 +36,7 @@ public class JSONLeagueRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["LeagueID"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetMinRank(int _Index)
@@ -45,7 +45,7 @@ public class JSONLeagueRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["MinRank"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetMaxRank(int _Index)
@@ -54,7 +54,7 @@ public class JSONLeagueRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["MaxRank"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetRewardChestID(int _Index)
@@ -63,7 +63,7 @@ public class JSONLeagueRewardTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["RewardChestID"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 

@@ -27,7 +27,7 @@ public class JSONLeagueTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["LeagueID"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetLeagueName(int _Index)
@@ -36,7 +36,7 @@ public class JSONLeagueTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["LeagueName"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetLeagueOrder(int _Index)
@@ -45,7 +45,7 @@ public class JSONLeagueTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["LeagueOrder"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetPromoteRank(int _Index)
@@ -54,7 +54,7 @@ public class JSONLeagueTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["PromoteRank"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetDemoteRank(int _Index)
@@ -63,7 +63,7 @@ public class JSONLeagueTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["DemoteRank"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetPromoteLeagueID(int _Index)
@@ -72,7 +72,7 @@ public class JSONLeagueTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["PromoteLeagueID"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public int GetDemoteLeagueID(int _Index)
@@ -81,7 +81,7 @@ public class JSONLeagueTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["DemoteLeagueID"];
 		if(null == ret)
 			return -1; 
-		return (int)Convert.ChangeType((object)ret, typeof(int));
+		return (int)Convert.ChangeType(ret, typeof(int));
 	}
 
 	virtual public string GetLeagueIcon(int _Index)
@@ -90,7 +90,7 @@ public class JSONLeagueTableJsonLoader
 		ret = (JsonData_[_Index] as Dictionary<string, object>)["LeagueIcon"];
 		if(null == ret)
 			return string.Empty; 
-		return (string)Convert.ChangeType((object)ret, typeof(string));
+		return (string)Convert.ChangeType(ret, typeof(string));
 	}
 
 

@@ -81,11 +81,11 @@ public class LeagueRewardTableLoader : JSONLeagueRewardTableJsonLoader
 			var tmp_dict = it as Dictionary<string, object>;
 
 			LeagueRewardTableData data = new LeagueRewardTableData();
-			data.LeagueRewardID_ = (int)Convert.ChangeType((object)tmp_dict["LeagueRewardID"], typeof(int));
-			data.LeagueID_ = (int)Convert.ChangeType((object)tmp_dict["LeagueID"], typeof(int));
-			data.MinRank_ = (int)Convert.ChangeType((object)tmp_dict["MinRank"], typeof(int));
-			data.MaxRank_ = (int)Convert.ChangeType((object)tmp_dict["MaxRank"], typeof(int));
-			data.RewardChestID_ = (int)Convert.ChangeType((object)tmp_dict["RewardChestID"], typeof(int));
+			data.LeagueRewardID_ = (int)Convert.ChangeType(tmp_dict["LeagueRewardID"], typeof(int));
+			data.LeagueID_ = (int)Convert.ChangeType(tmp_dict["LeagueID"], typeof(int));
+			data.MinRank_ = (int)Convert.ChangeType(tmp_dict["MinRank"], typeof(int));
+			data.MaxRank_ = (int)Convert.ChangeType(tmp_dict["MaxRank"], typeof(int));
+			data.RewardChestID_ = (int)Convert.ChangeType(tmp_dict["RewardChestID"], typeof(int));
 
 			tables_.Add(data);
 		}

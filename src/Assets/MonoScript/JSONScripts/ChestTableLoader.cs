@@ -23,9 +23,7 @@ public class JSONChestTableJsonLoader
     private string LoadJsonText()
     {
         var file = Resources.Load("JsonRes/JSONChestTable") as TextAsset;
-        var text = file.text;
-				  
-        return text;
+        return file.text;
     }
 
     // 로드 후 캐시 

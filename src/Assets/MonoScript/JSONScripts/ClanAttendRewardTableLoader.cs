@@ -23,8 +23,7 @@ public class JSONClanAttendRewardTableJsonLoader
     private string LoadJsonText()
     {
         var file = Resources.Load("JsonRes/JSONClanAttendRewardTable") as TextAsset;
-        var text = file.text;
-        return text;
+        return file.text;
     }
     // 로드 후 캐시 
     public virtual void LoadAndCache()

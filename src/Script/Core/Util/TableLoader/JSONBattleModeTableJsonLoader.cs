@@ -11,8 +11,7 @@ public class JSONBattleModeTableJsonLoader
 	private string LoadJsonText()
 	{
 		TextAsset mytxtData = (TextAsset)Resources.Load("JsonRes/JSONBattleModeTable");
-		string text = mytxtData.text;
-		return text;
+		return mytxtData.text;
 	}
 
 	public virtual void LoadAndCache()

@@ -11,8 +11,7 @@ public class JSONBulletTypeTableJsonLoader
 	private string LoadJsonText()
 	{
 		TextAsset mytxtData = (TextAsset)Resources.Load("JsonRes/JSONBulletTypeTable");
-		string text = mytxtData.text;
-		return text;
+		return mytxtData.text;
 	}
 
 	public virtual void LoadAndCache()
