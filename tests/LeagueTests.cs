@@ -44,7 +44,8 @@ public class LeagueTests : TestEnv
         mgr.ui_ranking.on_tab_total_click();
         Assert.True(Engine.RunUntil(() => !SystemMsg.inst_.gameObject.activeSelf, 10f));
         TotalRankingPage total = mgr.ui_ranking.GetComponentInChildren<TotalRankingPage>();
-        Assert.Equal(2, items<DefaultRankItemData>(total));
+        // the week page's answer may hide the wait message before the total page's answer comes
+        Assert.True(Engine.RunUntil(() => 2 == items<DefaultRankItemData>(total), 10f));
     }
 
     [Fact]
