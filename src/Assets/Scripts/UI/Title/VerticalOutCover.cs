@@ -7,7 +7,7 @@ public class VerticalOutCover : MonoBehaviour
 
     void Awake()
     {
-        float screenHeight = (float) Screen.height; //현재 화면 세로
+        float screenHeight = Screen.height; //현재 화면 세로
         Rect  SafeArea     = Screen.safeArea;
 
         float upOutCoverSize    = 0;
