@@ -41,15 +41,15 @@ public class UIBattleModes : CtrUiPan
 			AppUtil.SetSliderValue(gold_incom_gage_, remain_count, tbl_info.BonusGold_);
 			txt_gold_incom_.text = string.Format("{0}/{1}", remain_count, tbl_info.BonusGold_);
 
-			if (3 == tbl_info.ModeID_)
+			if (eBATTLE_MODE.kBattleRoyal == (eBATTLE_MODE)tbl_info.ModeID_)
 			{
 				txt_admission_.text = tbl_info.EntryFee_.ToString();
 
-				if (5 == tbl_info.EntryFeeType_)
+				if (eResType.kGold == (eResType)tbl_info.EntryFeeType_)
 				{
 					admission_cost_icon_.sprite = IconSprList.inst_.icon_["icon_coin"];
 				}
-				else if (6 == tbl_info.EntryFeeType_)
+				else if (eResType.kJewel == (eResType)tbl_info.EntryFeeType_)
 				{
 					admission_cost_icon_.sprite = IconSprList.inst_.icon_["icon_jewel"];
 				}

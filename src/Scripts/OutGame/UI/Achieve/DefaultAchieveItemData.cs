@@ -98,11 +98,11 @@ public class DefaultAchieveItemData : MonoBehaviour
         // 아이템 타입
         // 재화 정보
         string icon_str = "0";
-        if (6 == _tbl.ItemType_)
+        if (eResType.kJewel == (eResType)_tbl.ItemType_)
             icon_str = "icon_jewel";
-        else if (5 == _tbl.ItemType_)
+        else if (eResType.kGold == (eResType)_tbl.ItemType_)
             icon_str = "icon_coin";
-        else if (2 == _tbl.ItemType_)
+        else if (eResType.kCash == (eResType)_tbl.ItemType_)
             icon_str = "icon_summon";
 
         _icon.sprite = IconSprList.inst_.icon_[icon_str];
@@ -171,11 +171,11 @@ public class DefaultAchieveItemData : MonoBehaviour
 
         int cur_money_ty = int.Parse(data["curMoneyType"].str);
         long cur_money = long.Parse(data["curMoney"].str);
-        if (5 == cur_money_ty)
+        if (eResType.kGold == (eResType)cur_money_ty)
         {
             NetDataMgr.Instance.MyUserInfo_.gold_ = cur_money;
         }
-        else if (6 == cur_money_ty)
+        else if (eResType.kJewel == (eResType)cur_money_ty)
         {
             NetDataMgr.Instance.MyUserInfo_.jewel_ = cur_money;
         }
