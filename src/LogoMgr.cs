@@ -549,7 +549,7 @@ public class LogoMgr : MonoBehaviour
             {
                 save_to_downloaded_jsons();
 
-                AppUtil.SaveBinaryFile(JsonTableMgr.inst_.config_.loaded_string_, "ConfigData");
+                AppUtil.SaveBinaryFile(JsonTableMgr.inst_.config_.loaded_string_, ConfigData.CONFIG_FILE_NAME);
             }
         }
 

@@ -54,19 +54,19 @@ public class OutGameMgr : MonoBehaviour
 
     public void BtnClickTJB()
     {
-        nowSelectMode = 1;
+        nowSelectMode = (int)CtrUi_Battle.GameMode.TeamJamBattle;
         Pan_SelectChr.SetActive(true);
     }
 
     public void BtnClickTDB()
     {
-        nowSelectMode = 2;
+        nowSelectMode = (int)CtrUi_Battle.GameMode.TeamDefense;
         Pan_SelectChr.SetActive(true);
     }
 
     public void BtnClickBR()
     {
-        nowSelectMode = 3;
+        nowSelectMode = (int)CtrUi_Battle.GameMode.BattleRoyale;
         Pan_SelectChr.SetActive(true);
     }
 
