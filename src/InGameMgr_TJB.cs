@@ -410,14 +410,14 @@ public class InGameMgr_TJB : InGameMgr {
             img_TeamGuage_Blue.fillAmount = 1.0f;
         }
         else {
-            img_TeamGuage_Blue.fillAmount = (float)Point_Alliance / 10f;
+            img_TeamGuage_Blue.fillAmount = Point_Alliance / 10f;
         }
 
         if (Point_Enemy > 10) {
             img_TeamGuage_Red.fillAmount = 1.0f;
         }
         else {
-            img_TeamGuage_Red.fillAmount = (float)Point_Enemy / 10f;
+            img_TeamGuage_Red.fillAmount = Point_Enemy / 10f;
         }
 
         if (Point_Alliance > 9 || Point_Enemy > 9)

@@ -427,7 +427,7 @@ public class Ctr_Reward : MonoBehaviour
 
     IEnumerator GetTrophyStart(int _getTrophy)
     {
-        float nowGetTP = (float)_getTrophy;
+        float nowGetTP = _getTrophy;
         if (nowGetTP == 0)
         {
             lbl_getTrophy.text = "+0";
@@ -479,7 +479,7 @@ public class Ctr_Reward : MonoBehaviour
 
     IEnumerator RewardVitoryStart(int _getReward)
     {
-        float nowGet = (float)_getReward;
+        float nowGet = _getReward;
         float oneTerm_Minus = nowGet * 0.1f;
         float nowAdd = 0;
         while (nowAdd < nowGet)
@@ -499,7 +499,7 @@ public class Ctr_Reward : MonoBehaviour
 
     IEnumerator RewardMVPStart(int _getReward)
     {
-        float nowGet = (float)_getReward;
+        float nowGet = _getReward;
         float oneTerm_Minus = nowGet * 0.1f;
         float nowAdd = 0;
         while (nowAdd < nowGet)
@@ -519,7 +519,7 @@ public class Ctr_Reward : MonoBehaviour
 
     IEnumerator RewardBoosterStart(int _getReward)
     {
-        float nowGet = (float)_getReward;
+        float nowGet = _getReward;
         float oneTerm_Minus = nowGet * 0.1f;
         float nowAdd = 0;
         while (nowAdd < nowGet)
@@ -539,7 +539,7 @@ public class Ctr_Reward : MonoBehaviour
 
     IEnumerator RewardWinBonusStart(int _getReward)
     {
-        float nowGet = (float)_getReward;
+        float nowGet = _getReward;
         float oneTerm_Minus = nowGet * 0.1f;
         float nowAdd = 0;
         while (nowAdd < nowGet)
