@@ -51,7 +51,7 @@ public class LogoMgr : MonoBehaviour
     bool EditorServerLive = false;
 
     [SerializeField]
-    bool SuperDev = false;
+    bool RenreNo = false;
 
     /// <summary>
     /// 인트로 단계
@@ -115,7 +115,7 @@ public class LogoMgr : MonoBehaviour
             {
                 devServer = true;
                 PlayerPrefs.SetInt("LASTDEVLOGIN", 1);
-                if (SuperDev)
+                if (RenreNo)
                 {
                     ServerConnectMgr.Instance.SuperDev = true;
                 }
